@@ -1,0 +1,8 @@
+namespace Caldafen.ImageProcess
+{
+    public enum NeuralPoolingType
+    {
+        max = 0,
+        average = 1
+    }
+}

@@ -1,0 +1,3 @@
+namespace DaldeRex;
+
+public delegate void AoThreadEventHandler();

@@ -1,0 +1,7 @@
+namespace DaldeRex;
+
+public enum Bin
+{
+    off,
+    on
+}

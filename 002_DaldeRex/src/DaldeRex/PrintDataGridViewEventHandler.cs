@@ -1,0 +1,5 @@
+using System.Runtime.InteropServices;
+
+namespace DaldeRex;
+
+public delegate void PrintDataGridViewEventHandler([Out] PrintDataGridViewEventArgs e);

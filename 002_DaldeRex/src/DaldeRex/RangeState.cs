@@ -1,0 +1,9 @@
+namespace DaldeRex;
+
+internal enum RangeState
+{
+    bothExist,
+    xNoRange,
+    fNoRange,
+    bothNoRanges
+}

@@ -1,0 +1,8 @@
+namespace DaldeRex;
+
+public enum StateMachine
+{
+    unInitialized,
+    idle,
+    busy
+}

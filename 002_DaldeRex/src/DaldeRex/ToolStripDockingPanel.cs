@@ -1,0 +1,9 @@
+namespace DaldeRex;
+
+public enum ToolStripDockingPanel
+{
+    top,
+    left,
+    right,
+    bottom
+}
