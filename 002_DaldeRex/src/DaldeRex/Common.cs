@@ -1,0 +1,2 @@
+// Common はDaldeRexの旧名です。
+global using Common = DaldeRex;

@@ -1,0 +1,13 @@
+namespace Caldafen.Image
+{
+    /// <summary>
+    /// 画像表示のマウス操作の種類
+    /// </summary>
+    public enum MouseMode
+    {
+        pointIntensity,
+        aoi,
+        loi,
+        move
+    }
+}
