@@ -66,6 +66,9 @@ namespace Caldafen.ImageProcess
 
         private void HandleCreatedHandler([In] object sender, [In] EventArgs e)
         {
+            // Mono: the top panel takes the height of its rows, and the numeric box widens its tool strip.
+            this.cntMain.TopToolStripPanel.AutoSize = false;
+            this.numCursor.NumericControl.MinimumSize = this.numCursor.Size;
             this.config = new LineProfileViewConfig();
             try
             {
@@ -231,7 +234,7 @@ namespace Caldafen.ImageProcess
             for (int i = num2; i <= num3; i++)
             {
                 array4[i] = (int)array3[i].X;
-                array5[i] = (double)((int)array3[i].Y);
+                array5[i] = array3[i].Y;
             }
             object[] columnList = new object[]
             {
@@ -904,7 +907,7 @@ namespace Caldafen.ImageProcess
             // btnSaveAsImgeFile
             // 
             this.btnSaveAsImgeFile.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnSaveAsImgeFile.Image = (Image)resources.GetObject("btnSaveAsImgeFile.Image");
+            this.btnSaveAsImgeFile.Image = (System.Drawing.Image)resources.GetObject("btnSaveAsImgeFile.Image");
             this.btnSaveAsImgeFile.ImageTransparentColor = Color.Magenta;
             this.btnSaveAsImgeFile.Name = "btnSaveAsImgeFile";
             this.btnSaveAsImgeFile.Size = new Size(23, 22);
@@ -914,7 +917,7 @@ namespace Caldafen.ImageProcess
             // btnSaveAsCsvFile
             // 
             this.btnSaveAsCsvFile.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnSaveAsCsvFile.Image = (Image)resources.GetObject("btnSaveAsCsvFile.Image");
+            this.btnSaveAsCsvFile.Image = (System.Drawing.Image)resources.GetObject("btnSaveAsCsvFile.Image");
             this.btnSaveAsCsvFile.ImageTransparentColor = Color.Magenta;
             this.btnSaveAsCsvFile.Name = "btnSaveAsCsvFile";
             this.btnSaveAsCsvFile.Size = new Size(23, 22);
@@ -929,7 +932,7 @@ namespace Caldafen.ImageProcess
             // btnPageSetup
             // 
             this.btnPageSetup.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnPageSetup.Image = (Image)resources.GetObject("btnPageSetup.Image");
+            this.btnPageSetup.Image = (System.Drawing.Image)resources.GetObject("btnPageSetup.Image");
             this.btnPageSetup.ImageTransparentColor = Color.Magenta;
             this.btnPageSetup.Name = "btnPageSetup";
             this.btnPageSetup.Size = new Size(23, 22);
@@ -939,7 +942,7 @@ namespace Caldafen.ImageProcess
             // btnPrintPreview
             // 
             this.btnPrintPreview.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnPrintPreview.Image = (Image)resources.GetObject("btnPrintPreview.Image");
+            this.btnPrintPreview.Image = (System.Drawing.Image)resources.GetObject("btnPrintPreview.Image");
             this.btnPrintPreview.ImageTransparentColor = Color.Magenta;
             this.btnPrintPreview.Name = "btnPrintPreview";
             this.btnPrintPreview.Size = new Size(23, 22);
@@ -949,7 +952,7 @@ namespace Caldafen.ImageProcess
             // btnPrint
             // 
             this.btnPrint.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnPrint.Image = (Image)resources.GetObject("btnPrint.Image");
+            this.btnPrint.Image = (System.Drawing.Image)resources.GetObject("btnPrint.Image");
             this.btnPrint.ImageTransparentColor = Color.Magenta;
             this.btnPrint.Name = "btnPrint";
             this.btnPrint.Size = new Size(23, 22);
@@ -976,7 +979,7 @@ namespace Caldafen.ImageProcess
             this.btnLoi1.Checked = true;
             this.btnLoi1.CheckState = CheckState.Checked;
             this.btnLoi1.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.btnLoi1.Image = (Image)resources.GetObject("btnLoi1.Image");
+            this.btnLoi1.Image = (System.Drawing.Image)resources.GetObject("btnLoi1.Image");
             this.btnLoi1.ImageTransparentColor = Color.Magenta;
             this.btnLoi1.Name = "btnLoi1";
             this.btnLoi1.Size = new Size(40, 22);
@@ -986,7 +989,7 @@ namespace Caldafen.ImageProcess
             // btnLoi2
             // 
             this.btnLoi2.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.btnLoi2.Image = (Image)resources.GetObject("btnLoi2.Image");
+            this.btnLoi2.Image = (System.Drawing.Image)resources.GetObject("btnLoi2.Image");
             this.btnLoi2.ImageTransparentColor = Color.Magenta;
             this.btnLoi2.Name = "btnLoi2";
             this.btnLoi2.Size = new Size(40, 22);
@@ -996,7 +999,7 @@ namespace Caldafen.ImageProcess
             // btnLoi3
             // 
             this.btnLoi3.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.btnLoi3.Image = (Image)resources.GetObject("btnLoi3.Image");
+            this.btnLoi3.Image = (System.Drawing.Image)resources.GetObject("btnLoi3.Image");
             this.btnLoi3.ImageTransparentColor = Color.Magenta;
             this.btnLoi3.Name = "btnLoi3";
             this.btnLoi3.Size = new Size(40, 22);
@@ -1006,7 +1009,7 @@ namespace Caldafen.ImageProcess
             // btnLoi4
             // 
             this.btnLoi4.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.btnLoi4.Image = (Image)resources.GetObject("btnLoi4.Image");
+            this.btnLoi4.Image = (System.Drawing.Image)resources.GetObject("btnLoi4.Image");
             this.btnLoi4.ImageTransparentColor = Color.Magenta;
             this.btnLoi4.Name = "btnLoi4";
             this.btnLoi4.Size = new Size(40, 22);
@@ -1027,7 +1030,7 @@ namespace Caldafen.ImageProcess
             // 
             // lblCursor
             // 
-            this.lblCursor.Image = (Image)resources.GetObject("lblCursor.Image");
+            this.lblCursor.Image = (System.Drawing.Image)resources.GetObject("lblCursor.Image");
             this.lblCursor.Name = "lblCursor";
             this.lblCursor.Size = new Size(16, 22);
             // 
@@ -1118,13 +1121,13 @@ namespace Caldafen.ImageProcess
             static PrivateDefault()
             {
                 Point location = new Point(0, 0);
-                LineProfileView.PrivateDefault.mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.Top, location);
+                LineProfileView.PrivateDefault.mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.top, location);
                 Point location2 = new Point(5, 50);
-                LineProfileView.PrivateDefault.tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.Top, location2);
+                LineProfileView.PrivateDefault.tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.top, location2);
                 Point location3 = new Point(150, 50);
-                LineProfileView.PrivateDefault.tolLoiSelectionConfig = new ToolStripConfig(ToolStripDockingPanel.Top, location3);
+                LineProfileView.PrivateDefault.tolLoiSelectionConfig = new ToolStripConfig(ToolStripDockingPanel.top, location3);
                 Point location4 = new Point(350, 50);
-                LineProfileView.PrivateDefault.tolCursorConfig = new ToolStripConfig(ToolStripDockingPanel.Top, location4);
+                LineProfileView.PrivateDefault.tolCursorConfig = new ToolStripConfig(ToolStripDockingPanel.top, location4);
             }
 
             private PrivateDefault() { }

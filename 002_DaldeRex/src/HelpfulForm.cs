@@ -379,7 +379,7 @@ namespace DaldeRex {
    PageSetupDialog dlg = new PageSetupDialog();
    dlg.Document = doc;
    Margins margins = pageSetup.Margins;
-   if (RegionInfo.CurrentRegion.IsMetric) {
+   if (RegionInfo.CurrentRegion.IsMetric && Type.GetType("Mono.Runtime") == null) {
     margins.Top = General.Round(margins.Top * 2.54);
     margins.Bottom = General.Round(margins.Bottom * 2.54);
     margins.Left = General.Round(margins.Left * 2.54);
@@ -397,7 +397,7 @@ namespace DaldeRex {
      } catch (AoException) {
      }
     } else {
-     if (RegionInfo.CurrentRegion.IsMetric) {
+     if (RegionInfo.CurrentRegion.IsMetric && Type.GetType("Mono.Runtime") == null) {
       margins = (Margins)dlg.PageSettings.Margins.Clone();
       margins.Top = General.Round(margins.Top / 2.54);
       margins.Bottom = General.Round(margins.Bottom / 2.54);

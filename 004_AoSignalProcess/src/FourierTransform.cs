@@ -124,6 +124,7 @@ namespace Caldafen.SignalProcess
             yBitReverseTable = MakeBitReverseTable(h);
             OnTranspose = TransposeHandler; OnDft1D = Dft1DHandler; OnFft2D = Fft2DHandler; OnIFft2D = IFft2DHandler;
             OnDifferentiate = DifferentiateHandler; OnSharpen = SharpenHandler; OnWienerFilter = WienerFilterHandler; OnBlur = BlurHandler;
+            OnIDft1D = IDft1DHandler;
         }
 
         private void TransposeHandler(Complex[] image, Complex[] transposedImage, Size pixelSize, int startIndex, int endIndex)
@@ -438,6 +439,10 @@ namespace Caldafen.SignalProcess
         private int[] MakeBitReverseTable(int dataLength)
         {
             int i, j, halfDataLengthSubBit, halfDataLength = dataLength / 2;
+            if (!Is2Pow(dataLength))
+            {
+                return null;
+            }
             int[] bitRevTable = new int[dataLength];
             j = 0;
             bitRevTable[0] = 0;
@@ -484,6 +489,84 @@ namespace Caldafen.SignalProcess
                     sum += spectrum[j] * new Complex(Math.Cos(angle), Math.Sin(angle));
                 }
                 dataSeries[k] = sum;
+            }
+        }
+
+        /// <summary>
+        /// 画像の startIndex 行から endIndex 行までをフーリエ変換する（行の画素数で割る）。
+        /// </summary>
+        private void Fft2DHandler(Complex[] image, Size pixelSize, double[] sineTable, int[] bitRevTable, int startIndex, int endIndex)
+        {
+            TransformRows(image, pixelSize, sineTable, bitRevTable, startIndex, endIndex, -1);
+        }
+
+        /// <summary>
+        /// 画像の startIndex 行から endIndex 行までを逆フーリエ変換する。
+        /// </summary>
+        private void IFft2DHandler(Complex[] spectrum, Size pixelSize, double[] sineTable, int[] bitRevTable, int startIndex, int endIndex)
+        {
+            TransformRows(spectrum, pixelSize, sineTable, bitRevTable, startIndex, endIndex, 1);
+        }
+
+        /// <summary>
+        /// 各行を変換する。行の画素数が２の累乗なら高速フーリエ変換、そうでなければ離散フーリエ変換で求める。
+        /// 行ごとに進捗数を数え、中断フラグが立てば止める。
+        /// </summary>
+        /// <param name="sign">順変換は -1、逆変換は 1。</param>
+        private void TransformRows(Complex[] image, Size pixelSize, double[] sineTable, int[] bitRevTable, int startIndex, int endIndex, int sign)
+        {
+            int width = pixelSize.Width, quarterWidth = width / 4, i, j, k, m, half, tableStep;
+            Complex[] row = new Complex[width], twiddle = null;
+            Complex t, wj;
+            if (bitRevTable == null)
+            {
+                twiddle = new Complex[width];
+                for (m = 0; m < width; m++)
+                {
+                    twiddle[m] = new Complex(Math.Cos(m * pi2 / width), sign * Math.Sin(m * pi2 / width));
+                }
+            }
+            for (int y = startIndex; y <= endIndex && !stopped; y++)
+            {
+                int yStart = y * width;
+                if (bitRevTable != null)
+                {
+                    for (i = 0; i < width; i++)
+                    {
+                        row[bitRevTable[i]] = image[yStart + i];
+                    }
+                    for (half = 1; half < width; half *= 2)
+                    {
+                        tableStep = width / (half * 2);
+                        for (j = 0; j < half; j++)
+                        {
+                            wj = new Complex(sineTable[j * tableStep + quarterWidth], sign * sineTable[j * tableStep]);
+                            for (i = j; i < width; i += half * 2)
+                            {
+                                t = wj * row[i + half];
+                                row[i + half] = row[i] - t;
+                                row[i] += t;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    for (k = 0; k < width; k++)
+                    {
+                        t = 0;
+                        for (j = 0, m = 0; j < width; j++, m = m + k < width ? m + k : m + k - width)
+                        {
+                            t += image[yStart + j] * twiddle[m];
+                        }
+                        row[k] = t;
+                    }
+                }
+                for (i = 0; i < width; i++)
+                {
+                    image[yStart + i] = sign < 0 ? row[i] / width : row[i];
+                }
+                System.Threading.Interlocked.Increment(ref progressCount);
             }
         }
 
@@ -798,12 +881,12 @@ namespace Caldafen.SignalProcess
             return extractedImage;
         }
 
-        public static SimpleImage8 ExtractFromMirrorQuadrupleB(SimpleImageC image)
+        public static SimpleImage8 ExtractFromMirrorQuadrupleB(SimpleImageC image, Size prevPixelSize)
         {
             int i, width, height;
             Size imagePixelSize = image.PixelSize, extractedPixelSize;
-            width = imagePixelSize.Width / 2;
-            height = imagePixelSize.Height / 2;
+            width = prevPixelSize.Width;
+            height = prevPixelSize.Height;
             extractedPixelSize = new Size(width, height);
             int extractedHeight = extractedPixelSize.Height;
             SimpleImage8 extractedImage = new SimpleImage8(extractedPixelSize);
@@ -1105,6 +1188,44 @@ namespace Caldafen.SignalProcess
             return dataSeries;
         }
 
+        /// <summary>
+        /// １次元高速フーリエ変換（Dft1D と同じくデータ数で割る）。
+        /// </summary>
+        public Complex[] Fft1D(Complex[] dataSeries)
+        {
+            Complex[] spectrum = new Complex[dataSeries.Length];
+            SetLength(dataSeries.Length);
+            General.CopyArray(dataSeries, spectrum);
+            Fft2DHandler(spectrum, new Size(n, 1), sinTable, bitReverseTable, 0, 0);
+            return spectrum;
+        }
+
+        /// <summary>
+        /// １次元高速逆フーリエ変換。
+        /// </summary>
+        public Complex[] IFft1D(Complex[] spectrum)
+        {
+            Complex[] dataSeries = new Complex[spectrum.Length];
+            SetLength(spectrum.Length);
+            General.CopyArray(spectrum, dataSeries);
+            IFft2DHandler(dataSeries, new Size(n, 1), sinTable, bitReverseTable, 0, 0);
+            return dataSeries;
+        }
+
+        /// <summary>
+        /// データ数が変わったら、正弦テーブルとビット反転テーブルを作り直す。
+        /// </summary>
+        private void SetLength(int dataLength)
+        {
+            stopped = false;
+            if (dataLength != n)
+            {
+                n = dataLength;
+                sinTable = MakeSinTable(n);
+                bitReverseTable = MakeBitReverseTable(n);
+            }
+        }
+
         public Complex[] HilbertTransform(double[] dataSeries, double[] instantaneousAmp, double[] instantaneousPhase, double[] instantaneousFrequency)
         {
             int i;
@@ -1146,9 +1267,10 @@ namespace Caldafen.SignalProcess
 
         public Complex[] HilbertTransform(double[] dataSeries)
         {
-            int i, halfN = n / 2;
+            int i, halfN;
             Complex startNum = 0, doubleNum, v = 0;
             Complex[] spectrum = Fft1D(RealToComplex(dataSeries));
+            halfN = n / 2;
 
             spectrum[0] = startNum;
             for (i = 1; i < halfN; i++)
@@ -1197,9 +1319,10 @@ namespace Caldafen.SignalProcess
 
         public double[] Differentiate(double[] dataSeries)
         {
-            int i, halfN = n / 2;
+            int i, halfN;
             Complex startNum = 0, dm, doubleNum, fm;
             Complex[] spectrum = Fft1D(RealToComplex(dataSeries));
+            halfN = n / 2;
 
             spectrum[0] = startNum;
             for (i = 1; i < halfN; i++)

@@ -40,8 +40,8 @@ namespace Caldafen.SignalProcess
 
                 temp = SamplingConfig1_0_0.rangeOfSamplingPeriod;
                 rangeOfSamplingPeriodMs = new RangeD(
-                    General.FromS(temp.Lower, TimeUnit.Ms),
-                    General.FromS(temp.Upper, TimeUnit.Ms));
+                    General.FromS(temp.Lower, TimeUnit.ms),
+                    General.FromS(temp.Upper, TimeUnit.ms));
                 numSamplingPeriod = new NumericUpDownFeature(rangeOfSamplingPeriodMs, 1, 3);
                 temp = SamplingConfig1_0_0.rangeOfSamplingPeriod;
                 rangeOfSamplingRate = new RangeD(1 / temp.Upper, 1 / temp.Lower);
@@ -120,7 +120,7 @@ namespace Caldafen.SignalProcess
 
                 onlyViewUpdate = true;
 
-                numSamplingPeriod.Value = (decimal)General.FromS(samplingPeriod, TimeUnit.Ms);
+                numSamplingPeriod.Value = (decimal)General.FromS(samplingPeriod, TimeUnit.ms);
                 numLockInPeriod.Value = (decimal)lockInPeriod;
                 numLockInRate.Value = (decimal)(1 / lockInPeriod);
 
@@ -133,7 +133,7 @@ namespace Caldafen.SignalProcess
             if (!onlyViewUpdate)
             {
                 double
-                    samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.Ms),
+                    samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.ms),
                     lockInPeriod;
 
                 lockInPeriod = (double)numLockInPeriod.Value;
@@ -159,7 +159,7 @@ namespace Caldafen.SignalProcess
 
                 decimal value;
 
-                samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.Ms);
+                samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.ms);
 
                 value = numLockInRate.Value;
 
@@ -180,7 +180,7 @@ namespace Caldafen.SignalProcess
             if (!onlyViewUpdate)
             {
                 double
-                    samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.Ms),
+                    samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.ms),
                     lockInPeriod;
 
                 lockInPeriod = (double)numLockInPeriod.Value;
@@ -222,7 +222,7 @@ namespace Caldafen.SignalProcess
 
             ViewFeature.numSamplingPeriod.Set(numSamplingPeriod, tipSamplingSetup);
             ViewFeature.numSamplingRate.Set(numSamplingRate, tipSamplingSetup);
-            numSamplingPeriod.Value = (decimal)General.FromS(config_.SamplingPeriod, TimeUnit.Ms);
+            numSamplingPeriod.Value = (decimal)General.FromS(config_.SamplingPeriod, TimeUnit.ms);
             numSamplingRate.Value = (decimal)(1 / config_.SamplingPeriod);
 
             onlyViewUpdate = false;
@@ -288,7 +288,7 @@ namespace Caldafen.SignalProcess
         {
             double samplingPeriod;
 
-            samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.Ms);
+            samplingPeriod = General.ToS((double)numSamplingPeriod.Value, TimeUnit.ms);
             return (double)(decimal)samplingPeriod;
         }
 
@@ -598,7 +598,7 @@ namespace Caldafen.SignalProcess
             0,
             65536});
             this.numLockInPeriod.Visible = false;
-            this.numLockInPeriod.ValueChanged += new System.EventHandler(this.numSamplingPeriod_ValueChanged);
+            this.numLockInPeriod.ValueChanged += new System.EventHandler(this.numLockInPeriod_ValueChanged);
             // 
             // lblLockInTimeUnit
             // 

@@ -1263,6 +1263,68 @@ namespace Caldafen.Application
                 data[i] = 0.0;
             }
         }
+        private Bitmap MakeBeam()
+        {
+            int x;
+            int width, height;
+            int y0, y1;
+            double[] data = null;
+            Bitmap beamImage = null;
+            Bitmap toned = null;
+            Graphics g = null;
+            Pen profilePen = null;
+            Pen thresholdPen = null;
+            DblToIntMap heightMap = null;
+            RangeD toneRange;
+
+            Size sz = this.beam.PixelSize;
+            width = sz.Width;
+            height = sz.Height;
+            toneRange = new RangeD((double)this.numLowerThreshold.Value, (double)this.numUpperThreshold.Value);
+
+            beamImage = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            g = Graphics.FromImage(beamImage);
+            g.Clear(Color.Black);
+
+            // Sonic beam
+            if (this.chkShowSonicBeam.Checked)
+            {
+                data = this.beam.Data;
+                Monitor.Enter(data);
+                toned = this.beam.MakeBitmap(toneRange);
+                Monitor.Exit(data);
+                g.DrawImage(toned, new Rectangle(0, 0, width, height));
+                toned.Dispose();
+            }
+
+            // Beam profile
+            if (this.chkShowBeamProfile.Checked)
+            {
+                heightMap = new DblToIntMap(toneRange, new Range(0, height - 1));
+                profilePen = new Pen(Color.Lime);
+                Monitor.Enter(beamProfile);
+                y0 = height - 1 - heightMap.XToFWithLimit(beamProfile[0]);
+                for (x = 1; x < beamProfile.Length; ++x)
+                {
+                    y1 = height - 1 - heightMap.XToFWithLimit(beamProfile[x]);
+                    g.DrawLine(profilePen, x - 1, y0, x, y1);
+                    y0 = y1;
+                }
+                Monitor.Exit(beamProfile);
+
+                // Beam range
+                if (isHalfWidth)
+                {
+                    thresholdPen = new Pen(Color.Red);
+                    thresholdPen.DashStyle = DashStyle.Dot;
+                    y0 = height - 1 - heightMap.XToFWithLimit(powerThreshold);
+                    g.DrawLine(thresholdPen, 0, y0, width - 1, y0);
+                }
+            }
+            g.Dispose();
+
+            return beamImage;
+        }
         private SimpleImageC Propagate(double lambda, double z, double d2, SimpleImageC sonicSource, double alpha)
         {
             int width;
@@ -1686,7 +1748,7 @@ namespace Caldafen.Application
             // Range
             average = 0.0;
             variance = 0.0;
-            stdDeviation = General.StdDeviation(h, ref average, ref variance);
+            stdDeviation = General.StdDeviation(h, out average, out variance);
             range = new RangeD(average - stdDeviation, average + stdDeviation);
 
             // Average h for the range
@@ -1769,7 +1831,7 @@ namespace Caldafen.Application
             powerDensityRatio = sumPower / count;
             powerDensityRatio = powerDensityRatio / 10000.0;
 
-            ret = new BeamInfo(heightAverage, diameter, powerDensityRatio);
+            ret = new BeamInfo(heightAverage, diameter / 2.0, powerDensityRatio);
             return ret;
         }
         private void DisplayBeamInfo(BeamInfo info)

@@ -47,6 +47,9 @@ public partial class BinarizationView
 	}
 	private void HandleCreatedHandler( [System.Runtime.InteropServices.In] object sender, [System.Runtime.InteropServices.In] EventArgs e )
 	{
+		// Mono: 上のツールストリップパネルを行の高さに、数値ボックスの幅でツールストリップを広げる
+		this.cntMain.TopToolStripPanel.AutoSize = false;
+		this.numThreshold.NumericControl.MinimumSize = this.numThreshold.Size;
 		this.config = new BinarizationViewConfig();
 		try
 		{

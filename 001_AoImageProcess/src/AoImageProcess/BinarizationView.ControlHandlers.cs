@@ -111,9 +111,9 @@ public partial class BinarizationView
 
 		static PrivateDefault()
 		{
-			mnuMainMenuConfig = new ToolStripConfig( ToolStripDockingPanel.Top, new Point( 0, 0 ) );
-			tolFileConfig = new ToolStripConfig( ToolStripDockingPanel.Top, new Point( 5, 50 ) );
-			tolThresholdConfig = new ToolStripConfig( ToolStripDockingPanel.Top, new Point( 150, 50 ) );
+			mnuMainMenuConfig = new ToolStripConfig( ToolStripDockingPanel.top, new Point( 0, 0 ) );
+			tolFileConfig = new ToolStripConfig( ToolStripDockingPanel.top, new Point( 5, 50 ) );
+			tolThresholdConfig = new ToolStripConfig( ToolStripDockingPanel.top, new Point( 150, 50 ) );
 		}
 	}
 

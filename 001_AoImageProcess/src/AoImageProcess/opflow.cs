@@ -53,10 +53,10 @@ namespace Caldafen.ImageProcess
 						}
 					var	dxyImageSize		=	new Size(2,area);
 					var	dxyImageT				=	new Size(area,2);
-					var	xValue	=	Algorithm.Multiply(dxyImage,dxyImageT,dxyImage,dxyImageSize);
+					var	xValue	=	Algorithm.Multiply(Algorithm.Transpose(dxyImage,dxyImageSize),dxyImageT,dxyImage,dxyImageSize);
 					var	diImageSize			=	new Size(1,area);
 					var	dxyImageTt			=	new Size(area,2);
-					var	bValue	=	Algorithm.Multiply(dxyImage,dxyImageTt,diImage,diImageSize);
+					var	bValue	=	Algorithm.Multiply(Algorithm.Transpose(dxyImage,dxyImageSize),dxyImageTt,diImage,diImageSize);
 					var	calc	=	Algorithm.GaussianElimination(xValue,bValue);
 					var	dx	=	0.0;	var	dy	=	0.0;
 					if	(	!(calc	is	null)	)

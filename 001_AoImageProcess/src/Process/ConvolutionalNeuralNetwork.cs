@@ -237,7 +237,7 @@ namespace Caldafen.ImageProcess
                             }
                         }
                         wIndexAtMaxList[uIndex] = indexAtMax;
-                        if (poolingType == NeuralPoolingType.maximum)
+                        if (poolingType == NeuralPoolingType.max)
                         {
                             uList[uIndex] = max;
                         }
@@ -943,7 +943,7 @@ namespace Caldafen.ImageProcess
                     {
                         double[] eListD = eChannelListD[channel];
                         double e = eChannelList[channel][index];
-                        if (poolingType == NeuralPoolingType.maximum)
+                        if (poolingType == NeuralPoolingType.max)
                         {
                             int indexAtMax = wIndexAtMaxChannelList[channel][index];
                             eListD[indexAtMax] = eListD[indexAtMax] + e;

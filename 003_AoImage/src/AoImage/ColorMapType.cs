@@ -7,6 +7,7 @@ namespace Caldafen.Image
     {
         gray,
         colors8,
-        gradation
+        gradation,
+        Gray = gray     // ImageProcessView の綴り
     }
 }

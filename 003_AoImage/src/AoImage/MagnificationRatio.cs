@@ -8,6 +8,8 @@ namespace Caldafen.Image
         x1 = 1,
         x2 = 2,
         x4 = 4,
-        x8 = 8
+        x8 = 8,
+        m1_1 = x1,     // ImageProcessView の綴り
+        m8_1 = x8
     }
 }

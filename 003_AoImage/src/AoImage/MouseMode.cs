@@ -8,6 +8,8 @@ namespace Caldafen.Image
         pointIntensity,
         aoi,
         loi,
-        move
+        move,
+        PointIntensity = pointIntensity,     // ImageProcessView の綴り
+        Move = move
     }
 }

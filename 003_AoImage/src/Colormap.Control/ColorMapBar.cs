@@ -777,6 +777,7 @@ namespace Caldafen.Image
                 temp0 = new Point(0, temp);
                 g.DrawLine(p, temp0, temp1);
             }
+            g.Dispose(); // Mono: the bitmap reaches the screen only once its Graphics is released
         }
 
         #region 画像処理と数値演算

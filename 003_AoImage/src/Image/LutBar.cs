@@ -733,6 +733,7 @@ namespace Caldafen.Image
             Point p3 = new Point(target_width - 1, rectY2);
             Point p4 = new Point(0, rectY2);
             g.DrawLine(redPen, p4, p3);
+            g.Dispose(); // Mono: the bitmap reaches the screen only once its Graphics is released
         }
 
         public LutBar()

@@ -150,6 +150,10 @@ namespace Caldafen.SignalProcess
         /// <returns>補間後の値。</returns>
         public static double NevilleInterpolation([In]double[] xSeries, [In]double[] ySeries, [In]double x)
         {
+            if (nevilleW == null)
+            {
+                nevilleW = new double[maximumWLength];
+            }
             for (int i = 0; i < xSeries.Length; i++)
             {
                 nevilleW[i] = ySeries[i];

@@ -35,21 +35,25 @@ namespace Caldafen.SignalProcess {
 		/// <summary>
 		/// ネビル補間の重み。
 		/// </summary>
+		[ThreadStatic]
 		private static double[] nevilleW;
 
 		/// <summary>
 		/// 3次スプライン補間テーブル。
 		/// </summary>
+		[ThreadStatic]
 		private static double[] splineTable;
 
 		/// <summary>
 		/// 3次スプライン補間の曲線の間隔。
 		/// </summary>
+		[ThreadStatic]
 		private static double[] splineH;
 
 		/// <summary>
 		/// 3次スプライン補間の曲線の傾き。
 		/// </summary>
+		[ThreadStatic]
 		private static double[] splineD;
 
 		/// <summary>
@@ -202,6 +206,41 @@ namespace Caldafen.SignalProcess {
 		/// </summary>
 		private static NccEventHandler OnZNcc;
 
+		/// <summary>
+		/// 各処理を委譲するイベントハンドラを結び付ける。
+		/// </summary>
+		static Algorithm() {
+
+			OnScaleDataSeries = ScaleDataSeriesHandler;
+			OnScaleDataSeriesPartially = ScaleDataSeriesPartiallyHandler;
+			OnScaleRepeatDataSeriesPartially = ScaleRepeatDataSeriesPartiallyHandler;
+			OnScaleRepeatDataSeriesBothPartially = ScaleRepeatDataSeriesBothPartiallyHandler;
+			OnScaleImage = ScaleImageHandler;
+			OnToSymmetric = ToSymmetricHandler;
+			OnToSymmetricInIsolation = ToSymmetricInIsolationHandler;
+			OnInnerProduct = InnerProductHandler;
+			OnSubtract = SubtractHandler;
+			OnAdd = AddHandler;
+			OnAddWithCoefficient = AddWithCoefficientHandler;
+			OnAddConstant = AddConstantHandler;
+			OnAddDiag = AddDiagHandler;
+			OnMultiplyConstant = MultiplyConstantHandler;
+			OnDivideConstant = DivideConstantHandler;
+			OnMultiply = MultiplyHandler;
+			OnMultiplyVector = MultiplyVectorHandler;
+			OnTranspose = TransposeHandler;
+			OnMovingAverage = MovingAverageHandler;
+			OnMovingAverageByRingBuffer = MovingAverageByRingBufferHandler;
+			OnEpsilonFilter = EpsilonFilterHandler;
+			OnEpsilonFilterByRingBuffer = EpsilonFilterByRingBufferHandler;
+			OnNlMeansFilter = NlMeansFilterHandler;
+			OnNlMeansFilterByRingBuffer = NlMeansFilterByRingBufferHandler;
+			OnVarianceProfile = VarianceProfileHandler;
+			OnVarianceProfileByRingBuffer = VarianceProfileByRingBufferHandler;
+			OnNcc = NccHandler;
+			OnZNcc = ZNccHandler;
+
+		}
 
 
 		/// <summary>
@@ -263,9 +302,9 @@ namespace Caldafen.SignalProcess {
 
 			result = new int[DaldeRex.General.GetEnumMemberCount(typeof(SimplexOrder))];
 
-			result[(int)SimplexOrder.Low] = high;
-			result[(int)SimplexOrder.High] = mid;
-			result[(int)SimplexOrder.Highest] = low;
+			result[(int)SimplexOrder.best] = high;
+			result[(int)SimplexOrder.worse] = mid;
+			result[(int)SimplexOrder.worst] = low;
 
 			return result;
 
@@ -409,6 +448,12 @@ namespace Caldafen.SignalProcess {
 			double
 				h, y0, y1, yN, d1, d2,
 				a, b, c, w, x;
+
+			if (splineTable == null) {
+				splineTable = new double[maximumWLength];
+				splineH = new double[maximumWLength];
+				splineD = new double[maximumWLength];
+			}
 
 			//自然スプライン補間
 			splineTable[0] = 0.0;
@@ -584,7 +629,7 @@ namespace Caldafen.SignalProcess {
 							indexA = fi * 2 - indexA - 2;
 						}
 
-						f = x - indexB;
+						f = x - indexC;
 
 						scaledSeries[i] = series[indexB] * (1 - f) + series[indexA] * f;
 
@@ -1028,7 +1073,7 @@ namespace Caldafen.SignalProcess {
 							indexA = nxi * 2 - indexA - 2;
 						}
 
-						f = x - indexB;
+						f = x - indexC;
 
 						scaledSeries[i] = series[indexB] * (1 - f) + series[indexA] * f;
 

@@ -25,7 +25,7 @@ namespace Caldafen.SignalProcess
                 measBitmap?.Dispose();
                 GC.Collect();
                 measSize = new Size(drawingSize.Width, drawingSize.Height);
-                measBitmap = new Bitmap(drawingSize.Width, drawingSize.Height, PixelFormat.Format24bppRgb);
+                measBitmap = new Bitmap(drawingSize.Width, drawingSize.Height, PixelFormat.Format32bppRgb);
             }
 
             Graphics g = Graphics.FromImage(measBitmap);
@@ -87,7 +87,7 @@ namespace Caldafen.SignalProcess
                     Point upper = new Point(x, graphArea.Top);
                     g.DrawLine(gridPen, upper, bottom);
                 }
-                double time = divTimeList[i].FromS(TimeUnit.Milli);
+                double time = divTimeList[i].FromS(TimeUnit.ms);
                 fw = g.MeasureString(time.ToString(), font);
                 xTickMarkWidthHalf = fw.Width * 0.5f;
                 if (i == 1)
@@ -112,7 +112,7 @@ namespace Caldafen.SignalProcess
 
             //x軸の単位を右下に描く
             float halfFontHeight = fw.Height / 2;
-            g.DrawString(string.Format(timeUnitFormat, TimeUnit.Milli.ToString()),
+            g.DrawString(string.Format(timeUnitFormat, TimeUnit.ms.ToString()),
                          font, fontBrush, (width - 6), top + halfFontHeight, rightFormat);
 
             //ベースラインのひく
@@ -215,8 +215,8 @@ namespace Caldafen.SignalProcess
                 Brush cBrurh = new SolidBrush(cursor);
 
                 //カーソルの数字を描く
-                double left = measInfo.LeftCursor.FromS(TimeUnit.Milli);
-                double right = measInfo.RightCursor.FromS(TimeUnit.Milli);
+                double left = measInfo.LeftCursor.FromS(TimeUnit.ms);
+                double right = measInfo.RightCursor.FromS(TimeUnit.ms);
                 string position1 = string.Format(hLeftAndRightFormat, left, right);
                 SizeF fs2 = g.MeasureString(position1, font);
                 top = graphArea.Top;
@@ -306,7 +306,7 @@ namespace Caldafen.SignalProcess
                 bitmapOfDriveWave?.Dispose();
                 GC.Collect();
                 sizeOfDriveWave = new Size(drawingSize.Width, drawingSize.Height);
-                bitmapOfDriveWave = new Bitmap(drawingSize.Width, drawingSize.Height, PixelFormat.Format24bppRgb);
+                bitmapOfDriveWave = new Bitmap(drawingSize.Width, drawingSize.Height, PixelFormat.Format32bppRgb);
             }
             Graphics g = Graphics.FromImage(bitmapOfDriveWave);
             g.Clear(config.BackColor.ToColor());
@@ -363,7 +363,7 @@ namespace Caldafen.SignalProcess
                     Point upper = new Point(x, graphArea.Top);
                     g.DrawLine(gridPen, upper, bottom);
                 }
-                double time = divTimeList[i].FromS(TimeUnit.Milli);
+                double time = divTimeList[i].FromS(TimeUnit.ms);
                 fw = g.MeasureString(time.ToString(), font);
                 xTickMarkWidthHalf = fw.Width * 0.5f;
                 if (i == 1)
@@ -387,7 +387,7 @@ namespace Caldafen.SignalProcess
 
             //x軸の単位を右下に描く
             float halfFontHeight = fw.Height / 2;
-            g.DrawString(string.Format(timeUnitFormat, TimeUnit.Milli.ToString()),
+            g.DrawString(string.Format(timeUnitFormat, TimeUnit.ms.ToString()),
                          font, fontBrush, width - 6, top + halfFontHeight, rightFormat);
 
             //ベースラインの描画
@@ -577,8 +577,8 @@ namespace Caldafen.SignalProcess
                     g.DrawLine(cColor, upper2, bottom2);
                 }
                 //カーソルの数字を描く
-                double left = driveWaveInfo.LeftCursor.FromS(TimeUnit.Milli);
-                double right = driveWaveInfo.RightCursor.FromS(TimeUnit.Milli);
+                double left = driveWaveInfo.LeftCursor.FromS(TimeUnit.ms);
+                double right = driveWaveInfo.RightCursor.FromS(TimeUnit.ms);
                 string position1 = string.Format(hLeftAndRightFormat, left, right);
                 SizeF fs2 = g.MeasureString(position1, font);
                 top = graphArea.Top;

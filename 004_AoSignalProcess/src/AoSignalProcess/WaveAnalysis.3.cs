@@ -356,15 +356,15 @@ namespace Caldafen.SignalProcess
                     numDriveWaveUpperCursor.Value = upper;
                 }
 
-                var timeIncrement = DaldeRex.General.FromS(samplingPeriod, TimeUnit.MILLI); 
+                var timeIncrement = DaldeRex.General.FromS(samplingPeriod, TimeUnit.ms); 
 
-                double measStartTimeUpper = DaldeRex.General.FromS((dataCount - 2) * samplingPeriod, TimeUnit.MILLI); 
+                double measStartTimeUpper = DaldeRex.General.FromS((dataCount - 2) * samplingPeriod, TimeUnit.ms); 
                 var measStartTimeLimits = new RangeD(0, measStartTimeUpper);
 
                 NumericUpDownFeature measStartTimeFeature = new NumericUpDownFeature(measStartTimeLimits, timeIncrement, 3);
                 measStartTimeFeature.Set(numMeasStartTime, tipWaveAnalysis);
 
-                var measEndTimeLimits = new RangeD(DaldeRex.General.FromS(samplingPeriod, TimeUnit.MILLI), DaldeRex.General.FromS(waveTimeLength, TimeUnit.MILLI));
+                var measEndTimeLimits = new RangeD(DaldeRex.General.FromS(samplingPeriod, TimeUnit.ms), DaldeRex.General.FromS(waveTimeLength, TimeUnit.ms));
                 NumericUpDownFeature measEndTimeFeature = new NumericUpDownFeature(measEndTimeLimits, timeIncrement, 3);
                 measEndTimeFeature.Set(numMeasEndTime, tipWaveAnalysis);
 
@@ -378,13 +378,13 @@ namespace Caldafen.SignalProcess
                     numMeasEndTime.Value = tempTime;
                 }
 
-                var driveWaveStartTimeLimits = new RangeD(0, DaldeRex.General.FromS(ConvertSamplingMultiples((double)lockInPeriod - samplingPeriod, samplingPeriod), TimeUnit.MILLI));
+                var driveWaveStartTimeLimits = new RangeD(0, DaldeRex.General.FromS(ConvertSamplingMultiples((double)lockInPeriod - samplingPeriod, samplingPeriod), TimeUnit.ms));
 
                 NumericUpDownFeature driveWaveStartTimeFeature = new NumericUpDownFeature(driveWaveStartTimeLimits, timeIncrement, 3);
                 driveWaveStartTimeFeature.Set(numDriveWaveStartTime, tipWaveAnalysis);
 
-                var driveWaveEndTimeLimits = new RangeD(DaldeRex.General.FromS(samplingPeriod, TimeUnit.MILLI),
-                                   DaldeRex.General.FromS(ConvertSamplingMultiples(lockInPeriod, samplingPeriod), TimeUnit.MILLI));
+                var driveWaveEndTimeLimits = new RangeD(DaldeRex.General.FromS(samplingPeriod, TimeUnit.ms),
+                                   DaldeRex.General.FromS(ConvertSamplingMultiples(lockInPeriod, samplingPeriod), TimeUnit.ms));
 
                 NumericUpDownFeature driveWaveEndTimeFeature = new NumericUpDownFeature(driveWaveEndTimeLimits, timeIncrement, 3);
                 driveWaveEndTimeFeature.Set(numDriveWaveEndTime, tipWaveAnalysis);
@@ -408,7 +408,7 @@ namespace Caldafen.SignalProcess
                     thresholdsAtMouseDown = limits;
                     thresholdAtMouseDown = 0.0;
                 }
-                var measCursorLimits = new RangeD(0, DaldeRex.General.FromS(measInfo.get_WaveTimeLengthList(0), TimeUnit.MILLI));
+                var measCursorLimits = new RangeD(0, DaldeRex.General.FromS(measInfo.get_WaveTimeLengthList(0), TimeUnit.ms));
                 NumericUpDownFeature measCursorFeature = new NumericUpDownFeature(measCursorLimits, timeIncrement, 3);
                 measCursorFeature.Set(numMeasLeftCursor, tipWaveAnalysis);
                 measCursorFeature.Set(numMeasRightCursor, tipWaveAnalysis);
@@ -423,7 +423,7 @@ namespace Caldafen.SignalProcess
                 }
                 onlyViewUpdate = false;
 
-                var displayRange = new RangeD(0, DaldeRex.General.FromS(ConvertSamplingMultiples(lockInPeriod, samplingPeriod), TimeUnit.MILLI));
+                var displayRange = new RangeD(0, DaldeRex.General.FromS(ConvertSamplingMultiples(lockInPeriod, samplingPeriod), TimeUnit.ms));
                 NumericUpDownFeature driveWaveCursorFeature = new NumericUpDownFeature(displayRange, timeIncrement, 3);
                 driveWaveCursorFeature.Set(numDriveWaveLeftCursor, tipWaveAnalysis);
                 driveWaveCursorFeature.Set(numDriveWaveRightCursor, tipWaveAnalysis);
@@ -455,23 +455,23 @@ namespace Caldafen.SignalProcess
 
                     measBitmap = new System.Drawing.Bitmap(measSize.Width, 
                                                            measSize.Height, 
-                                                           System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                                                           System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
                     sizeOfDriveWave = picDriveWaveGraph.Size;
                     bitmapOfDriveWave = new System.Drawing.Bitmap(sizeOfDriveWave.Width,
                                                                   sizeOfDriveWave.Height,
-                                                                  System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                                                                  System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
                     sizeOfMeasTimeBar = picMeasTimeBar.Size;
                     bitmapOfMeasTimeBar = new System.Drawing.Bitmap(sizeOfMeasTimeBar.Width,
                                                                     sizeOfMeasTimeBar.Height,
-                                                                    System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                                                                    System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
                     sizeOfDriveWaveTimeBar = picDriveWaveTimeBar.Size;
 
-                    bitmapOfDriveWave = new System.Drawing.Bitmap(sizeOfDriveWaveTimeBar.Width,
+                    bitmapOfDriveWaveTimeBar = new System.Drawing.Bitmap(sizeOfDriveWaveTimeBar.Width,
                                                                   sizeOfDriveWaveTimeBar.Height,
-                                                                  System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                                                                  System.Drawing.Imaging.PixelFormat.Format32bppRgb);
                 }
 
                 HandleCreated += HandleCreatedHandler;

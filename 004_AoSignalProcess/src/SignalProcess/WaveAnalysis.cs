@@ -32,8 +32,8 @@ namespace Caldafen.SignalProcess
         private RangeD GetMeasTimeThresholds()
         {
             RangeD rangeD;
-            var x = (decimal)General.ToS((double)numMeasEndTime.Value, TimeUnit.m);
-            var x2 = (decimal)General.ToS((double)numMeasStartTime.Value, TimeUnit.m);
+            var x = (decimal)General.ToS((double)numMeasEndTime.Value, TimeUnit.ms);
+            var x2 = (decimal)General.ToS((double)numMeasStartTime.Value, TimeUnit.ms);
             rangeD = new RangeD((double)x2, (double)x);
             return rangeD;
         }
@@ -43,7 +43,7 @@ namespace Caldafen.SignalProcess
             RangeD rangeD;
             var x = numDriveWaveEndTime.Value;
             var x2 = numDriveWaveStartTime.Value;
-            rangeD = new RangeD(General.ToS((double)x2, TimeUnit.m), General.ToS((double)x, TimeUnit.m));
+            rangeD = new RangeD(General.ToS((double)x2, TimeUnit.ms), General.ToS((double)x, TimeUnit.ms));
             return rangeD;
         }
 
@@ -94,7 +94,7 @@ namespace Caldafen.SignalProcess
                     }
                     GC.Collect();
                     sizeOfMeasTimeBar = new Size(width, height);
-                    bitmapOfMeasTimeBar = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+                    bitmapOfMeasTimeBar = new Bitmap(width, height, PixelFormat.Format32bppRgb);
                 }
                 bitmap = bitmapOfMeasTimeBar;
             }
@@ -109,7 +109,7 @@ namespace Caldafen.SignalProcess
                     }
                     GC.Collect();
                     sizeOfDriveWaveTimeBar = new Size(width, height);
-                    bitmapOfDriveWaveTimeBar = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+                    bitmapOfDriveWaveTimeBar = new Bitmap(width, height, PixelFormat.Format32bppRgb);
                 }
                 bitmap = bitmapOfDriveWaveTimeBar;
             }
@@ -378,15 +378,15 @@ namespace Caldafen.SignalProcess
             int measStartTime = 0;
             var lockInPeriod = measInfo.LockInPeriod;
             var measSamplingPeriod = measInfo.GetMeasSamplingPeriod();
-            var increment = General.FromS(measSamplingPeriod, TimeUnit.m);
+            var increment = General.FromS(measSamplingPeriod, TimeUnit.ms);
             onlyViewUpdate = true;
             if (rdoMeasFolding.Checked)
             {
-                var fullLength = General.FromS(ConvertSamplingMultiples(lockInPeriod - measSamplingPeriod, measSamplingPeriod), TimeUnit.m);
+                var fullLength = General.FromS(ConvertSamplingMultiples(lockInPeriod - measSamplingPeriod, measSamplingPeriod), TimeUnit.ms);
                 var rangeD = new RangeD(0.0, fullLength);
                 new NumericUpDownFeature(rangeD, increment, 3).Set(numMeasStartTime, tipWaveAnalysis);
-                var fullLength2 = General.FromS(measSamplingPeriod, TimeUnit.m);
-                var fullLength3 = General.FromS(ConvertSamplingMultiples(lockInPeriod, measSamplingPeriod), TimeUnit.m);
+                var fullLength2 = General.FromS(measSamplingPeriod, TimeUnit.ms);
+                var fullLength3 = General.FromS(ConvertSamplingMultiples(lockInPeriod, measSamplingPeriod), TimeUnit.ms);
                 var rangeD2 = new RangeD(fullLength2, fullLength3);
                 NumericUpDownFeature numericUpDownFeature = new NumericUpDownFeature(rangeD2, increment, 3);
                 numericUpDownFeature.Set(numMeasEndTime, tipWaveAnalysis);
@@ -404,13 +404,13 @@ namespace Caldafen.SignalProcess
             else
             {
                 var value4 = measInfo.WaveTimeLengthList[0] - measSamplingPeriod;
-                var fullLength = General.FromS(ConvertSamplingMultiples(value4, measSamplingPeriod), TimeUnit.m);
+                var fullLength = General.FromS(ConvertSamplingMultiples(value4, measSamplingPeriod), TimeUnit.ms);
                 var rangeD = new RangeD(0.0, fullLength);
                 var inspector = new NumericUpDownFeature(rangeD, increment, 3);
                 inspector.Set(numMeasStartTime, tipWaveAnalysis);
                 var waveTimeLength = measInfo.WaveTimeLengthList[0];
-                var fullLength3 = General.FromS(measSamplingPeriod, TimeUnit.m);
-                var fullLength4 = General.FromS(ConvertSamplingMultiples(waveTimeLength, measSamplingPeriod), TimeUnit.m);
+                var fullLength3 = General.FromS(measSamplingPeriod, TimeUnit.ms);
+                var fullLength4 = General.FromS(ConvertSamplingMultiples(waveTimeLength, measSamplingPeriod), TimeUnit.ms);
                 var rangeD2 = new RangeD(fullLength3, fullLength4);
                 inspector = new NumericUpDownFeature(rangeD2, increment, 3);
                 inspector.Set(numMeasEndTime, tipWaveAnalysis);
@@ -516,13 +516,13 @@ namespace Caldafen.SignalProcess
             double leftCursor, rightCursor;
             var lockInPeriod = this.measInfo.LockInPeriod;
             double samplingPeriod = this.driveWaveInfo.SamplingConfig[selectedCh].SamplingPeriod;
-            var increment = General.FromS(samplingPeriod, TimeUnit.m);
+            var increment = General.FromS(samplingPeriod, TimeUnit.ms);
             this.onlyViewUpdate = true;
-            var fullLength = General.FromS(this.ConvertSamplingMultiples(lockInPeriod - samplingPeriod, samplingPeriod), TimeUnit.m);
+            var fullLength = General.FromS(this.ConvertSamplingMultiples(lockInPeriod - samplingPeriod, samplingPeriod), TimeUnit.ms);
             var rangeD = new RangeD(0.0, fullLength);
             new NumericUpDownFeature(rangeD, increment, 3).Set(this.numDriveWaveStartTime, this.tipWaveAnalysis);
-            var fullLength2 = General.FromS(samplingPeriod, TimeUnit.m);
-            var fullLength3 = General.FromS(this.ConvertSamplingMultiples(lockInPeriod, samplingPeriod), TimeUnit.m);
+            var fullLength2 = General.FromS(samplingPeriod, TimeUnit.ms);
+            var fullLength3 = General.FromS(this.ConvertSamplingMultiples(lockInPeriod, samplingPeriod), TimeUnit.ms);
             var rangeD2 = new RangeD(fullLength2, fullLength3);
             NumericUpDownFeature numericUpDownFeature = new NumericUpDownFeature(rangeD2, increment, 3);
             numericUpDownFeature.Set(this.numDriveWaveEndTime, this.tipWaveAnalysis);
@@ -540,7 +540,7 @@ namespace Caldafen.SignalProcess
                 rightCursor = ConvertSamplingMultiples(lockInPeriod, samplingPeriod);
                 if (rightCursor > lockInPeriod)
                 {
-                    rightCursor -= lockInPeriod;
+                    rightCursor -= samplingPeriod;
                 }
                 driveWaveInfo.RightCursor = rightCursor;
                 return;

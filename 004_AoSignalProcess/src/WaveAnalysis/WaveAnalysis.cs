@@ -230,12 +230,14 @@ namespace Caldafen.SignalProcess
         private static readonly string[] columnHeadersOfMeasWaves = new string[]
         {
             "T",
-            "Ch1 (位相・子)",
-            "Ch1 (位相・分母)",
-            "Ch1 (振幅)",
-            "Ch2 (位相・子)",
-            "Ch2 (位相・分母)",
-            "Ch2 (振幅)"
+            "AOI1",
+            "AOI2",
+            "AOI3",
+            "AOI4",
+            "AOI1 (System)",
+            "AOI2 (System)",
+            "AOI3 (System)",
+            "AOI4 (System)"
         };
 
         /// <summary>
@@ -243,9 +245,14 @@ namespace Caldafen.SignalProcess
         /// </summary>
         private static readonly string[] columnHeadersOfDriveWaves = new string[]
         {
-            "T [ps]",
-            "I [uA]",
-            "V [uV]"
+            "CH1 T",
+            "CH1",
+            "CH2 T",
+            "CH2",
+            "CH3 T",
+            "CH3",
+            "CH4 T",
+            "CH4"
         };
 
         #region キャッシュ
@@ -323,7 +330,7 @@ namespace Caldafen.SignalProcess
         /// <summary>
         /// マウスがグラフどの領域にあるのか
         /// </summary>
-        private MouseArea mouseArea = MouseArea.Cursor;
+        private MouseArea mouseArea = MouseArea.none;
 
         /// <summary>
         /// true なら左カーソルをマウスで移動中
@@ -353,7 +360,7 @@ namespace Caldafen.SignalProcess
         /// <summary>
         /// 期待値とそのごくごく近傍のどちらに時間位置カーソルのつまみがあるのか
         /// </summary>
-        private ResponseZoneOfTimeBar responseZone = ResponseZoneOfTimeBar.ThermometerTop;
+        private ResponseZoneOfTimeBar responseZone = ResponseZoneOfTimeBar.none;
 
         /// <summary>
         /// 左右どちらかの時刻カーソルをマウスでドラッグしている最中はスレッショルドは変化なし

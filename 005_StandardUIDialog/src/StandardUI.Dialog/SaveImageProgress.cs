@@ -184,11 +184,10 @@ namespace Caldafen.Application
 
                         if (config.IsAutoGamma)
                         {
-                            gammaLimits = limits;
                             gamma = AutoGamma(
                                 intensityImage,
                                 histogram,
-                                out limits);
+                                out gammaLimits);
                         }
 
                         output = Mixed(source, histogram, limits, gamma, gammaLimits);
@@ -415,6 +414,98 @@ namespace Caldafen.Application
             }
 
             return histogram;
+        }
+
+        /// <summary>
+        /// bitmap の輝度画像（1ピクセル1バイト）を作成する。
+        /// </summary>
+        /// <param name="bmp">input bitmap</param>
+        /// <param name="limits">output 輝度の最小値と最大値</param>
+        public static Byte[] MakeIntensityImage(
+            [In]Bitmap bmp,
+            out Range limits)
+        {
+            Int32
+                x,
+                y,
+                i,
+                width = bmp.Width,
+                height = bmp.Height;
+
+            var data = bmp.LockBits(new Rectangle(0, 0, width, height),
+                System.Drawing.Imaging.ImageLockMode.ReadOnly,
+                System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+
+            Int32
+                stride = data.Stride;
+
+            Byte[]
+                pixels = new Byte[stride * height],
+                intensityImage = new Byte[width * height];
+
+            Marshal.Copy(data.Scan0, pixels, 0, pixels.Length);
+            bmp.UnlockBits(data);
+
+            for (y = 0; y < height; y = y + 1)
+            {
+                for (x = 0; x < width; x = x + 1)
+                {
+                    i = y * stride + x * 3;/// B, G, R
+                    intensityImage[y * width + x] = (Byte)General.Round(
+                        0.114 * pixels[i] + 0.587 * pixels[i + 1] + 0.299 * pixels[i + 2]);
+                }
+            }
+
+            limits = General.GetMinAndMaxValues(intensityImage);
+
+            return intensityImage;
+        }
+
+        /// <summary>
+        /// トーンカーブを R, G, B それぞれに適用し、8ビットの RGB screen bitmap を作成する。
+        /// </summary>
+        /// <param name="bmp">input bitmap</param>
+        /// <param name="curve">input トーンカーブ（256 要素）</param>
+        public static Bitmap ApplyEnhanceCurve(
+            [In]Bitmap bmp,
+            [In]Double[] curve)
+        {
+            Int32
+                i,
+                width = bmp.Width,
+                height = bmp.Height;
+
+            var rect = new Rectangle(0, 0, width, height);
+            var format = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+            var intensityRange = new Range(Byte.MinValue, Byte.MaxValue);
+
+            Byte[]
+                table = new Byte[256];
+
+            for (i = 0; i < 256; i = i + 1)
+            {
+                table[i] = (Byte)intensityRange.Limit(General.Round(curve[i]));
+            }
+
+            var data = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadOnly, format);
+
+            Byte[]
+                pixels = new Byte[data.Stride * height];
+
+            Marshal.Copy(data.Scan0, pixels, 0, pixels.Length);
+            bmp.UnlockBits(data);
+
+            for (i = 0; i < pixels.Length; i = i + 1)
+            {
+                pixels[i] = table[pixels[i]];
+            }
+
+            var output = new Bitmap(width, height, format);
+            data = output.LockBits(rect, System.Drawing.Imaging.ImageLockMode.WriteOnly, format);
+            Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
+            output.UnlockBits(data);
+
+            return output;
         }
 
         /// <summary>

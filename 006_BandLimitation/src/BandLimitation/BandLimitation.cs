@@ -12,6 +12,8 @@ using System.Resources;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 using DaldeRex;
 using Caldafen.Image;
 using Caldafen.SignalProcess;
@@ -234,7 +236,7 @@ namespace Caldafen.Application
 
                         bmpSize = monoIntensity.PixelSize;
                         if (chkReduceArtifact.Checked == true)
-                            bmpSize = new Size(bmpSize.Width * 2, bmpSize.Height * 2);
+                            bmpSize = FourierTransform.ExtendByMirrorQuadrupleB(monoIntensity).PixelSize;
 
                         monoPixels = FourierTransform.
                                      GetProgressGoalCount(bmpSize);
@@ -246,7 +248,7 @@ namespace Caldafen.Application
 
                         bmpSize = rIntensity.PixelSize;
                         if (chkReduceArtifact.Checked == true)
-                            bmpSize = new Size(bmpSize.Width * 2, bmpSize.Height * 2);
+                            bmpSize = FourierTransform.ExtendByMirrorQuadrupleB(rIntensity).PixelSize;
 
                         rgbPixels = FourierTransform.
                                     GetProgressGoalCount(bmpSize);
@@ -511,7 +513,7 @@ namespace Caldafen.Application
                     RangeD normalizeRange = new RangeD(xLower, xUpper);
 
                     for (Int32 v = 0; v < quarterHeight; v++) {
-                        int normalizedV = (height - 1) - v;
+                        int normalizedV = (height - v) % height;
                         double scaledV = v;
 
                         if (scaledV > 0)
@@ -522,16 +524,16 @@ namespace Caldafen.Application
                         double constant= scaledV * scaledV;
 
                         for (Int32 u = 0; u < quarterWidth; u++) {
-                            int normalizedU = (width - 1) - u;
+                            int normalizedU = (width - u) % width;
                             Double ru= Math.
                                        Sqrt((double)u * u + constant);
 
                             if (normalizeRange.Contains(ru) == true) {
                                 values[v * width + u] *= gain;
-                                values[v * width + normalizedU] *= gain;
-                                values[normalizedV * width + u] *= gain;
+                                values[v * width + normalizedU] *= normalizedU != u ? gain : 1.0;
+                                values[normalizedV * width + u] *= normalizedV != v ? gain : 1.0;
                                 values[normalizedV * width + normalizedU] *=
-                                    gain;
+                                    normalizedU != u && normalizedV != v ? gain : 1.0;
                             }
                         }
                     }
@@ -548,8 +550,8 @@ namespace Caldafen.Application
                         Double constant= (double)v * v;
 
                         for (Int32 u = 0; u < quarterWidth; u++) {
-                            int normalizedV = (height - 1) - v;
-                            int normalizedU = (width - 1) - u;
+                            int normalizedV = (height - v) % height;
+                            int normalizedU = (width - u) % width;
 
                             double u1 = (double)u;
                             if (u1 > 0)
@@ -560,10 +562,10 @@ namespace Caldafen.Application
 
                             if (normalizeRange.Contains(ru) == true) {
                                 values[v * width + u] *= gain;
-                                values[v * width + normalizedU] *= gain;
-                                values[normalizedV * width + u] *= gain;
+                                values[v * width + normalizedU] *= normalizedU != u ? gain : 1.0;
+                                values[normalizedV * width + u] *= normalizedV != v ? gain : 1.0;
                                 values[normalizedV * width + normalizedU] *=
-                                    gain;
+                                    normalizedU != u && normalizedV != v ? gain : 1.0;
                             }
                         }
                     }
@@ -581,15 +583,15 @@ namespace Caldafen.Application
                     inverseHigherLimit = yRange.Contains(v);
 
                     for (Int32 u = 0; u < quarterWidth; u++) {
-                        int normalizedV = (maxHeight - 1) - v;
-                        int normalizedU = (maxWidth - 1) - u;
+                        int normalizedV = (maxHeight - v) % maxHeight;
+                        int normalizedU = (maxWidth - u) % maxWidth;
                         bool higherLimit = xRange.Contains(u);
 
                         if (inverseHigherLimit == true && higherLimit == true) {
                             values[v * width + u] *= gain;
-                            values[v * width + normalizedU] *= gain;
-                            values[normalizedV * width + u] *= gain;
-                            values[normalizedV * width + normalizedU] *= gain;
+                            values[v * width + normalizedU] *= normalizedU != u ? gain : 1.0;
+                            values[normalizedV * width + u] *= normalizedV != v ? gain : 1.0;
+                            values[normalizedV * width + normalizedU] *= normalizedU != u && normalizedV != v ? gain : 1.0;
                         }
                     }
                 }
@@ -603,7 +605,7 @@ namespace Caldafen.Application
             SimpleImage8 filteredImage;
             if (chkReduceArtifact.Checked == true)
                 filteredImage = FourierTransform.
-                                ExtractFromMirrorQuadrupleB(fftSource);
+                                ExtractFromMirrorQuadrupleB(fftSource, originalImage.PixelSize);
             else
                 filteredImage = FourierTransform.ComplexToByte(fftSource);
 
@@ -657,6 +659,121 @@ namespace Caldafen.Application
             else
                 if (execThread.IsError == true)
                     btnExec_Click(this, EventArgs.Empty);
+        }
+
+        private void ExecHandler()
+        {
+            while (execThread.WaitStart()) {
+                try {
+                    Range xRange, yRange;
+                    SimpleImage8 rImage, gImage, bImage;
+
+                    GetLimits(out xRange, out yRange);
+
+                    if (monoIntensity != null) {
+                        rImage = LimitBand(xRange, yRange, monoIntensity);
+                        if (rImage == null)
+                            continue;
+                        gImage = rImage;
+                        bImage = rImage;
+                    }
+                    else {
+                        execThread.InvokeMain(ColorProcess.r);
+                        rImage = LimitBand(xRange, yRange, rIntensity);
+                        if (rImage == null)
+                            continue;
+
+                        execThread.InvokeMain(ColorProcess.g);
+                        gImage = LimitBand(xRange, yRange, gIntensity);
+                        if (gImage == null)
+                            continue;
+
+                        execThread.InvokeMain(ColorProcess.b);
+                        bImage = LimitBand(xRange, yRange, bIntensity);
+                        if (bImage == null)
+                            continue;
+                    }
+
+                    int width  = rImage.PixelSize.Width;
+                    int height = rImage.PixelSize.Height;
+                    Bitmap bmp = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+                    BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, width, height),
+                                                      ImageLockMode.WriteOnly,
+                                                      PixelFormat.Format24bppRgb);
+                    int stride = bmpData.Stride;
+                    byte[] pixels = new byte[stride * height];
+
+                    for (int y = 0; y < height; y++) {
+                        for (int x = 0; x < width; x++) {
+                            int i = y * stride + x * 3;
+                            int j = y * width + x;
+
+                            pixels[i]     = bImage.Data[j];
+                            pixels[i + 1] = gImage.Data[j];
+                            pixels[i + 2] = rImage.Data[j];
+                        }
+                    }
+                    Marshal.Copy(pixels, 0, bmpData.Scan0, pixels.Length);
+                    bmp.UnlockBits(bmpData);
+                    processedBmp = bmp;
+
+                    execThread.InvokeMain(true);
+                }
+                finally {
+                    execThread.Complete();
+                }
+            }
+        }
+
+        private void MakeIntensityImage()
+        {
+            if (sourceBmp == null)
+                return;
+
+            int width  = sourceBmp.Size.Width;
+            int height = sourceBmp.Size.Height;
+            BitmapData bmpData = sourceBmp.LockBits(new Rectangle(0, 0, width, height),
+                                                    ImageLockMode.ReadOnly,
+                                                    PixelFormat.Format24bppRgb);
+            int stride = bmpData.Stride;
+            byte[] pixels = new byte[stride * height];
+
+            Marshal.Copy(bmpData.Scan0, pixels, 0, pixels.Length);
+            sourceBmp.UnlockBits(bmpData);
+
+            Size pixelSize = new Size(width, height);
+            SimpleImage8 rImage = new SimpleImage8(pixelSize);
+            SimpleImage8 gImage = new SimpleImage8(pixelSize);
+            SimpleImage8 bImage = new SimpleImage8(pixelSize);
+            bool isGray = true;
+
+            for (int y = 0; y < height; y++) {
+                for (int x = 0; x < width; x++) {
+                    int i = y * stride + x * 3;
+                    int j = y * width + x;
+
+                    bImage.Data[j] = pixels[i];
+                    gImage.Data[j] = pixels[i + 1];
+                    rImage.Data[j] = pixels[i + 2];
+                    if (pixels[i] != pixels[i + 1] || pixels[i + 1] != pixels[i + 2])
+                        isGray = false;
+                }
+            }
+
+            if (isGray == true) {
+                monoIntensity = rImage;
+                rIntensity    = null;
+                gIntensity    = null;
+                bIntensity    = null;
+            }
+            else {
+                monoIntensity = null;
+                rIntensity    = rImage;
+                gIntensity    = gImage;
+                bIntensity    = bImage;
+            }
+
+            SetHarmonicMaximum();
         }
 
         private void InitializeComponent()

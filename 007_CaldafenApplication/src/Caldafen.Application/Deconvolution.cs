@@ -429,6 +429,24 @@ namespace Caldafen.Application
                return;
             }
             tmpConvWave = LoadWave( convWaveFile );
+            if ( ( tmpConvWave != null ) &&
+                 ( tmpConvWave.Length != tmpSourceWave.Length ) )
+            {
+               if ( MessageBox.Show(
+                  "The waveform's length is different from the other. Continue?",
+                  this.Text,
+                  MessageBoxButtons.YesNo,
+                  MessageBoxIcon.Warning,
+                  MessageBoxDefaultButton.Button1,
+                  MessageBoxOptions.DefaultDesktopOnly
+               ) != DialogResult.Yes )
+               {
+                  return;
+               }
+               this.sourceWave = tmpSourceWave;
+               this.convWave = null;
+               tmpConvWave = null;
+            }
             if ( ( tmpSourceWave != null ) &&
                  ( tmpConvWave != null ) )
             {
@@ -743,14 +761,14 @@ namespace Caldafen.Application
          v1 = new double[ waveLength ];
          waveShare = new double[ waveLength ];
          Algorithm.ScaleRepeatDataSeries(
-            InterpolatingMethod.Linear,
+            InterpolatingMethod.linear,
             sourceWave,
             0,
             length,
             v1
          );
          Algorithm.ScaleRepeatDataSeries(
-            InterpolatingMethod.Linear,
+            InterpolatingMethod.linear,
             convWave,
             0,
             length,
@@ -777,7 +795,7 @@ namespace Caldafen.Application
          double[] P = FourierTransform.ComplexToReal( FT.IFft1D( u3 ) );
          deconvWave = new double[ length ];
          Algorithm.ScaleRepeatDataSeries(
-            InterpolatingMethod.Linear,
+            InterpolatingMethod.linear,
             P,
             0,
             waveLength,

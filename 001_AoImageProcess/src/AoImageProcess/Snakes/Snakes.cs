@@ -59,7 +59,7 @@ namespace Caldafen.ImageProcess
             var   n = n_ / 2;
             var w = (sourceImage_.PixelSize.Width - 1) * 0.5;
             var h = (sourceImage_.PixelSize.Height - 1) * 0.5;
-            var r = Math.Min(sourceImage_.PixelSize.Width, sourceImage_.PixelSize.Height - 1) * 0.5;
+            var r = Math.Min(sourceImage_.PixelSize.Width - 1, sourceImage_.PixelSize.Height - 1) * 0.5;
            
 
             var n4 = n_;

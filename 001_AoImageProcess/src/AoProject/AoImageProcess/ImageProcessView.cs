@@ -90,11 +90,11 @@ namespace Caldafen.ImageProcess
         {
             public static readonly ToolStripConfig mnuMainMenuConfig
                 = new ToolStripConfig(
-                    ToolStripDockingPanel.Top,
+                    ToolStripDockingPanel.top,
                     new Point(0, 0));
             public static readonly ToolStripConfig tolMainConfig
                 = new ToolStripConfig(
-                    ToolStripDockingPanel.Top,
+                    ToolStripDockingPanel.top,
                     new Point(5, 50));
             public const int historyCurrent = 0;
         }
@@ -1191,7 +1191,7 @@ namespace Caldafen.ImageProcess
                         Magnification.x05));
 
             Caldafen.SignalProcess.Algorithm.ScaleImage(
-                Caldafen.SignalProcess.InterpolatingMethod.Lanczos4,
+                Caldafen.SignalProcess.InterpolatingMethod.lanczos,
                 baseImage,
                 processedImage);
 
@@ -1220,7 +1220,7 @@ namespace Caldafen.ImageProcess
                         Magnification.x2));
 
             Caldafen.SignalProcess.Algorithm.ScaleImage(
-                Caldafen.SignalProcess.InterpolatingMethod.Lanczos4,
+                Caldafen.SignalProcess.InterpolatingMethod.lanczos,
                 baseImage,
                 processedImage);
 
@@ -1249,7 +1249,7 @@ namespace Caldafen.ImageProcess
                         Magnification.x4));
 
             Caldafen.SignalProcess.Algorithm.ScaleImage(
-                Caldafen.SignalProcess.InterpolatingMethod.Lanczos4,
+                Caldafen.SignalProcess.InterpolatingMethod.lanczos,
                 baseImage,
                 processedImage);
 

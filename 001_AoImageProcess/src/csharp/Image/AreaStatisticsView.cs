@@ -29,9 +29,9 @@ namespace Caldafen.ImageProcess
 			static PrivateDefault()
 			{
 				Point location = new Point(0, 0);
-				mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.Top, location);
+				mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.top, location);
 				Point location2 = new Point(5, 50);
-				tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.Top, location2);
+				tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.top, location2);
 			}
 			public PrivateDefault()
 			{
@@ -88,6 +88,8 @@ namespace Caldafen.ImageProcess
 		}
 		private void HandleCreatedHandler([In] object sender, [In] EventArgs e)
 		{
+			// Mono: the top panel takes the height of its rows.
+			cntMain.TopToolStripPanel.AutoSize = false;
 			config = new AreaStatisticsViewConfig();
 			try
 			{
@@ -129,6 +131,10 @@ namespace Caldafen.ImageProcess
 		}
 		private void dgvStatistics_SelectionChanged([In] object sender, [In] EventArgs e)
 		{
+			if (dgvStatistics.CurrentCell == null)
+			{
+				return;
+			}
 			int currentCell = dgvStatistics.CurrentCell.RowIndex;
 			int currentAoi = Convert.ToInt32(dgvStatistics[clmAoiNo.Index, currentCell].Value.ToString()) - 1;
 			raise_OnSelectedAoiChanged(currentAoi);

@@ -26,6 +26,24 @@ namespace DaldeRex
 
         private static readonly int parallelTaskCount = Environment.ProcessorCount;
 
+        /// 並列処理のタスク数
+        public static int ParallelTaskCount
+        {
+            get
+            {
+                return parallelTaskCount;
+            }
+        }
+
+        /// コア数（並列処理のタスク数）
+        public static int PhysicalCoreCount
+        {
+            get
+            {
+                return parallelTaskCount;
+            }
+        }
+
         //保存テーブルをcsvファイル形式で保存する
         //保存ダイアログで使用するフィルター文字列
         private const string fileDialogFilterForSaveAsCsvFile = "CSV (*.csv)|*.csv";

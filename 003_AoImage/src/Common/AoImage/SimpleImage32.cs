@@ -97,6 +97,10 @@ public class SimpleImage32
 		var minmax = General.GetMinAndMaxValues(data_);
 		return MakeBitmap(minmax);
 	}
+	public System.Drawing.Bitmap MakeBitmap([In]Range range)
+	{
+		return new SimpleImage(this).MakeBitmap(new RangeD(range.Lower, range.Upper));
+	}
 	public virtual void Read([In]object caller, [In]System.IO.BinaryReader stream)
 	{
 		string message = null;

@@ -5,9 +5,6 @@ using System.Runtime.InteropServices;
 using DaldeRex;
 using DaldeRex.ClassExtension;
 using Caldafen.Image;
-using Caldafen.Image.FilterWheel;
-using Caldafen.Image.ImageAcquisition;
-using Caldafen.Structure;
 
 namespace Caldafen.SignalProcess
 {

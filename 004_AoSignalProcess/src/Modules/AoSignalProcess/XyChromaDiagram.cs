@@ -301,9 +301,9 @@ namespace Caldafen.SignalProcess
 			for ( int i=0;i<count;i++ )
 			{
 				double	diff=Math.Abs(angles[i]-angle);
-				if ( diff>=twoPi )
+				if ( diff>=Math.PI )
 				{
-					diff=diff-twoPi;
+					diff=twoPi-diff;
 				}
 				if ( diff<best )
 				{
@@ -326,14 +326,14 @@ namespace Caldafen.SignalProcess
 				prev=nearest-1;
 			}
 			double	prevDiff=Math.Abs(angles[prev]-angle);
-			if ( prevDiff>=twoPi )
+			if ( prevDiff>=Math.PI )
 			{
-				prevDiff=prevDiff-twoPi;
+				prevDiff=twoPi-prevDiff;
 			}
 			double	nextDiff=Math.Abs(angle-angles[next]);
-			if ( nextDiff>=twoPi )
+			if ( nextDiff>=Math.PI )
 			{
-				nextDiff=nextDiff-twoPi;
+				nextDiff=twoPi-nextDiff;
 			}
 			double	lambdaLow;
 			double	lambdaHigh;
@@ -503,6 +503,30 @@ namespace Caldafen.SignalProcess
 			return colors;
 		}
 
+		private Bitmap MakeRgbBitmap(Size graphSize)
+		{
+			int	width=graphSize.Width;
+			int	height=graphSize.Height;
+			Color[]	colors=MakeRgb(graphSize);
+			Bitmap	bitmap=new Bitmap(width,height,PixelFormat.Format24bppRgb);
+			BitmapData	data=bitmap.LockBits(new Rectangle(0,0,width,height),ImageLockMode.WriteOnly,PixelFormat.Format24bppRgb);
+			byte[]	line=new byte[data.Stride];
+			for ( int row=0;row<height;row++ )
+			{
+				for ( int col=0;col<width;col++ )
+				{
+					Color	color=colors[row*width+col];
+					line[col*3]=color.B;
+					line[col*3+1]=color.G;
+					line[col*3+2]=color.R;
+				}
+				// y는 아래에서 위로 증가하므로 행을 상하 반전하여 말굽 모양에 맞춘다
+				System.Runtime.InteropServices.Marshal.Copy(line,0,data.Scan0+(height-1-row)*data.Stride,line.Length);
+			}
+			bitmap.UnlockBits(data);
+			return bitmap;
+		}
+
 		private void UpdateView()
 		{
 			if ( waveLengthList_!=null && spectrum_!=null )
@@ -620,7 +644,7 @@ namespace Caldafen.SignalProcess
 			farFormat.Alignment=StringAlignment.Far;
 			int	width=drawingSize.Width;
 			int	height=drawingSize.Height;
-			Bitmap	bitmap=new Bitmap(width,height,PixelFormat.Format24bppRgb);
+			Bitmap	bitmap=new Bitmap(width,height,PixelFormat.Format32bppRgb);
 			Graphics	graphics=Graphics.FromImage(bitmap);
 			graphics.Clear(Color.Black);
 			int	left=(int)(width*0.1);

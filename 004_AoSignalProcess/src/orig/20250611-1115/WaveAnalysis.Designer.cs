@@ -183,8 +183,8 @@ namespace Caldafen.SignalProcess {
                 double period = driveWaveInfo.get_SamplingConfig(selectedCh).SamplingPeriod;
                 double l = (double)numDriveWaveLeftCursor.Value;
                 double r = (double)numDriveWaveRightCursor.Value;
-                l = DaldeRex.General.ToS(l, DaldeRex.TimeUnit.Milli);
-                r = DaldeRex.General.ToS(r, DaldeRex.TimeUnit.Milli);
+                l = DaldeRex.General.ToS(l, DaldeRex.TimeUnit.ms);
+                r = DaldeRex.General.ToS(r, DaldeRex.TimeUnit.ms);
                 l = ConvertSamplingMultiples(l, period);
                 r = ConvertSamplingMultiples(r, period);
                 onlyViewUpdate = true;
@@ -192,7 +192,7 @@ namespace Caldafen.SignalProcess {
                     l = r;
                     numDriveWaveLeftCursor.Value = numDriveWaveRightCursor.Value;
                 } else {
-                    numDriveWaveLeftCursor.Value = (decimal)DaldeRex.General.FromS(l, DaldeRex.TimeUnit.Milli);
+                    numDriveWaveLeftCursor.Value = (decimal)DaldeRex.General.FromS(l, DaldeRex.TimeUnit.ms);
                 }
                 onlyViewUpdate = false;
                 driveWaveInfo.LeftCursor = l;
@@ -206,8 +206,8 @@ namespace Caldafen.SignalProcess {
                 double period = driveWaveInfo.get_SamplingConfig(selectedCh).SamplingPeriod;
                 double l = (double)numDriveWaveLeftCursor.Value;
                 double r = (double)numDriveWaveRightCursor.Value;
-                l = DaldeRex.General.ToS(l, DaldeRex.TimeUnit.Milli);
-                r = DaldeRex.General.ToS(r, DaldeRex.TimeUnit.Milli);
+                l = DaldeRex.General.ToS(l, DaldeRex.TimeUnit.ms);
+                r = DaldeRex.General.ToS(r, DaldeRex.TimeUnit.ms);
                 l = ConvertSamplingMultiples(l, period);
                 r = ConvertSamplingMultiples(r, period);
                 onlyViewUpdate = true;
@@ -215,7 +215,7 @@ namespace Caldafen.SignalProcess {
                     r = l;
                     numDriveWaveRightCursor.Value = numDriveWaveLeftCursor.Value;
                 } else {
-                    numDriveWaveRightCursor.Value = (decimal)DaldeRex.General.FromS(r, DaldeRex.TimeUnit.Milli);
+                    numDriveWaveRightCursor.Value = (decimal)DaldeRex.General.FromS(r, DaldeRex.TimeUnit.ms);
                 }
                 onlyViewUpdate = false;
                 driveWaveInfo.RightCursor = r;
@@ -240,7 +240,7 @@ namespace Caldafen.SignalProcess {
 
         private void numMeasStartTime_ValueChanged(object sender, System.EventArgs e) {
             if (!onlyViewUpdate) {
-                double v = DaldeRex.General.ToS((double)numMeasStartTime.Value, DaldeRex.TimeUnit.Milli);
+                double v = DaldeRex.General.ToS((double)numMeasStartTime.Value, DaldeRex.TimeUnit.ms);
                 var win = measInfo.TimeWindow;
                 double period = measInfo.GetMeasSamplingPeriod();
                 v = DaldeRex.General.Round(v / period) * period;
@@ -248,7 +248,7 @@ namespace Caldafen.SignalProcess {
                     v = (DaldeRex.General.Round(win.Upper / period) - 1) * period;
                 }
                 onlyViewUpdate = true;
-                numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.Milli);
+                numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.ms);
                 onlyViewUpdate = false;
                 win.Lower = v;
                 measInfo.TimeWindow = win;
@@ -259,7 +259,7 @@ namespace Caldafen.SignalProcess {
 
         private void numMeasEndTime_ValueChanged(object sender, System.EventArgs e) {
             if (!onlyViewUpdate) {
-                double v = DaldeRex.General.ToS((double)numMeasEndTime.Value, DaldeRex.TimeUnit.Milli);
+                double v = DaldeRex.General.ToS((double)numMeasEndTime.Value, DaldeRex.TimeUnit.ms);
                 var win = measInfo.TimeWindow;
                 double period = measInfo.GetMeasSamplingPeriod();
                 v = DaldeRex.General.Round(v / period) * period;
@@ -267,7 +267,7 @@ namespace Caldafen.SignalProcess {
                     v = (DaldeRex.General.Round(win.Lower / period) + 1) * period;
                 }
                 onlyViewUpdate = true;
-                numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.Milli);
+                numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.ms);
                 onlyViewUpdate = false;
                 win.Upper = v;
                 measInfo.TimeWindow = win;
@@ -312,7 +312,7 @@ namespace Caldafen.SignalProcess {
                         var win = measInfo.TimeWindow;
                         win = new DaldeRex.RangeD(v, win.Upper);
                         measInfo.TimeWindow = win;
-                        numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.Milli);
+                        numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.ms);
                         onlyViewUpdate = false;
                         picMeasTimeBar.Invalidate();
                         picMeasGraph.Invalidate();
@@ -323,7 +323,7 @@ namespace Caldafen.SignalProcess {
                         var win = measInfo.TimeWindow;
                         win = new DaldeRex.RangeD(win.Lower, v);
                         measInfo.TimeWindow = win;
-                        numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(ToMeasTimeThreshold(x), DaldeRex.TimeUnit.Milli);
+                        numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(ToMeasTimeThreshold(x), DaldeRex.TimeUnit.ms);
                         onlyViewUpdate = false;
                         picMeasTimeBar.Invalidate();
                         picMeasGraph.Invalidate();
@@ -358,7 +358,7 @@ namespace Caldafen.SignalProcess {
                     average = ConvertSamplingMultiples(average, period);
                     DaldeRex.RangeD window = measInfo.TimeWindow;
                     measInfo.TimeWindow = new DaldeRex.RangeD(average, window.Upper);
-                    numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(average, DaldeRex.TimeUnit.Milli);
+                    numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(average, DaldeRex.TimeUnit.ms);
                     onlyViewUpdate = false;
                     picMeasTimeBar.Refresh();
                     picMeasGraph.Invalidate();
@@ -373,7 +373,7 @@ namespace Caldafen.SignalProcess {
                     threshold = ConvertSamplingMultiples(threshold, period);
                     DaldeRex.RangeD window = measInfo.TimeWindow;
                     measInfo.TimeWindow = new DaldeRex.RangeD(window.Lower, threshold);
-                    numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(threshold, DaldeRex.TimeUnit.Milli);
+                    numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(threshold, DaldeRex.TimeUnit.ms);
                     onlyViewUpdate = false;
                     picMeasTimeBar.Refresh();
                     picMeasGraph.Invalidate();
@@ -397,8 +397,8 @@ namespace Caldafen.SignalProcess {
                     right = ConvertSamplingMultiples(right, period);
                     DaldeRex.RangeD newRange = new DaldeRex.RangeD(left, right);
                     measInfo.TimeWindow = newRange;
-                    numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(left, DaldeRex.TimeUnit.Milli);
-                    numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(right, DaldeRex.TimeUnit.Milli);
+                    numMeasStartTime.Value = (decimal)DaldeRex.General.FromS(left, DaldeRex.TimeUnit.ms);
+                    numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(right, DaldeRex.TimeUnit.ms);
                     onlyViewUpdate = false;
                     picMeasTimeBar.Refresh();
                     picMeasGraph.Invalidate();
@@ -423,7 +423,7 @@ namespace Caldafen.SignalProcess {
                 measInfo.TimeWindow = newWin;
                 onlyViewUpdate = true;
                 numMeasStartTime.Value = MIN;
-                numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(newWin.Upper, DaldeRex.TimeUnit.Milli);
+                numMeasEndTime.Value = (decimal)DaldeRex.General.FromS(newWin.Upper, DaldeRex.TimeUnit.ms);
                 onlyViewUpdate = false;
                 picMeasTimeBar.Invalidate();
                 picMeasGraph.Invalidate();
@@ -435,7 +435,7 @@ namespace Caldafen.SignalProcess {
 
         private void numDriveWaveStartTime_ValueChanged(object sender, System.EventArgs e) {
             if (!onlyViewUpdate) {
-                double v = DaldeRex.General.ToS((double)numDriveWaveStartTime.Value, DaldeRex.TimeUnit.Milli);
+                double v = DaldeRex.General.ToS((double)numDriveWaveStartTime.Value, DaldeRex.TimeUnit.ms);
                 var win = driveWaveInfo.TimeWindow;
                 int selectedCh = GetSelectedCh();
                 double period = driveWaveInfo.get_SamplingConfig(selectedCh).SamplingPeriod;
@@ -444,7 +444,7 @@ namespace Caldafen.SignalProcess {
                     v = (DaldeRex.General.Round(win.Upper / period) - 1) * period;
                 }
                 onlyViewUpdate = true;
-                numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.Milli);
+                numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.ms);
                 onlyViewUpdate = false;
                 win.Lower = v;
                 driveWaveInfo.TimeWindow = win;
@@ -455,7 +455,7 @@ namespace Caldafen.SignalProcess {
 
         private void numDriveWaveEndTime_ValueChanged(object sender, System.EventArgs e) {
             if (!onlyViewUpdate) {
-                double v = DaldeRex.General.ToS((double)numDriveWaveEndTime.Value, DaldeRex.TimeUnit.Milli);
+                double v = DaldeRex.General.ToS((double)numDriveWaveEndTime.Value, DaldeRex.TimeUnit.ms);
                 var win = driveWaveInfo.TimeWindow;
                 int selectedCh = GetSelectedCh();
                 double period = driveWaveInfo.get_SamplingConfig(selectedCh).SamplingPeriod;
@@ -464,7 +464,7 @@ namespace Caldafen.SignalProcess {
                     v = (DaldeRex.General.Round(win.Lower / period) + 1) * period;
                 }
                 onlyViewUpdate = true;
-                numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.Milli);
+                numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.ms);
                 onlyViewUpdate = false;
                 win.Upper = v;
                 driveWaveInfo.TimeWindow = win;
@@ -509,7 +509,7 @@ namespace Caldafen.SignalProcess {
                         var win = driveWaveInfo.TimeWindow;
                         win = new DaldeRex.RangeD(v, win.Upper);
                         driveWaveInfo.TimeWindow = win;
-                        numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.Milli);
+                        numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(v, DaldeRex.TimeUnit.ms);
                         onlyViewUpdate = false;
                         picDriveWaveTimeBar.Invalidate();
                         picDriveWaveGraph.Invalidate();
@@ -520,7 +520,7 @@ namespace Caldafen.SignalProcess {
                         var win = driveWaveInfo.TimeWindow;
                         win = new DaldeRex.RangeD(win.Lower, v);
                         driveWaveInfo.TimeWindow = win;
-                        numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(ToDriveWaveTimeThreshold(x), DaldeRex.TimeUnit.Milli);
+                        numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(ToDriveWaveTimeThreshold(x), DaldeRex.TimeUnit.ms);
                         onlyViewUpdate = false;
                         picDriveWaveTimeBar.Invalidate();
                         picDriveWaveGraph.Invalidate();
@@ -555,7 +555,7 @@ namespace Caldafen.SignalProcess {
                     average = ConvertSamplingMultiples(average, period);
                     DaldeRex.RangeD window = driveWaveInfo.TimeWindow;
                     driveWaveInfo.TimeWindow = new DaldeRex.RangeD(average, window.Upper);
-                    numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(average, DaldeRex.TimeUnit.Milli);
+                    numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(average, DaldeRex.TimeUnit.ms);
                     onlyViewUpdate = false;
                     picDriveWaveTimeBar.Refresh();
                     picDriveWaveGraph.Invalidate();
@@ -570,7 +570,7 @@ namespace Caldafen.SignalProcess {
                     threshold = ConvertSamplingMultiples(threshold, period);
                     DaldeRex.RangeD window = driveWaveInfo.TimeWindow;
                     driveWaveInfo.TimeWindow = new DaldeRex.RangeD(window.Lower, threshold);
-                    numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(threshold, DaldeRex.TimeUnit.Milli);
+                    numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(threshold, DaldeRex.TimeUnit.ms);
                     onlyViewUpdate = false;
                     picDriveWaveTimeBar.Refresh();
                     picDriveWaveGraph.Invalidate();
@@ -594,8 +594,8 @@ namespace Caldafen.SignalProcess {
                     right = ConvertSamplingMultiples(right, period);
                     DaldeRex.RangeD newRange = new DaldeRex.RangeD(left, right);
                     driveWaveInfo.TimeWindow = newRange;
-                    numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(left, DaldeRex.TimeUnit.Milli);
-                    numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(right, DaldeRex.TimeUnit.Milli);
+                    numDriveWaveStartTime.Value = (decimal)DaldeRex.General.FromS(left, DaldeRex.TimeUnit.ms);
+                    numDriveWaveEndTime.Value = (decimal)DaldeRex.General.FromS(right, DaldeRex.TimeUnit.ms);
                     onlyViewUpdate = false;
                     picDriveWaveTimeBar.Refresh();
                     picDriveWaveGraph.Invalidate();

@@ -869,6 +869,53 @@ namespace Caldafen.Application
 			}
 		}
 		
+		private unsafe void btnFullScreen_Click(object sender, EventArgs e)
+		{
+			int bufferSize;
+			this.DeleteScreenMemory();
+			this.screenSize = Screen.PrimaryScreen.Bounds.Size;
+			bufferSize = ((this.screenSize.Width * 3 + 3) & ~3) * this.screenSize.Height;
+			this.leftScan0 = (byte*) Module1.@new((uint) bufferSize);
+			this.rightScan0 = (byte*) Module1.@new((uint) bufferSize);
+			StereoViewer.BitmapToScreen(this.leftBmp, this.leftScan0);
+			StereoViewer.BitmapToScreen(this.rightBmp, this.rightScan0);
+			Module1.glutInitDisplayMode(0x102u);
+			Module1.glutCreateWindow(this.Text);
+			Module1.glutFullScreen();
+			Module1.glutDisplayFunc(() => StereoViewer.Viewer.DisplayOnScreen());
+			Module1.glutKeyboardFunc((key, x, y) => StereoViewer.Viewer.KeyboardDown(key));
+			Module1.glutSpecialFunc((key, x, y) => StereoViewer.Viewer.SpecialKeyDown(key));
+			Module1.glutMainLoop();
+		}
+
+		private static unsafe void BitmapToScreen(Bitmap bitmap, byte* scan0)
+		{
+			Size size = viewer_.screenSize;
+			int stride = (size.Width * 3 + 3) & ~3;
+			double ratio = Math.Min((double) size.Width / bitmap.Width, (double) size.Height / bitmap.Height);
+			int width = (int) (bitmap.Width * ratio);
+			int height = (int) (bitmap.Height * ratio);
+			Bitmap screen = new Bitmap(size.Width, size.Height, PixelFormat.Format24bppRgb);
+			Graphics g = Graphics.FromImage(screen);
+			g.Clear(Color.Black);
+			g.DrawImage(bitmap, new Rectangle((size.Width - width) / 2, (size.Height - height) / 2, width, height));
+			g.Dispose();
+			BitmapData data = screen.LockBits(new Rectangle(Point.Empty, size), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+			for (int y = 0; y < size.Height; y++)
+			{
+				byte* src = (byte*) data.Scan0 + (size.Height - 1 - y) * data.Stride;
+				byte* dst = scan0 + y * stride;
+				for (int x = 0; x < size.Width * 3; x += 3)
+				{
+					dst[x] = src[x + 2];
+					dst[x + 1] = src[x + 1];
+					dst[x + 2] = src[x];
+				}
+			}
+			screen.UnlockBits(data);
+			screen.Dispose();
+		}
+		
 		private void StereoViewer_KeyDown(object sender, KeyEventArgs e)
 		{
 			if (this.mpoFileNameList == null)

@@ -358,6 +358,7 @@ namespace Caldafen.Image
                     (HWND__*)Handle.ToPointer(),
                     (HDC__*)h,
                     PW_RENDERFULLCONTENT);
+                g.ReleaseHdc(new IntPtr(h));
             }
 
             GC.KeepAlive(this);

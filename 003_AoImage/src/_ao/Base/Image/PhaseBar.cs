@@ -471,6 +471,7 @@ namespace Caldafen.Image
       Point point8 = new Point(viewThreshold.Lower, height + 4);
       Point point7 = new Point(viewThreshold.Lower, 0);
       graph.DrawLine(pen6, point7, point8);
+      graph.Dispose(); // Mono: the bitmap reaches the screen only once its Graphics is released
     }
     #endregion
 

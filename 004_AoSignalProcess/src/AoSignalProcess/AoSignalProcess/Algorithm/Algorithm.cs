@@ -180,7 +180,7 @@ namespace Caldafen.SignalProcess
             if (General.CheckSingleTask(parallelTaskCount, nccCount))
             {
                 for (int i = 0; i < nccCount; i++)
-                    nccValues[i] = ZNcc(templateProfile, i, profile);
+                    nccValues[i] = Ncc(templateProfile, i, profile);
             }
             else
             {
@@ -191,12 +191,12 @@ namespace Caldafen.SignalProcess
                 {
                     int start;
                     int count = General.CalcParallelTaskIndex(parallelTaskCount, nccCount, i, out start);
-                    iARs[i] = OnZNcc.BeginInvoke(templateProfile, profile, nccValues,
+                    iARs[i] = OnNcc.BeginInvoke(templateProfile, profile, nccValues,
                         start, count, null, null);
                 }
 
                 for (int i = 0; i < parallelTaskCount; i++)
-                    OnZNcc.EndInvoke(iARs[i]);
+                    OnNcc.EndInvoke(iARs[i]);
             }
 
             //计算NCC最大值插值偏移量。
@@ -408,7 +408,7 @@ namespace Caldafen.SignalProcess
                 calculatedIndex = rota;
 
                 if (rota < 0)
-                    calculatedIndex = correlationMaxIndex + rota;
+                    calculatedIndex = gCount + rota;
 
                 result = g[calculatedIndex] * fp + result;
 

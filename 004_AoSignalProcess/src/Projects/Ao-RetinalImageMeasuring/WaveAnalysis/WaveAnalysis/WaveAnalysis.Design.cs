@@ -26,7 +26,7 @@ namespace Caldafen.SignalProcess
 		
 			onlyViewUpdate = true;
 			numDriveWaveStartTime.Value = startTimeAsMS;
-			endTime = (decimal)General.FromS(driveWaveInfo.get_WaveTimeLengthList(ch), TimeUnit.Milli);
+			endTime = (decimal)General.FromS(driveWaveInfo.get_WaveTimeLengthList(ch), TimeUnit.ms);
 			numDriveWaveEndTime.Value = endTime;
 			onlyViewUpdate = false;
 

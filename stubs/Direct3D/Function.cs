@@ -1,0 +1,9 @@
+// Stand-in for Caldafen.Image.Function, the native helper functions of the Direct3D image control; ImageDisplay3D names it in 'using static' and calls none of it
+// (Windows-only native code, not rebuilt here). It answers as a machine without Direct3D does.
+
+namespace Caldafen.Image
+{
+    public static class Function
+    {
+    }
+}
