@@ -66,8 +66,7 @@ namespace Caldafen.ImageProcess
 
         private void HandleCreatedHandler([In] object sender, [In] EventArgs e)
         {
-            // Mono: the top panel takes the height of its rows, and the numeric box widens its tool strip.
-            this.cntMain.TopToolStripPanel.AutoSize = false;
+            // Mono: the numeric box widens its tool strip.
             this.numCursor.NumericControl.MinimumSize = this.numCursor.Size;
             this.config = new LineProfileViewConfig();
             try

@@ -77,6 +77,8 @@ namespace DaldeRex {
    if (mainContainer != null && toolStripConfigList_ != null) {
     Size maxSize = new Size(0, ToolStripPanelMaximumSize.topHeight);
     this.mainContainer.TopToolStripPanel.MaximumSize = maxSize;
+    // Mono: without this the top panel stays one row high and hides the other rows
+    this.mainContainer.TopToolStripPanel.AutoSize = false;
     maxSize.Width = ToolStripPanelMaximumSize.leftWidth;
     maxSize.Height = 0;
     this.mainContainer.LeftToolStripPanel.MaximumSize = maxSize;
@@ -268,7 +270,7 @@ namespace DaldeRex {
      sz = cell.Size;
      if (cell != null) {
       RectangleF rect = new RectangleF(x, y, sz.Width, sz.Height);
-      g.DrawString(cell.FormattedValue.ToString(), headerFont, headerBrush, rect, headerFrmt);
+      g.DrawString(cell.Value.ToString(), headerFont, headerBrush, rect, headerFrmt);
      }
      g.DrawRectangle(penBlack, new Rectangle(x, y, sz.Width, sz.Height));
      x += sz.Width;
@@ -352,6 +354,8 @@ namespace DaldeRex {
   public void PrintPreview() {
    PrintPreviewDialog dlg = new PrintPreviewDialog();
    dlg.Document = this.printBitmap != null ? this.printBitmap : this.printDataGridView;
+   // Mono leaves the preview's controller on the document: keep the one that prints
+   PrintController controller = dlg.Document.PrintController;
    string excMsg = null;
    try {
     dlg.ShowDialog();
@@ -359,6 +363,7 @@ namespace DaldeRex {
    } catch (InvalidOperationException e) {
     excMsg = e.Message;
    }
+   dlg.Document.PrintController = controller;
    if (excMsg != null) {
     excMsg = "1002:Failed to show \"Print Preview\" dialog:" + excMsg;
     MessageBox.Show(excMsg, "Print Preview",

@@ -749,8 +749,8 @@ namespace Caldafen.SignalProcess
             imagePixelHeight = imagePixelSize.Height;
             width = (int)RoundUpToNearest2Pow(imageWidth);
             height = (int)RoundUpToNearest2Pow(imagePixelHeight);
-            int tempHeight = (int)(imagePixelHeight * 1.6);
-            if (width < (int)(imageWidth * 1.6))
+            int tempHeight = (int)(imagePixelHeight * 1.5);
+            if (width < (int)(imageWidth * 1.5))
             {
                 width *= 2;
             }
@@ -808,8 +808,8 @@ namespace Caldafen.SignalProcess
             height = imagePixelSize.Height;
             width = (int)RoundUpToNearest2Pow(imageWidth);
             int tempHeight = (int)RoundUpToNearest2Pow(height);
-            int doubleOfTempHeight = (int)(height * 1.6);
-            if (width < (int)(imageWidth * 1.6))
+            int doubleOfTempHeight = (int)(height * 1.5);
+            if (width < (int)(imageWidth * 1.5))
             {
                 width *= 2;
             }

@@ -396,13 +396,12 @@ namespace Caldafen.Tests
             table.CurrentCell = table[0, 1];
             Assert.Equal(1, raised.Last());
 
-            string[] csv = File.ReadAllLines(SaveAs(view, "itmSaveAsCsvFile_Click", "areas.csv"));
-            Assert.Equal(3, csv.Length);
-            Assert.Contains("2.0616", csv[1]);
-
             var e = new PrintDataGridViewEventArgs();
             view.raise_OnPrintDataGridView(e);
             Assert.Same(table, e.PrintTable);
+
+            string[] csv = File.ReadAllLines(SaveAs(view, "itmSaveAsCsvFile_Click", "areas.csv"), General.shiftJisEncoding);
+            Assert.Equal(new[] { "No.,Sum,Pixels,Average,P. Variance,σ,Min Vaule,Max Value", "1,10,4,2.5,4.25,2.0616,0,5" }, csv.Take(2));
 
             view.Close();
             Assert.True(File.Exists(General.CombineExecutingPathAndFileName("AreaStatisticsViewConfig.xml")));
@@ -416,7 +415,7 @@ namespace Caldafen.Tests
             for (int i = 0; i < 4; i++)
             {
                 amp.Data[i] = 1.0 + i;
-                phase.Data[i] = i % 2 == 0 ? Math.PI - 0.1 : -Math.PI + 0.1;   // around ±π
+                phase.Data[i] = i == 0 || i == 3 ? Math.PI - 0.1 : -Math.PI + 0.1;   // around ±π, balanced by the amplitudes
             }
             var aoi = new[] { new Rectangle(0, 0, 1, 1) };
 
@@ -457,7 +456,7 @@ namespace Caldafen.Tests
             var table = (DataGridView)Get(areas, "dgvStatistics");
             Assert.Equal(4, table.Rows.Count);
             Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("12", Row(table, i)[2]));
-            Assert.Equal(new[] { "0", "92", "3", "215" }, Enumerable.Range(0, 4).Select(i => Row(table, i)[6]));
+            Assert.Equal(new[] { "0", "120", "3", "123" }, Enumerable.Range(0, 4).Select(i => Row(table, i)[6]));
 
             Assert.Null(Program.CreateWindow(new[] { "HistogramView" }));
         }

@@ -143,12 +143,12 @@ namespace Caldafen.Tests
             Call(form, "chkReduceArtifact_Click", reduce, EventArgs.Empty);
             var upper = Get<NumericUpDown>(form, "numUpperLimit");
             upper.Value = upper.Maximum;
-            Get<NumericUpDown>(form, "numLowerLimit").Value = 12;
+            Get<NumericUpDown>(form, "numLowerLimit").Value = 20;
             Get<NumericUpDown>(form, "numGain").Value = gain;
         }
 
         [Theory]
-        // The band [12, max] holds the fine stripe (period 4) and not the coarse one (period 20).
+        // The band [20, max] holds the fine stripe (period 4: bin 20 of 80 at the band's edge, or 32 of the 128 extended) and not the coarse one (bin 4, or 6.4).
         [InlineData(false, false, 200)]
         [InlineData(false, true, 0)]
         [InlineData(true, false, 0)]

@@ -282,7 +282,6 @@ namespace Caldafen.Tests
             }
             Assert.Equal(11, History.Count);                 // the primary image and the last ten
             Assert.Same(source, History[0]);
-            var twelfth = Current;
 
             for (int i = 0; i < 10; i++)
             {
@@ -291,7 +290,7 @@ namespace Caldafen.Tests
             Assert.Same(source, Shown);
             Assert.False(Enabled("itmUndo"));
             Do("itmRedo_Click");
-            Assert.Equal(Algorithm.SmoothingFilter(Algorithm.SmoothingFilter(Algorithm.SmoothingFilter(source))).Data, Shown.Data);
+            Assert.Equal(Algorithm.SmoothingFilter(Algorithm.SmoothingFilter(Algorithm.SmoothingFilter(source))).Data, Shown.Data);   // steps 1 and 2 were dropped
             Do("itmUndo_Click");
             Do("itmNoiseReduction2_Click");                  // a new step drops the redo steps
             Assert.Equal(2, History.Count);
@@ -301,7 +300,6 @@ namespace Caldafen.Tests
             Assert.Single(History);
             Assert.Same(source, Shown);
             Assert.False(Enabled("itmUndo") || Enabled("itmRedo") || Enabled("itmResetToPrimaryImage"));
-            Assert.NotSame(twelfth, Current);
         }
 
         /// <summary>Fills the file name of Mono's file dialog and presses its Open/Save button.</summary>

@@ -182,9 +182,11 @@ namespace Caldafen.Tests
             Assert.Equal(image.Data[(239 - 7) * 320 + 4], extended.Data[(240 + 7) * 512 + 4]);  // and at the bottom
             Assert.Equal(image.Data, FourierTransform.ExtractFromMirrorQuadruple(extended, image.PixelSize).Data);
 
-            var bytes = new SimpleImage8(Enumerable.Range(0, 200 * 100).Select(i => (byte)(i % 256)).ToArray(), new Size(200, 100));
+            // sides whose power of two is at least 1.5 times larger are not doubled (a single mirror fills the rest)
+            var bytes = new SimpleImage8(Enumerable.Range(0, 330 * 170).Select(i => (byte)(i % 256)).ToArray(), new Size(330, 170));
             var extendedB = FourierTransform.ExtendByMirrorQuadrupleB(bytes);
             Assert.Equal(new Size(512, 256), extendedB.PixelSize);
+            Assert.Equal(bytes.Data[(169 - 42) * 330 + 5], extendedB.Data[(170 + 42) * 512 + 5].Real);
             var extracted = FourierTransform.ExtractFromMirrorQuadrupleB(extendedB, bytes.PixelSize);
             Assert.Equal(bytes.PixelSize, extracted.PixelSize);
             Assert.Equal(bytes.Data, extracted.Data);

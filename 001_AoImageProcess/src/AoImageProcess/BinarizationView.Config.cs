@@ -47,8 +47,7 @@ public partial class BinarizationView
 	}
 	private void HandleCreatedHandler( [System.Runtime.InteropServices.In] object sender, [System.Runtime.InteropServices.In] EventArgs e )
 	{
-		// Mono: 上のツールストリップパネルを行の高さに、数値ボックスの幅でツールストリップを広げる
-		this.cntMain.TopToolStripPanel.AutoSize = false;
+		// Mono: 数値ボックスの幅でツールストリップを広げる
 		this.numThreshold.NumericControl.MinimumSize = this.numThreshold.Size;
 		this.config = new BinarizationViewConfig();
 		try

@@ -162,8 +162,7 @@ namespace Caldafen.ImageProcess
 		/// <param name="e">An EventArgs that contains the event data.</param>
 		private void HandleCreatedHandler(Object sender, EventArgs e)
 		{
-			// Mono: the top panel takes the height of its rows, and the numeric boxes widen their tool strip.
-			cntMain.TopToolStripPanel.AutoSize = false;
+			// Mono: the numeric boxes widen their tool strip.
 			numLowerThreshold.NumericControl.MinimumSize = numLowerThreshold.Size;
 			numUpperThreshold.NumericControl.MinimumSize = numUpperThreshold.Size;
 			config = new HistogramViewConfig();

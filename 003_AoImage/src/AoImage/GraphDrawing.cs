@@ -17,7 +17,7 @@ namespace Caldafen.Image
         private abstract class Margin
         {
             public const int left = 60;
-            public const int top = 10;
+            public const int top = 30;
             public const int right = 20;
             public const int bottom = 40;
         }

@@ -9,7 +9,7 @@ namespace Caldafen.Image
 public partial class ImageDisplay
 {
     /// <summary>
-    /// 表示用ビットマップ（ViewWindow の大きさ）に、現在の倍率と表示位置で見えている BaseImage を描く。
+    /// 表示用ビットマップ（ViewWindow の大きさ、32bpp: Mono では 24bpp に Graphics で描いた内容が次の描画まで画面に出ない）に、現在の倍率と表示位置で見えている BaseImage を描く。
     /// 画像がないか表示窓が空の時は displayBitmap を null にする。
     /// </summary>
     private void MakeBitmap()
@@ -37,7 +37,7 @@ public partial class ImageDisplay
         if((displayBitmap==null)||(displayBitmap.Size!=viewwindow.Size))
         {
             displayBitmap?.Dispose();
-            displayBitmap=new(viewwindow.Width,viewwindow.Height,PixelFormat.Format24bppRgb);
+            displayBitmap=new(viewwindow.Width,viewwindow.Height,PixelFormat.Format32bppArgb);
         }
 
         Size fullviewsize=viewInfo.FullViewSize;
@@ -101,7 +101,7 @@ public partial class ImageDisplay
             sourcey[y]=y;
         }
 
-        Bitmap bitmap=new(pixelsize.Width,pixelsize.Height,PixelFormat.Format24bppRgb);
+        Bitmap bitmap=new(pixelsize.Width,pixelsize.Height,PixelFormat.Format32bppArgb);
         DrawImage(bitmap,sourcex,sourcey,new Point(pixelsize.Width/2,pixelsize.Height/2));
         return bitmap;
     }
@@ -116,7 +116,7 @@ public partial class ImageDisplay
         double[] data=baseImage_.Data;
         int imagewidth=baseImage_.PixelSize.Width;
 
-        BitmapData bitmapdata=bitmap.LockBits(new Rectangle(Point.Empty,bitmap.Size),ImageLockMode.WriteOnly,PixelFormat.Format24bppRgb);
+        BitmapData bitmapdata=bitmap.LockBits(new Rectangle(Point.Empty,bitmap.Size),ImageLockMode.WriteOnly,PixelFormat.Format32bppArgb);
         try
         {
             byte[] line=new byte[bitmapdata.Stride];
@@ -131,9 +131,10 @@ public partial class ImageDisplay
                     {
                         color=crossHairsColor;
                     }
-                    line[3*vx]=color.B;
-                    line[3*vx+1]=color.G;
-                    line[3*vx+2]=color.R;
+                    line[4*vx]=color.B;
+                    line[4*vx+1]=color.G;
+                    line[4*vx+2]=color.R;
+                    line[4*vx+3]=255;
                 }
                 Marshal.Copy(line,0,bitmapdata.Scan0+vy*bitmapdata.Stride,line.Length);
             }

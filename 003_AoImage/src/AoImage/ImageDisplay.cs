@@ -447,7 +447,7 @@ public partial class ImageDisplay : UserControl
 		    InitializeComponent();
 		
             displaySize=Size;
-            displayBitmap = new(displaySize.Width,displaySize.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            displayBitmap = new(displaySize.Width,displaySize.Height,System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             baseColorTable_ = null;
             overlayColorTable_ = null;
             overlayAlpha_ = Default.overlayAlpha;

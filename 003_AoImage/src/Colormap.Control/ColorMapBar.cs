@@ -146,7 +146,7 @@ namespace Caldafen.Image
             //--------
 
             barSize = picColorMapBar.Size;
-            barBitmap = new Bitmap(barSize.Width, barSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            barBitmap = new Bitmap(barSize.Width, barSize.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
             Enabled = false;
 
@@ -712,7 +712,7 @@ namespace Caldafen.Image
                 GC.Collect();
 
                 barSize = new Size(width, height);
-                barBitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                barBitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             }
 
             //--------
@@ -777,7 +777,6 @@ namespace Caldafen.Image
                 temp0 = new Point(0, temp);
                 g.DrawLine(p, temp0, temp1);
             }
-            g.Dispose(); // Mono: the bitmap reaches the screen only once its Graphics is released
         }
 
         #region 画像処理と数値演算

@@ -679,7 +679,7 @@ namespace Caldafen.Image
             Size size = new Size(target_width, target_height);
             if (barBitmap == null)
             {
-                barBitmap = new Bitmap(target_width, target_height, PixelFormat.Format24bppRgb);
+                barBitmap = new Bitmap(target_width, target_height, PixelFormat.Format32bppArgb);
             }
             else
             {
@@ -691,7 +691,7 @@ namespace Caldafen.Image
                         lutBarBitmapToBeDeleted.Dispose();
                     }
                     GC.Collect();
-                    barBitmap = new Bitmap(target_width, target_height, PixelFormat.Format24bppRgb);
+                    barBitmap = new Bitmap(target_width, target_height, PixelFormat.Format32bppArgb);
                 }
             }
 
@@ -733,7 +733,6 @@ namespace Caldafen.Image
             Point p3 = new Point(target_width - 1, rectY2);
             Point p4 = new Point(0, rectY2);
             g.DrawLine(redPen, p4, p3);
-            g.Dispose(); // Mono: the bitmap reaches the screen only once its Graphics is released
         }
 
         public LutBar()

@@ -307,7 +307,7 @@ namespace Caldafen.SignalProcess
             var minAndMaxValues = General.GetMinAndMaxValues(waveS);
             double appliedIntensity = 0.0;
             double thresholdIntensity = smoothingConfig.Intensity;
-            if (smoothingConfig.ApplySmoothing && btnSmoothSystemSetup.Enabled)
+            if (smoothingConfig.ApplySmoothing && measSamplingConfig.SamplingCountPerPeriod >= minimumDataLengthForWaveSmoothing)
             {
                 if (smoothingConfig.AutoIntensity)
                 {

@@ -88,8 +88,6 @@ namespace Caldafen.ImageProcess
 		}
 		private void HandleCreatedHandler([In] object sender, [In] EventArgs e)
 		{
-			// Mono: the top panel takes the height of its rows.
-			cntMain.TopToolStripPanel.AutoSize = false;
 			config = new AreaStatisticsViewConfig();
 			try
 			{

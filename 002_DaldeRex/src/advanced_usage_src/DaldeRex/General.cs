@@ -2879,7 +2879,7 @@ namespace DaldeRex
             for (headerIndex = 0; headerIndex < columnCount; ++headerIndex)
             {
                 DataGridViewColumnHeaderCell headerCell = table.Columns[headerIndex].HeaderCell;
-                headers[headerIndex] = headerCell.FormattedValue.ToString();
+                headers[headerIndex] = headerCell.Value.ToString();
             }
 
             rowCount = table.Rows.Count;

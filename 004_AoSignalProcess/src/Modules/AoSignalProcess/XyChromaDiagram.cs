@@ -353,12 +353,12 @@ namespace Caldafen.SignalProcess
 				angleLow=angles[nearest];
 				angleHigh=angles[next];
 			}
-			if ( Math.Abs(angleHigh-angleLow)>=twoPi )
+			if ( Math.Abs(angleHigh-angleLow)>=Math.PI )
 			{
 				if ( angleHigh>angleLow )
 				{
 					angleHigh=angleHigh-twoPi;
-					if ( !new RangeD(angleLow,angleHigh).Contains(angle) )
+					if ( !new RangeD(angleHigh,angleLow).Contains(angle) )
 					{
 						angle=angle-twoPi;
 					}
@@ -366,7 +366,7 @@ namespace Caldafen.SignalProcess
 				else
 				{
 					angleLow=angleLow-twoPi;
-					if ( !new RangeD(angleHigh,angleLow).Contains(angle) )
+					if ( !new RangeD(angleLow,angleHigh).Contains(angle) )
 					{
 						angle=angle-twoPi;
 					}

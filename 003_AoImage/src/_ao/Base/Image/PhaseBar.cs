@@ -372,7 +372,7 @@ namespace Caldafen.Image
         barBitmap?.Dispose();
         GC.Collect();
         barSize = new Size(widthP, height);
-        barBitmap = new Bitmap(widthP, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+        barBitmap = new Bitmap(widthP, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
       }
 
       Graphics graph = Graphics.FromImage(barBitmap);
@@ -471,7 +471,6 @@ namespace Caldafen.Image
       Point point8 = new Point(viewThreshold.Lower, height + 4);
       Point point7 = new Point(viewThreshold.Lower, 0);
       graph.DrawLine(pen6, point7, point8);
-      graph.Dispose(); // Mono: the bitmap reaches the screen only once its Graphics is released
     }
     #endregion
 
@@ -531,7 +530,7 @@ namespace Caldafen.Image
 
 
         barSize = picPhaseBar.Size;
-        barBitmap = new Bitmap(barSize.Width, barSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+        barBitmap = new Bitmap(barSize.Width, barSize.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
 
         Enabled = false;
