@@ -25,6 +25,8 @@ namespace Caldafen.Tests
         private readonly List<string> shown = new List<string>();
         private readonly Timer watcher = new Timer { Interval = 50 };
         private string fileToChoose;
+        private Button pendingClick;
+        private DateTime clickAt;
 
         public BandLimitationTests()
         {
@@ -47,10 +49,19 @@ namespace Caldafen.Tests
                     }
                     else if (f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm" && fileToChoose != null)
                     {
-                        f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = fileToChoose;
+                        // as if typed; Mono's dialog refuses a typed path while the folder it remembers is gone
+                        var dialog = f.GetType().GetField("owner", any).GetValue(f);
+                        typeof(FileDialog).GetMethod("SetFileAndDirectory", any).Invoke(dialog, new object[] { fileToChoose });
                         fileToChoose = null;
-                        f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                        pendingClick = f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save");
+                        clickAt = DateTime.Now.AddSeconds(0.5);   // let the dialog's thumbnail thread finish first
                     }
+                }
+                if (pendingClick != null && DateTime.Now >= clickAt)
+                {
+                    var button = pendingClick;
+                    pendingClick = null;
+                    button.BeginInvoke((Action)button.PerformClick);
                 }
             };
             watcher.Start();

@@ -43,6 +43,8 @@ namespace Caldafen.Tests
                         ComboBox fileName = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                         if (fileName != null)
                         {
+                            // Mono checks the folder on show, here a Desktop that does not exist
+                            ((FileDialog)f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).CheckPathExists = false;
                             fileName.Text = saveAsPath;
                             accept.PerformClick();
                         }

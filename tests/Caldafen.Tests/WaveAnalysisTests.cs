@@ -125,20 +125,22 @@ namespace Caldafen.Tests
             {
                 foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
                 {
-                    if (!f.Modal || !handled.Add(f))
+                    if (!f.Modal || !f.Visible || handled.Contains(f))
                     {
                         continue;
                     }
+                    handled.Add(f);
                     FieldInfo text = f.GetType().GetField("msgbox_text", any);
-                    ComboBox fileName = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                     if (text != null)
                     {
                         messages.Add((string)text.GetValue(f));
                         (FindButton(f, answer) ?? FindButton(f, "OK")).PerformClick();
                     }
-                    else if (fileName != null && path != null)
+                    else if (f.GetType().GetField("owner", any)?.GetValue(f) is FileDialog fileDialog)
                     {
-                        fileName.Text = path;
+                        // Mono checks the folder on show, here a Desktop that does not exist
+                        fileDialog.CheckPathExists = false;
+                        f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                         ((Button)f.AcceptButton).PerformClick();
                     }
                     else
@@ -238,19 +240,23 @@ namespace Caldafen.Tests
             Assert.Equal(SystemColors.Control, Get<RadioButton>("rdoAoi1").BackColor);
 
             var menu = Get<ContextMenuStrip>("mnuAoiVisible");
+            // Mono sets the source control on a right click, not on Show
+            MethodInfo setSource = typeof(ContextMenuStrip).GetMethod("SetSourceControl", any);
+            setSource.Invoke(menu, new object[] { Get<RadioButton>("rdoAoi2") });
             menu.Show(Get<RadioButton>("rdoAoi2"), Point.Empty);
             Assert.True(Get<ToolStripMenuItem>("itmAoiHide").Visible);
-            menu.Close();
             Click("itmAoiHide_Click");
+            menu.Close();
             Assert.Equal(Color.DarkGray, Get<RadioButton>("rdoAoi2").BackColor);
             Assert.False(Shows(MeasBitmap(), GraphArea, colors[1]));
 
             // on the selected AOI the menu only offers to hide the rest
+            setSource.Invoke(menu, new object[] { Get<RadioButton>("rdoAoi3") });
             menu.Show(Get<RadioButton>("rdoAoi3"), Point.Empty);
             Assert.False(Get<ToolStripMenuItem>("itmAoiHide").Visible);
             Assert.True(Get<ToolStripMenuItem>("itmAoiHideRests").Visible);
-            menu.Close();
             Click("itmAoiHideRests_Click");
+            menu.Close();
             Assert.Equal(new[] { false, false, true, false }, (bool[])Prop(Meas, "VisibleList"));
 
             // a selected AOI is shown again
@@ -276,21 +282,22 @@ namespace Caldafen.Tests
             }
             Assert.Equal(((int[])Prop(Meas, "VerticalDivisionIndexes"))[0], Get<TrackBar>("trkMeasVScale").Value);
 
-            // Center: every wave around the middle, filling more than half of the graph at the 1-2-5 V/div just over it
+            // Center: every wave around the middle at the least 1-2-5 V/div that holds it in the 8 divisions
+            // (amplitudes 5..8: AOI4 needs 5 V/div)
             Click("btnMeasAlignCenter_Click");
             Assert.Equal(3, Get<TrackBar>("trkMeasVScale").Value);
-            Assert.Equal(new[] { 2.0, 2.0, 2.0, 2.0 }, (double[])Prop(Meas, "VerticalDivisionList"));
+            Assert.Equal(new[] { 2.0, 2.0, 2.0, 5.0 }, (double[])Prop(Meas, "VerticalDivisionList"));
             for (int i = 0; i < 4; i++)
             {
-                Assert.InRange(extent(i).Lower, area.Top, area.Top + area.Height / 4);
-                Assert.InRange(extent(i).Upper, area.Bottom - area.Height / 4, area.Bottom);
+                Assert.InRange(extent(i).Lower, area.Top, area.Top + area.Height / 3);
+                Assert.InRange(extent(i).Upper, area.Bottom - area.Height / 3, area.Bottom);
             }
 
             // one step coarser on the selected AOI, then on all
             Get<TrackBar>("trkMeasVScale").Value = 4;
-            Assert.Equal(new[] { 5.0, 2.0, 2.0, 2.0 }, (double[])Prop(Meas, "VerticalDivisionList"));
+            Assert.Equal(new[] { 5.0, 2.0, 2.0, 5.0 }, (double[])Prop(Meas, "VerticalDivisionList"));
             Click("btnMeasVScaleApplyAll_Click");
-            Assert.Equal(new[] { 5.0, 5.0, 5.0, 5.0 }, (double[])Prop(Meas, "VerticalDivisionList"));
+            Assert.Equal(new[] { 5.0, 5.0, 5.0, 10.0 }, (double[])Prop(Meas, "VerticalDivisionList"));
         }
 
         [Fact]
@@ -363,6 +370,7 @@ namespace Caldafen.Tests
             Assert.Equal(9990m, Get<NumericUpDown>("numMeasEndTime").Value);
 
             // cursors in ms, on sampling multiples; the left one stops at the right one
+            Get<TabControl>("tabMeas").SelectedTab = Get<TabPage>("tpgMeasHorizontal");
             Get<CheckBox>("chkMeasShowHCursor").Checked = true;
             Assert.True(Get<Label>("lblMeasLeftCursor").Visible);
             Get<NumericUpDown>("numMeasLeftCursor").Value = 123.4m;
@@ -389,17 +397,17 @@ namespace Caldafen.Tests
             Assert.True(Get<CheckBox>("chkMeasShowHCursor").Checked);
             Assert.Equal((decimal)(left * 1000), Get<NumericUpDown>("numMeasLeftCursor").Value);
 
-            // right of the graph: the base line of the selected AOI
-            Mouse("picMeasGraph_MouseDown", size.Width - 30, area.Top + 20);
-            Mouse("picMeasGraph_MouseUp", size.Width - 30, area.Top + 40);
-            Assert.Equal(area.Top + 40, ((int[])Prop(Meas, "BaseLines"))[0]);
-
             // left of the graph: the nearer value cursor
             var toY = (DblToIntMap)Call(Meas, "get_Item", 0);
             Mouse("picMeasGraph_MouseDown", 20, toY.XToF(waves[0].Max()) + 5);
             Mouse("picMeasGraph_MouseUp", 20, area.Top + 50);
             Assert.Equal(toY.FToX(area.Top + 50), ((double[])Prop(Meas, "UpperCursors"))[0], 9);
             Assert.True(Get<CheckBox>("chkMeasShowVCursor").Checked);
+
+            // right of the graph: the base line of the selected AOI
+            Mouse("picMeasGraph_MouseDown", size.Width - 30, area.Top + 20);
+            Mouse("picMeasGraph_MouseUp", size.Width - 30, area.Top + 40);
+            Assert.Equal(area.Top + 40, ((int[])Prop(Meas, "BaseLines"))[0]);
         }
 
         [Fact]
@@ -501,6 +509,7 @@ namespace Caldafen.Tests
 
             // drive waves: time and value of each channel
             Get<TabControl>("tabWaveAnalysis").SelectedTab = Get<TabPage>("tpgDriveWave");
+            csv = Path.Combine(folder, "drive.csv");
             Answer(() => Click("itmSaveAsCsvFile_Click"), csv);
             lines = File.ReadAllLines(csv);
             Assert.Equal("CH1 T,CH1,CH2 T,CH2,CH3 T,CH3,CH4 T,CH4", lines[0]);

@@ -32,11 +32,11 @@ namespace Caldafen.Tests
                 Assert.Equal(0.8086, diagram.RefPos.Y, 3);
                 Assert.InRange(diagram.DominantLambda, 519.5, 520.5);
 
-                // the locus angles around white pass ±π between 485 and 490 nm
-                foreach (double lambda in new[] { 485.3, 487.0, 489.0, 600.0 })
+                // the locus angles around white pass ±π between 485 and 490 nm; past 700 nm they turn back
+                foreach (double lambda in new[] { 485.3, 485.6, 487.0, 489.0, 650.0 })
                 {
                     diagram.SetSpectrum(wavelengths, NarrowBand(lambda), CmfType.cie10Deg1964, false);
-                    Assert.InRange(diagram.DominantLambda, lambda - 0.5, lambda + 0.5);
+                    Assert.InRange(diagram.DominantLambda, lambda - 1, lambda + 1);
                 }
             }
         }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Caldafen.SignalProcess
 {
 	public partial class XyChromaDiagram
@@ -5,11 +7,15 @@ namespace Caldafen.SignalProcess
 		private abstract partial class SpetrumXyzData
 		{
 			/// <summary>
-			/// 스펙트럼 궤적(행마다 파장 λ[nm], X, Y, Z)은 CIE 1964 10° 등색함수 표 그대로 (380nm, 780nm 행을 포함)
+			/// 스펙트럼 궤적(행마다 파장 λ[nm], X, Y, Z)은 CIE 1964 10° 등색함수 표의 lambdaRange(380~780nm) 행
 			/// </summary>
 			static SpetrumXyzData()
 			{
-				cie10Deg1964=ColorMatchingFunction.cie10Deg1964;
+				double[]	table=ColorMatchingFunction.cie10Deg1964;
+				int	first=Array.IndexOf(table,lambdaRange.Lower);
+				int	last=Array.IndexOf(table,lambdaRange.Upper);
+				cie10Deg1964=new double[last-first+columnCount];
+				Array.Copy(table,first,cie10Deg1964,0,cie10Deg1964.Length);
 			}
 		}
 	}
