@@ -96,7 +96,15 @@ namespace Caldafen.Image
                 }
                 fileName = dialog.FileName;
             }
+            return LoadIntensityImage(fileName);
+        }
 
+        /// <summary>
+        /// 画像ファイルを輝度の画像にします。
+        /// </summary>
+        /// <exception cref="AoException">画像ファイルでないとき</exception>
+        public static SimpleImage LoadIntensityImage([In] string fileName)
+        {
             using (Bitmap bitmap = LoadImageFile(fileName))
             {
                 Size pixelSize = bitmap.Size;

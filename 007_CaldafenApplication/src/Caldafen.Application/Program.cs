@@ -148,30 +148,13 @@ namespace Caldafen.Application
 
 
         /// <summary>
-        /// FILE の画像ファイルを、プロジェクトの読み込み（Variety.LoadImageFile）で輝度の SimpleImage にします。FILE がなければ null を返します。
+        /// FILE の画像ファイルを、プロジェクトの読み込み（Variety）で輝度の SimpleImage にします。FILE がなければ null を返します。
         /// </summary>
         /// <param name="args">WINDOW FILE</param>
         /// <returns>読み込んだ画像</returns>
         private static Caldafen.Image.SimpleImage LoadImage([In] string[] args)
         {
-            if (args.Length < 2)
-            {
-                return null;
-            }
-            using (System.Drawing.Bitmap bitmap = Caldafen.Image.Variety.LoadImageFile(args[1]))
-            {
-                System.Drawing.Size pixelSize = bitmap.Size;
-                double[] data = new double[pixelSize.Width * pixelSize.Height];
-                for (int y = 0; y < pixelSize.Height; ++y)
-                {
-                    for (int x = 0; x < pixelSize.Width; ++x)
-                    {
-                        System.Drawing.Color c = bitmap.GetPixel(x, y);
-                        data[y * pixelSize.Width + x] = 0.299 * c.R + 0.587 * c.G + 0.114 * c.B;
-                    }
-                }
-                return new Caldafen.Image.SimpleImage(data, pixelSize);
-            }
+            return args.Length < 2 ? null : Caldafen.Image.Variety.LoadIntensityImage(args[1]);
         }
 
 
