@@ -1282,7 +1282,7 @@ namespace Caldafen.Application
             height = sz.Height;
             toneRange = new RangeD((double)this.numLowerThreshold.Value, (double)this.numUpperThreshold.Value);
 
-            beamImage = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            beamImage = new Bitmap(width, height);
             g = Graphics.FromImage(beamImage);
             g.Clear(Color.Black);
 

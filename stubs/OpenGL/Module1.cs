@@ -94,8 +94,9 @@ namespace Caldafen.Application
         /// <summary>Runs the window until glutDestroyWindow closes it.</summary>
         public static void glutMainLoop()
         {
-            window.ShowDialog();
-            window.Dispose();
+            Form running = window;
+            running.ShowDialog();
+            running.Dispose();
         }
 
         public static int glutGetWindow()

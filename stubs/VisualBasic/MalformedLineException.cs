@@ -10,15 +10,9 @@ namespace Microsoft.VisualBasic.FileIO
     /// </summary>
     public class MalformedLineException : Exception
     {
-        public MalformedLineException(string message, long lineNumber)
+        public MalformedLineException(string message)
             : base(message)
         {
-            LineNumber = lineNumber;
         }
-
-        /// <summary>
-        /// The number of the line that could not be parsed (from 1).
-        /// </summary>
-        public long LineNumber { get; }
     }
 }

@@ -13,7 +13,7 @@ namespace Microsoft.VisualBasic.FileIO
     /// <summary>
     /// Reads the fields of a delimited text file line by line.
     /// </summary>
-    public class TextFieldParser : IDisposable
+    public class TextFieldParser
     {
         private StreamReader reader;
         private string[] delimiters;
@@ -91,7 +91,7 @@ namespace Microsoft.VisualBasic.FileIO
                             string continued = reader.ReadLine();
                             if (continued == null)
                             {
-                                throw new MalformedLineException("Line " + firstLineNumber + " cannot be parsed: a quoted field is not closed.", firstLineNumber);
+                                throw new MalformedLineException("Line " + firstLineNumber + " cannot be parsed: a quoted field is not closed.");
                             }
                             ++lineNumber;
                             field.Append('\n');
@@ -119,7 +119,7 @@ namespace Microsoft.VisualBasic.FileIO
                     }
                     if (i < line.Length && !IsDelimiterAt(line, i))
                     {
-                        throw new MalformedLineException("Line " + lineNumber + " cannot be parsed: characters follow a quoted field.", lineNumber);
+                        throw new MalformedLineException("Line " + lineNumber + " cannot be parsed: characters follow a quoted field.");
                     }
                     fields.Add(field.ToString());
                 }
@@ -155,11 +155,6 @@ namespace Microsoft.VisualBasic.FileIO
                 reader.Close();
                 reader = null;
             }
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
 
         /// <summary>

@@ -1536,7 +1536,7 @@ namespace Caldafen.Application
          ///////////////////////////////////////////////////////////////////////
          width = drawingSize.Width;
          height = drawingSize.Height;
-         bitmap = new Bitmap( width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb );
+         bitmap = new Bitmap( width, height );
 
          ///////////////////////////////////////////////////////////////////////
          /// ピクセルマップを作る。
@@ -1651,7 +1651,7 @@ namespace Caldafen.Application
          }
          width = drawingSize.Width;
          height = drawingSize.Height;
-         bitmap = new Bitmap( width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb );
+         bitmap = new Bitmap( width, height );
          deconvIntMap = new IntToIntMap(
             new Range( 0, deconvWave.Length - 1 ),
             new Range( 0, width - 1 )
