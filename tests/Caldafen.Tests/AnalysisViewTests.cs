@@ -4,13 +4,13 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Application;
 using Caldafen.Image;
 using Caldafen.ImageProcess;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -20,7 +20,6 @@ namespace Caldafen.Tests
     /// </summary>
     public class AnalysisViewTests : IDisposable
     {
-        private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private static readonly string[] configs = { "BinarizationViewConfig.xml", "HistogramViewConfig.xml", "LineProfileViewConfig.xml", "AreaStatisticsViewConfig.xml" };
         private readonly string folder = Path.Combine(Path.GetTempPath(), "h7-views-" + Guid.NewGuid().ToString("N"));
         private readonly List<Form> views = new List<Form>();
@@ -28,47 +27,22 @@ namespace Caldafen.Tests
         public AnalysisViewTests()
         {
             Directory.CreateDirectory(folder);
-            DeleteConfigs();
+            DeleteConfigs(configs);
         }
 
         public void Dispose()
         {
             views.ForEach(v => v.Dispose());
-            DeleteConfigs();
+            DeleteConfigs(configs);
             Directory.Delete(folder, true);
         }
 
         #region Helpers
-        private static void DeleteConfigs()
-        {
-            foreach (string name in configs)
-            {
-                File.Delete(General.CombineExecutingPathAndFileName(name));
-            }
-        }
+        private static void Mouse(Form view, string what, int x) => Handle(view, "cntMain_ContentPanel_Mouse" + what, At(x, 100));
 
-        private static object Get(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, any);
-                if (field != null)
-                {
-                    return field.GetValue(o);
-                }
-            }
-            throw new MissingFieldException(name);
-        }
+        private static NumericUpDown Number(Form view, string name) => Get<NumericUpDownForToolStrip>(view, name).NumericControl;
 
-        private static void Do(Form view, string handler, EventArgs e = null) =>
-            view.GetType().GetMethod(handler, any).Invoke(view, new object[] { view, e ?? EventArgs.Empty });
-
-        private static void Mouse(Form view, string what, int x) =>
-            Do(view, "cntMain_ContentPanel_Mouse" + what, new MouseEventArgs(MouseButtons.Left, 1, x, 100, 0));
-
-        private static NumericUpDown Number(Form view, string name) => ((NumericUpDownForToolStrip)Get(view, name)).NumericControl;
-
-        private static Control Content(Form view) => ((ToolStripContainer)Get(view, "cntMain")).ContentPanel;
+        private static Control Content(Form view) => Get<ToolStripContainer>(view, "cntMain").ContentPanel;
 
         private static Rectangle Area(Form view) => GraphDrawing.CalcGraphArea(Content(view).Size);
 
@@ -88,61 +62,33 @@ namespace Caldafen.Tests
         private T Open<T>(T view) where T : Form
         {
             views.Add(view);
-            view.Show();
-            System.Windows.Forms.Application.DoEvents();
-            return view;
+            return Show(view);
         }
 
-        /// <summary>Runs the action while a timer answers the first modal dialog it opens.</summary>
-        private static void Modal(Action action, Action<Form> answer)
-        {
-            bool answered = false;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-                if (dialog != null && !answered)
-                {
-                    answered = true;
-                    answer(dialog);
-                }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            Assert.True(answered);
-        }
+        /// <summary>Runs the view's handler while its dialog is answered (the file dialog with the path), and checks it was.</summary>
+        private static void Modal(Form view, string handler, string path = null, Action<Form> answer = null) =>
+            Assert.True(Answer(() => Handle(view, handler), path, answer).Answered > 0);
 
         /// <summary>Saves through the view's handler, typing the path into the file dialog.</summary>
         private string SaveAs(Form view, string handler, string fileName)
         {
             string path = Path.Combine(folder, fileName);
-            Modal(() => Do(view, handler), f =>
-            {
-                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                ((Button)f.AcceptButton).PerformClick();
-            });
+            Modal(view, handler, path);
             return path;
         }
 
         private static void PickColor(Form view, string handler, Color color) =>
-            Modal(() => Do(view, handler), f =>
+            Modal(view, handler, answer: f =>
             {
-                ((ColorDialog)Get(f, "owner")).Color = color;
+                Get<ColorDialog>(f, "owner").Color = color;
                 f.DialogResult = DialogResult.OK;
             });
 
         private static void PickOpacity(Form view, int opacity) =>
-            Modal(() => Do(view, "itmGraphOpacity_Click"), f =>
+            Modal(view, "itmGraphOpacity_Click", answer: f =>
             {
-                ((NumericUpDown)Get(f, "numOpacity")).Value = opacity;
-                ((Button)Get(f, "btnOk")).PerformClick();
+                Get<NumericUpDown>(f, "numOpacity").Value = opacity;
+                Press(f, "btnOk");
             });
 
         /// <summary>width x height, left half 0 and right half 100.</summary>
@@ -244,7 +190,7 @@ namespace Caldafen.Tests
             Assert.True(Is(bmp, X(view, ColorMapBar.thresholdRange, 30.0), r.Top + 5, Color.Cyan));
             Assert.True(Is(bmp, r.Left + 1, r.Top + 2, Color.Lime));
 
-            Do(view, "itmExit_Click");
+            Handle(view, "itmExit_Click");
             Assert.Equal(DialogResult.OK, view.DialogResult);
             Assert.True(File.Exists(General.CombineExecutingPathAndFileName("BinarizationViewConfig.xml")));
             var again = Open(new BinarizationView(TwoLevels(), 30.0, new RangeD(0.0, 100.0), t => { }));
@@ -321,7 +267,7 @@ namespace Caldafen.Tests
         {
             var raised = new List<int>();
             var view = Open(new LineProfileView(Grid(), lois, raised.Add));
-            var buttons = new[] { "btnLoi1", "btnLoi2", "btnLoi3", "btnLoi4" }.Select(b => (ToolStripButton)Get(view, b)).ToArray();
+            var buttons = new[] { "btnLoi1", "btnLoi2", "btnLoi3", "btnLoi4" }.Select(b => Get<ToolStripButton>(view, b)).ToArray();
 
             buttons[1].PerformClick();
             Assert.Equal(new[] { 1 }, raised);
@@ -355,7 +301,7 @@ namespace Caldafen.Tests
             cursor.Value = 3m;
             Assert.True(Is(Printed(view), map.XToF(3), Area(view).Top + Area(view).Height / 2, color));
 
-            Do(view, "btnLoi2_Click");           // the cursor spans the new profile
+            Handle(view, "btnLoi2_Click");       // the cursor spans the new profile
             Assert.Equal(5m, cursor.Maximum);
             Assert.Equal(0m, cursor.Value);
         }
@@ -369,7 +315,7 @@ namespace Caldafen.Tests
             view.Close();
 
             var again = Open(new LineProfileView(Grid(), lois, null));
-            Assert.Equal(40, ((LineProfileViewConfig)Get(again, "config")).GraphOpacity);
+            Assert.Equal(40, Get<LineProfileViewConfig>(again, "config").GraphOpacity);
             Assert.True(Is(Printed(again), Area(again).Left, Area(again).Top + Area(again).Height / 2, Color.Cyan));
         }
         #endregion
@@ -388,7 +334,7 @@ namespace Caldafen.Tests
             }
             var raised = new List<int>();
             var view = Open(new AreaStatisticsView(image, new[] { new Rectangle(0, 0, 1, 1), new Rectangle(3, 3, -1, -1) }, raised.Add));
-            var table = (DataGridView)Get(view, "dgvStatistics");
+            var table = Get<DataGridView>(view, "dgvStatistics");
 
             Assert.Equal(new[] { "1", "10", "4", "2.5", "4.25", "2.0616", "0", "5" }, Row(table, 0));
             Assert.Equal(new[] { "2", "50", "4", "12.5", "4.25", "2.0616", "10", "15" }, Row(table, 1));
@@ -420,10 +366,10 @@ namespace Caldafen.Tests
             var aoi = new[] { new Rectangle(0, 0, 1, 1) };
 
             var ampView = Open(new AreaStatisticsView(true, amp, phase, aoi, null));
-            Assert.Equal(new[] { "1", "10", "4", "2.5", "1.25", "1.118", "1", "4" }, Row((DataGridView)Get(ampView, "dgvStatistics"), 0));
+            Assert.Equal(new[] { "1", "10", "4", "2.5", "1.25", "1.118", "1", "4" }, Row(Get<DataGridView>(ampView, "dgvStatistics"), 0));
 
             var phaseView = Open(new AreaStatisticsView(false, amp, phase, aoi, null));
-            string[] row = Row((DataGridView)Get(phaseView, "dgvStatistics"), 0);
+            string[] row = Row(Get<DataGridView>(phaseView, "dgvStatistics"), 0);
             Assert.Equal(Math.PI, Math.Abs(double.Parse(row[3])), 4);   // the circular average
             Assert.Equal(0.01, double.Parse(row[4]), 6);                // deviations wrapped across ±π
             Assert.Equal(0.1, double.Parse(row[5]), 6);
@@ -446,14 +392,14 @@ namespace Caldafen.Tests
             Assert.False(histogram.IsPhase);
 
             var profile = Open((LineProfileView)Program.CreateWindow(new[] { "LineProfileView", path }));
-            var profiles = (PointD[][])Get(profile, "profiles");
+            var profiles = Get<PointD[][]>(profile, "profiles");
             Assert.Equal(new[] { 8, 6, 8, 8 }, profiles.Select(p => p.Length));
             Assert.Equal(213.0, profiles[0][7].Y, 3);   // middle row, right end: 7 * 30 + 3
             Assert.Equal(124.0, profiles[1][4].Y, 3);   // middle column: 4 * 30 + 4
             Assert.Equal(new[] { 5.0, 210.0 }, new[] { profiles[3][0].Y, profiles[3][7].Y }.Select(v => Math.Round(v, 3)));
 
             var areas = Open((AreaStatisticsView)Program.CreateWindow(new[] { "AreaStatisticsView", path }));
-            var table = (DataGridView)Get(areas, "dgvStatistics");
+            var table = Get<DataGridView>(areas, "dgvStatistics");
             Assert.Equal(4, table.Rows.Count);
             Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("12", Row(table, i)[2]));
             Assert.Equal(new[] { "0", "120", "3", "123" }, Enumerable.Range(0, 4).Select(i => Row(table, i)[6]));

@@ -2,11 +2,11 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Image;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -16,16 +16,6 @@ namespace Caldafen.Tests
     /// </summary>
     public class AoImageTests
     {
-        private static T Get<T>(object target, string name)
-        {
-            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-        }
-
-        private static void Click(object target, string name)
-        {
-            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { target, EventArgs.Empty });
-        }
-
         [Fact]
         public void HistogramCountsThePixelsOfTheImageAndOfAnAoi()
         {
@@ -199,7 +189,7 @@ namespace Caldafen.Tests
                 number.Value = 20;
                 Assert.Equal(20, opacity);
                 Assert.Equal(20, track.Value);
-                Click(setup, "btnCancel_Click");
+                Handle(setup, "btnCancel_Click");
                 Assert.Equal(40, opacity);
                 Assert.Equal(DialogResult.Cancel, setup.DialogResult);
             }
@@ -207,7 +197,7 @@ namespace Caldafen.Tests
             {
                 setup.Show();
                 Get<TrackBar>(setup, "trkOpacity").Value = 90;
-                Click(setup, "btnOk_Click");
+                Handle(setup, "btnOk_Click");
                 Assert.Equal(90, opacity);
                 Assert.Equal(DialogResult.OK, setup.DialogResult);
             }
@@ -226,14 +216,14 @@ namespace Caldafen.Tests
                     Button[] buttons = Get<Button[]>(setup, "btnAoiColors");
                     Assert.Equal(before[1], buttons[1].BackColor);
                     buttons[1].BackColor = Color.Orange;
-                    Click(setup, "btnCancel_Click");
+                    Handle(setup, "btnCancel_Click");
                     Assert.Equal(before[1], AoiColorSetup.AoiColorList[1]);
                 }
                 using (AoiColorSetup setup = new AoiColorSetup())
                 {
                     setup.Show();
                     Get<Button[]>(setup, "btnAoiColors")[1].BackColor = Color.Orange;
-                    Click(setup, "btnOk_Click");
+                    Handle(setup, "btnOk_Click");
                     Assert.Equal(Color.Orange, AoiColorSetup.AoiColorList[1]);
                     AoiColorConfig saved = (AoiColorConfig)General.LoadConfig(
                         General.CombineExecutingPathAndFileName("AoiColorConfig.xml"), typeof(AoiColorConfig));

@@ -5,13 +5,13 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Numerics;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Application;
 using Caldafen.Image;
 using Caldafen.SignalProcess;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -20,94 +20,38 @@ namespace Caldafen.Tests
     /// </summary>
     public class BandLimitationTests : IDisposable
     {
-        private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string root = Path.Combine(Path.GetTempPath(), "h8-bl-" + Guid.NewGuid().ToString("N"));
-        private readonly List<string> shown = new List<string>();
-        private readonly Timer watcher = new Timer { Interval = 50 };
-        private string fileToChoose;
-        private Button pendingClick;
-        private DateTime clickAt;
+        private readonly Dialogs dialogs = new Dialogs();
 
         public BandLimitationTests()
         {
             Directory.CreateDirectory(root);
-            // Modal boxes and dialogs: record what they show and answer them.
-            watcher.Tick += (s, e) =>
+            // Modal boxes and dialogs: record what they show (the About box by its name) and answer them.
+            dialogs.OnDialog = f =>
             {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    var text = f.GetType().GetField("msgbox_text", any);
-                    if (text != null)
-                    {
-                        shown.Add((string)text.GetValue(f));
-                        f.Close();
-                    }
-                    else if (f is AboutVersion)
-                    {
-                        shown.Add("AboutVersion");
-                        f.Close();
-                    }
-                    else if (f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm" && fileToChoose != null)
-                    {
-                        // as if typed; Mono's dialog refuses a typed path while the folder it remembers is gone
-                        var dialog = f.GetType().GetField("owner", any).GetValue(f);
-                        typeof(FileDialog).GetMethod("SetFileAndDirectory", any).Invoke(dialog, new object[] { fileToChoose });
-                        fileToChoose = null;
-                        pendingClick = f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save");
-                        clickAt = DateTime.Now.AddSeconds(0.5);   // let the dialog's thumbnail thread finish first
-                    }
-                }
-                if (pendingClick != null && DateTime.Now >= clickAt)
-                {
-                    var button = pendingClick;
-                    pendingClick = null;
-                    button.BeginInvoke((Action)button.PerformClick);
-                }
+                shown.Add(f.Name);
+                f.Close();
             };
-            watcher.Start();
         }
+
+        private List<string> shown => dialogs.Messages;
 
         public void Dispose()
         {
-            watcher.Dispose();
             Directory.Delete(root, true);
+            dialogs.Dispose();
         }
 
-        private static T Get<T>(object o, string name) => (T)o.GetType().GetField(name, any).GetValue(o);
+        private static BandLimitation Open() => Show((BandLimitation)Program.CreateWindow(new[] { "BandLimitation" }));
 
-        private static void Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, any).Invoke(o, args);
-
-        private static BandLimitation Open()
-        {
-            var form = (BandLimitation)Program.CreateWindow(new[] { "BandLimitation" });
-            form.Show();
-            System.Windows.Forms.Application.DoEvents();
-            return form;
-        }
-
-        private static void Drop(BandLimitation form, string path)
-        {
-            var e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { path }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
-            Call(form, "picImage_DragDrop", form, e);
-        }
-
-        private static void PumpUntil(Func<bool> done, int seconds = 120)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            Assert.True(done());
-        }
+        private static void Drop(BandLimitation form, string path) => TestWindows.Drop(form, "picImage_DragDrop", path);
 
         private static Bitmap Exec(BandLimitation form)
         {
             var exec = Get<Button>(form, "btnExec");
             exec.PerformClick();
             Assert.Equal("Stop", exec.Text);
-            PumpUntil(() => exec.Text == "&Exec.");
+            Assert.True(PumpUntil(() => exec.Text == "&Exec.", 120000));
             return (Bitmap)Get<PictureBox>(form, "picImage").Image;
         }
 
@@ -197,7 +141,7 @@ namespace Caldafen.Tests
             // 3 colours × forward and inverse transforms of the mirror-extended (power-of-two) image
             Size transformSize = FourierTransform.ExtendByMirrorQuadrupleB(new SimpleImage8(new Size(300, 200))).PixelSize;
             Assert.Equal(3 * 2 * (transformSize.Width + transformSize.Height), progress.Maximum);
-            PumpUntil(() => progress.Value > 0);
+            Assert.True(PumpUntil(() => progress.Value > 0, 120000));
             exec.PerformClick();
 
             Assert.Equal("&Exec.", exec.Text);
@@ -222,8 +166,8 @@ namespace Caldafen.Tests
             Assert.Null(picture.Image);
             Assert.False(Get<Button>(form, "btnExec").Enabled);
 
-            fileToChoose = SaveStripes(false);
-            Call(form, "itmLoadImageFile_Click", form, EventArgs.Empty);
+            dialogs.Files.Enqueue(SaveStripes(false));
+            Handle(form, "itmLoadImageFile_Click");
             Assert.Equal(new Size(80, 60), picture.Image.Size);
             Assert.True(Get<Button>(form, "btnReset").Enabled);
             SetBand(form, false, 0);
@@ -235,16 +179,16 @@ namespace Caldafen.Tests
             Assert.False(Get<Button>(form, "btnSaveAsImageFile").Enabled);
 
             Exec(form);
-            fileToChoose = Path.Combine(root, "result.png");
+            dialogs.Files.Enqueue(Path.Combine(root, "result.png"));
             Get<Button>(form, "btnSaveAsImageFile").PerformClick();
             using (var saved = new Bitmap(Path.Combine(root, "result.png")))
             {
                 Assert.InRange(Amplitude(saved, c => c.R, 4), 0, 1.5);
             }
 
-            Call(form, "itmViewHelp_Click", form, EventArgs.Empty);
+            Handle(form, "itmViewHelp_Click");
             Assert.StartsWith("1017:Failed to open the help file:", shown.Last());
-            Call(form, "itmAboutVersion_Click", form, EventArgs.Empty);
+            Handle(form, "itmAboutVersion_Click");
             Assert.Equal("AboutVersion", shown.Last());
 
             Get<Button>(form, "btnExit").PerformClick();

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Image;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -24,6 +24,7 @@ namespace Caldafen.Tests
         public void Dispose()
         {
             form.Dispose();
+            DeleteConfigs("ColormapBarConfig.xml", "PhaseBarConfig.xml");
         }
 
         private T Add<T>(T control, Size size) where T : Control
@@ -32,21 +33,6 @@ namespace Caldafen.Tests
             form.Controls.Add(control);
             System.Windows.Forms.Application.DoEvents();
             return control;
-        }
-
-        private static T Get<T>(object target, string name)
-        {
-            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-        }
-
-        private static void Call(object target, string name, EventArgs e)
-        {
-            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { target, e });
-        }
-
-        private static MouseEventArgs At(int x, int y)
-        {
-            return new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
         }
 
         /// <summary>100x100 image of the values 0..9999.</summary>
@@ -107,12 +93,12 @@ namespace Caldafen.Tests
             PictureBox pic = Get<PictureBox>(bar, "picColorMapBar");
             int h = pic.Height - 1;
             Func<double, int> y = t => (int)Math.Round(h - t * h / 100.0);
-            Call(bar, "picColorMapBar_MouseDown", At(5, y(59)));
-            Call(bar, "picColorMapBar_MouseUp", At(5, y(80)));
+            Handle(bar, "picColorMapBar_MouseDown", At(5, y(59)));
+            Handle(bar, "picColorMapBar_MouseUp", At(5, y(80)));
             Assert.Equal(80.0, bar.Thresholds.Upper, 0);
-            Call(bar, "picColorMapBar_MouseDown", At(5, y(50)));
-            Call(bar, "picColorMapBar_MouseMove", At(5, y(60)));
-            Call(bar, "picColorMapBar_MouseUp", At(5, y(60)));
+            Handle(bar, "picColorMapBar_MouseDown", At(5, y(50)));
+            Handle(bar, "picColorMapBar_MouseMove", At(5, y(60)));
+            Handle(bar, "picColorMapBar_MouseUp", At(5, y(60)));
             Assert.Equal(30.0, bar.Thresholds.Lower, 0);
             Assert.Equal(90.0, bar.Thresholds.Upper, 0);
             Assert.Equal(300.0, reported.Lower, 0);
@@ -158,10 +144,10 @@ namespace Caldafen.Tests
 
             // a limit is edited by a double click, the value, and a second double click
             TextBox upperLimit = Get<TextBox>(bar, "txtUpperLimit");
-            Call(bar, "txtUpperLimit_DoubleClick", EventArgs.Empty);
+            Handle(bar, "txtUpperLimit_DoubleClick");
             Assert.False(upperLimit.ReadOnly);
             upperLimit.Text = "500";
-            Call(bar, "txtUpperLimit_DoubleClick", EventArgs.Empty);
+            Handle(bar, "txtUpperLimit_DoubleClick");
             Assert.True(upperLimit.ReadOnly);
             Assert.Equal(new RangeD(0, 500), bar.Limits);
 
@@ -169,8 +155,8 @@ namespace Caldafen.Tests
             bar.Thresholds = new RangeD(20, 60);
             PictureBox pic = Get<PictureBox>(bar, "picLutBar");
             int h = pic.Height - 1;
-            Call(bar, "picLutBar_MouseDown", At(5, h));
-            Call(bar, "picLutBar_MouseUp", At(5, (int)Math.Round(h - 0.4 * h)));
+            Handle(bar, "picLutBar_MouseDown", At(5, h));
+            Handle(bar, "picLutBar_MouseUp", At(5, (int)Math.Round(h - 0.4 * h)));
             Assert.Equal(40.0, bar.Thresholds.Lower, 0);
             Assert.Equal(200.0, reported.Lower, 2.0);
         }
@@ -199,14 +185,14 @@ namespace Caldafen.Tests
             double perPixel = 360.0 / (pic.Width - 10 - 45 - 1);
             int x0 = 10 + (int)Math.Round(325 / perPixel);
             int dx = (int)Math.Round(40 / perPixel);
-            Call(bar, "picPhaseBar_MouseDown", At(x0, 20));
-            Call(bar, "picPhaseBar_MouseUp", At(x0 + dx, 20));
+            Handle(bar, "picPhaseBar_MouseDown", At(x0, 20));
+            Handle(bar, "picPhaseBar_MouseUp", At(x0 + dx, 20));
             Assert.Equal(300 + dx * perPixel, bar.Thresholds.Lower, 1);
             Assert.Equal(350 + dx * perPixel - 360, bar.Thresholds.Upper, 1);
             Assert.True(reported.Upper < reported.Lower);
 
             // Stretch gives the full circle back
-            Call(bar, "btnStretch_Click", EventArgs.Empty);
+            Handle(bar, "btnStretch_Click");
             Assert.Equal(new RangeD(0, 360), bar.Thresholds);
 
             // colour maps: 4 colours in quarters; the map and alpha are saved

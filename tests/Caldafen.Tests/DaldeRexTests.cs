@@ -1,16 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Numerics;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Caldafen.Application;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -19,64 +18,6 @@ namespace Caldafen.Tests
     /// </summary>
     public class DaldeRexTests
     {
-        #region Helpers
-        /// <summary>
-        /// Runs the action while a timer answers the modal windows it opens: each message box is
-        /// closed and its text collected; a file dialog gets saveAsPath typed in and its accept button clicked.
-        /// </summary>
-        private static List<string> AnswerDialogs(Action action, string saveAsPath = null)
-        {
-            var messages = new List<string>();
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (f.GetType().Name == "MessageBoxForm")
-                    {
-                        FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                        messages.Add((string)text.GetValue(f));
-                        f.Close();
-                    }
-                    else if (saveAsPath != null && f.Modal && f.AcceptButton is Button accept)
-                    {
-                        ComboBox fileName = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                        if (fileName != null)
-                        {
-                            // Mono checks the folder on show, here a Desktop that does not exist
-                            ((FileDialog)f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).CheckPathExists = false;
-                            fileName.Text = saveAsPath;
-                            accept.PerformClick();
-                        }
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Stop();
-                timer.Dispose();
-            }
-            return messages;
-        }
-
-        private static bool PumpUntil(Func<bool> condition, int timeoutMs = 10000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(5);
-            }
-            return condition();
-        }
-        #endregion
-
-
         #region General
         [Fact]
         public void General_SavesAndLoadsConfig_AndReportsFileErrors()
@@ -105,13 +46,13 @@ namespace Caldafen.Tests
             File.Delete(flat);
 
             // columns of different lengths leave the missing cells empty
-            Assert.Empty(AnswerDialogs(() => General.SaveAsCsvFile(new[] { "時間", "値" },
-                new[] { new[] { 1.5, 2.0 }, new[] { 3.0, 4.0, 5.0 } }), jagged));
+            Assert.Empty(Answer(() => General.SaveAsCsvFile(new[] { "時間", "値" },
+                new[] { new[] { 1.5, 2.0 }, new[] { 3.0, 4.0, 5.0 } }), jagged).Messages);
             string nl = Environment.NewLine;
             Assert.Equal(shiftJis.GetBytes("時間,値" + nl + "1.5,3" + nl + "2,4" + nl + ",5" + nl), File.ReadAllBytes(jagged));
 
             // a flat array holds the columns one after the other
-            Assert.Empty(AnswerDialogs(() => General.SaveAsCsvFile(new[] { "x", "y" }, new[] { 1, 2, 3, 10, 20, 30 }), flat));
+            Assert.Empty(Answer(() => General.SaveAsCsvFile(new[] { "x", "y" }, new[] { 1, 2, 3, 10, 20, 30 }), flat).Messages);
             Assert.Equal("x,y" + nl + "1,10" + nl + "2,20" + nl + "3,30" + nl, File.ReadAllText(flat, shiftJis));
         }
 
@@ -391,12 +332,12 @@ namespace Caldafen.Tests
 
                 // the worker is ready again; an AoException it posts is shown to the user and ends the job as an error
                 throwInBody = false;
-                List<string> shown = AnswerDialogs(() =>
+                List<string> shown = Answer(() =>
                 {
                     t.Start();
                     Assert.False(t.IsError);
                     Assert.True(PumpUntil(() => calls.Count == 2));
-                });
+                }).Messages;
                 Assert.Equal(new[] { "0:Critical angle is out of range." }, shown);
                 Assert.Equal(Tuple.Create((object)null, true), calls[1]);
                 t.TerminateThread();
@@ -415,7 +356,7 @@ namespace Caldafen.Tests
             window.Show();
 
             window.Controls["txtLicenseKey"].Text = "0123456789ABCDEF";
-            List<string> shown = AnswerDialogs(() => ((Button)window.Controls["btnConfirm"]).PerformClick());
+            List<string> shown = Answer(() => ((Button)window.Controls["btnConfirm"]).PerformClick()).Messages;
             Assert.Equal(new[] { "1019:Invalid License key" }, shown);
             Assert.True(window.Visible);
             Assert.False(File.Exists(keyFile));

@@ -42,10 +42,13 @@ namespace Caldafen.Tests
                     }
                     else if (f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm" && fileToChoose != null)
                     {
-                        object dialog = f.GetType().GetField("owner", any).GetValue(f);
+                        // The folder the dialog shows may be gone (Mono keeps the last one): the typed path is what counts.
+                        var dialog = (FileDialog)f.GetType().GetField("owner", any).GetValue(f);
+                        dialog.CheckPathExists = false;
                         ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", any).GetValue(dialog)).Text = fileToChoose;
                         fileToChoose = null;
-                        ((Button)typeof(FileDialog).GetField("openSaveButton", any).GetValue(dialog)).PerformClick();
+                        var open = (Button)typeof(FileDialog).GetField("openSaveButton", any).GetValue(dialog);
+                        f.BeginInvoke((Action)open.PerformClick);
                     }
                 }
             };

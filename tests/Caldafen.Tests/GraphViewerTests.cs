@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.SignalProcess;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -13,11 +13,6 @@ namespace Caldafen.Tests
     /// </summary>
     public class GraphViewerTests
     {
-        private static T Get<T>(GraphViewer viewer, string name)
-        {
-            return (T)typeof(GraphViewer).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
-        }
-
         /// <summary>
         /// The box around the pixels of the first series' colour.
         /// </summary>

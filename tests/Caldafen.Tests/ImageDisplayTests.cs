@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Image;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -42,16 +42,9 @@ namespace Caldafen.Tests
             form.Dispose();
         }
 
-        private void Mouse(string handler, int x, int y)
-        {
-            typeof(ImageDisplay).GetMethod("ImageDisplay_" + handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(display, new object[] { display, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
-        }
+        private void Mouse(string handler, int x, int y) => Handle(display, "ImageDisplay_" + handler, At(x, y));
 
-        private T Field<T>(string name)
-        {
-            return (T)typeof(ImageDisplay).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(display);
-        }
+        private T Field<T>(string name) => Get<T>(display, name);
 
         [Fact]
         public void ShowsTheImageFittedAndReportsThePointIntensityAtX1AndX4()

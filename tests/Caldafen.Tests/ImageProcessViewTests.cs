@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Application;
 using Caldafen.Image;
@@ -13,6 +12,7 @@ using Caldafen.ImageProcess;
 using Caldafen.SignalProcess;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 using Algorithm = Caldafen.ImageProcess.Algorithm;
 
 namespace Caldafen.Tests
@@ -22,51 +22,38 @@ namespace Caldafen.Tests
     /// </summary>
     public class ImageProcessViewTests : IDisposable
     {
-        private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "h6-ipv-" + Guid.NewGuid().ToString("N"));
-        private readonly Timer watcher = new Timer { Interval = 50 };
+        private readonly Dialogs dialogs = new Dialogs();
         private readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
+        private static readonly string[] configs = { "ImageProcessViewConfig.xml", "ColormapBarConfig.xml" };
         private ImageProcessView view;
 
         public ImageProcessViewTests()
         {
             Directory.CreateDirectory(folder);
-            watcher.Tick += (s, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (f.Modal && f.Visible && answers.Count > 0)
-                    {
-                        answers.Dequeue()(f);
-                    }
-                }
-            };
-            watcher.Start();
+            DeleteConfigs(configs);
+            dialogs.OnDialog = f => answers.Dequeue()(f);
         }
 
         public void Dispose()
         {
-            watcher.Dispose();
             view?.Dispose();
+            DeleteConfigs(configs);
             Directory.Delete(folder, true);
+            dialogs.Dispose();
         }
 
-        private static object Get(object o, string name) => o.GetType().GetField(name, any).GetValue(o);
+        private void Do(string handler) => Handle(view, handler);
 
-        private static void Press(Form f, string button) => ((Button)Get(f, button)).PerformClick();
+        private ArrayList History => Get<ArrayList>(view, "imageHistory");
 
-        private void Do(string handler) =>
-            view.GetType().GetMethod(handler, any).Invoke(view, new object[] { view, EventArgs.Empty });
+        private SimpleImage Current => (SimpleImage)History[Get<int>(view, "historyCurrent")];
 
-        private ArrayList History => (ArrayList)Get(view, "imageHistory");
+        private ImageDisplay Display => Get<ImageDisplay>(view, "imdImage");
 
-        private SimpleImage Current => (SimpleImage)History[(int)Get(view, "historyCurrent")];
+        private SimpleImage Shown => Get<SimpleImage>(Display, "baseImage_");
 
-        private ImageDisplay Display => (ImageDisplay)Get(view, "imdImage");
-
-        private SimpleImage Shown => (SimpleImage)Get(Display, "baseImage_");
-
-        private bool Enabled(string item) => ((ToolStripItem)Get(view, item)).Enabled;
+        private bool Enabled(string item) => Get<ToolStripItem>(view, item).Enabled;
 
         /// <summary>A smooth pattern with some detail, 24x20 (not a power of two).</summary>
         private static SimpleImage Pattern(int width = 24, int height = 20)
@@ -83,10 +70,7 @@ namespace Caldafen.Tests
         private ImageProcessView Open(SimpleImage image)
         {
             view?.Dispose();
-            view = new ImageProcessView(image);
-            view.Show();
-            System.Windows.Forms.Application.DoEvents();
-            return view;
+            return view = Show(new ImageProcessView(image));
         }
 
         /// <summary>Answers the next dialog: Apply (or the given action), then OK or Cancel.</summary>
@@ -107,9 +91,7 @@ namespace Caldafen.Tests
                 bmp.Save(path, ImageFormat.Png);
             }
 
-            view = (ImageProcessView)Program.CreateWindow(new[] { "ImageProcessView", path });
-            view.Show();
-            System.Windows.Forms.Application.DoEvents();
+            view = Show((ImageProcessView)Program.CreateWindow(new[] { "ImageProcessView", path }));
 
             Assert.Equal(new Size(20, 16), view.SourceImage.PixelSize);
             Assert.Equal(130.0, view.SourceImage.Data[5 * 20 + 13], 6);
@@ -151,7 +133,7 @@ namespace Caldafen.Tests
             var source = Pattern();
             Open(source);
             Answer(true, handler == "itmAffineTransform_Click"
-                ? (Action<Form>)(d => ((NumericUpDown)Get(d, "numRotationAngle")).Value = 90)
+                ? (Action<Form>)(d => Get<NumericUpDown>(d, "numRotationAngle").Value = 90)
                 : null);
 
             Do(handler);
@@ -259,7 +241,7 @@ namespace Caldafen.Tests
             answers.Enqueue(f =>
             {
                 shown = f;
-                var number = (NumericUpDownForToolStrip)Get(f, "numThreshold");
+                var number = Get<NumericUpDownForToolStrip>(f, "numThreshold");
                 number.NumericControl.Value = 30;
                 f.Close();
             });
@@ -302,17 +284,6 @@ namespace Caldafen.Tests
             Assert.False(Enabled("itmUndo") || Enabled("itmRedo") || Enabled("itmResetToPrimaryImage"));
         }
 
-        /// <summary>Fills the file name of Mono's file dialog and presses its Open/Save button.</summary>
-        private void AnswerFileDialog(string path) =>
-            answers.Enqueue(f =>
-            {
-                var controls = new List<Control>();
-                void Walk(Control c) { foreach (Control child in c.Controls) { controls.Add(child); Walk(child); } }
-                Walk(f);
-                controls.First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*.")).Text = path;   // not the type filter
-                controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
-            });
-
         [Fact]
         public void SaveAndLoadImageFiles()
         {
@@ -320,7 +291,7 @@ namespace Caldafen.Tests
             Open(source);
             Do("btnIncreaseFov_Click");                       // the saved bitmap is the source size, not the view
             string path = Path.Combine(folder, "saved.png");
-            AnswerFileDialog(path);
+            dialogs.Files.Enqueue(path);
 
             Do("itmSaveAsImageFile_Click");
 
@@ -334,7 +305,7 @@ namespace Caldafen.Tests
                 bmp.Save(Path.Combine(folder, "other.png"), ImageFormat.Png);
             }
             Do("itmNoiseReduction3_Click");
-            AnswerFileDialog(Path.Combine(folder, "other.png"));
+            dialogs.Files.Enqueue(Path.Combine(folder, "other.png"));
 
             Do("itmLoadImageFile_Click");
 
@@ -372,11 +343,11 @@ namespace Caldafen.Tests
             Assert.True(Display.ShowCrossHairs);
 
             Display.raise_OnPointIntensity(new Point(3, 4), 123.456);
-            Assert.Equal("Intensity= 123.46, X= 3, Y= 4", ((ToolStripStatusLabel)Get(view, "lblStatusInfo")).Text);
+            Assert.Equal("Intensity= 123.46, X= 3, Y= 4", Get<ToolStripStatusLabel>(view, "lblStatusInfo").Text);
 
-            var before = (Color[])Get(Display, "baseColorTable_");
-            ((ColorMapBar)Get(view, "clbColorMapBar")).ColorMap = Caldafen.Image.ColorMapType.colors8;
-            Assert.NotEqual(before, (Color[])Get(Display, "baseColorTable_"));
+            var before = Get<Color[]>(Display, "baseColorTable_");
+            Get<ColorMapBar>(view, "clbColorMapBar").ColorMap = Caldafen.Image.ColorMapType.colors8;
+            Assert.NotEqual(before, Get<Color[]>(Display, "baseColorTable_"));
 
             Do("itmCopy_Click");
         }
@@ -384,11 +355,10 @@ namespace Caldafen.Tests
         [Fact]
         public void ExitKeepsTheWindowSettings()
         {
-            File.Delete(General.CombineExecutingPathAndFileName("ImageProcessViewConfig.xml"));
             Open(Pattern());
             view.Size = new Size(700, 500);
             view.Location = new Point(40, 30);
-            ((SplitContainer)Get(view, "splMain")).SplitterDistance = 420;
+            Get<SplitContainer>(view, "splMain").SplitterDistance = 420;
             Do("btnShowCrossHairs_Click");
 
             Do("itmExit_Click");
@@ -398,10 +368,9 @@ namespace Caldafen.Tests
             Open(Pattern());
             Assert.Equal(new Size(700, 500), view.Size);
             Assert.Equal(new Point(40, 30), view.Location);
-            Assert.Equal(420, ((SplitContainer)Get(view, "splMain")).SplitterDistance);
+            Assert.Equal(420, Get<SplitContainer>(view, "splMain").SplitterDistance);
             Assert.True(Display.ShowCrossHairs);
             view.Close();
-            File.Delete(General.CombineExecutingPathAndFileName("ImageProcessViewConfig.xml"));
         }
     }
 }

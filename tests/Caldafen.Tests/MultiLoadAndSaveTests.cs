@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldafen.Application;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -16,48 +16,24 @@ namespace Caldafen.Tests
     /// </summary>
     public class MultiLoadAndSaveTests : IDisposable
     {
-        private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string root = Path.Combine(Path.GetTempPath(), "h8-mls-" + Guid.NewGuid().ToString("N"));
-        private readonly List<string> messages = new List<string>();
-        private readonly Timer watcher = new Timer { Interval = 50 };
+        private readonly Dialogs dialogs = new Dialogs();
         private Action<SaveImageProgress> onProgress;
 
         public MultiLoadAndSaveTests()
         {
             Directory.CreateDirectory(root);
-            // Message boxes are modal: record their text and close them; let a test act on the progress dialog.
-            watcher.Tick += (s, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    var text = f.GetType().GetField("msgbox_text", any);
-                    if (text != null)
-                    {
-                        messages.Add((string)text.GetValue(f));
-                        f.Close();
-                    }
-                    else if (f is SaveImageProgress p && onProgress != null)
-                    {
-                        onProgress(p);
-                    }
-                }
-            };
-            watcher.Start();
+            // Message boxes are modal: record their text and close them; let a test act on the progress dialog (offered at each tick).
+            dialogs.OnDialog = f => onProgress?.Invoke((SaveImageProgress)f);
         }
 
         public void Dispose()
         {
-            watcher.Dispose();
             Directory.Delete(root, true);
+            dialogs.Dispose();
         }
 
-        private static object Get(object o, string name) => o.GetType().GetField(name, any).GetValue(o);
-
-        private static void Drop(Form form, string handler, string path)
-        {
-            var e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { path }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
-            form.GetType().GetMethod(handler, any).Invoke(form, new object[] { form, e });
-        }
+        private List<string> messages => dialogs.Messages;
 
         private string Folder(string name)
         {
@@ -87,14 +63,13 @@ namespace Caldafen.Tests
 
         private MultiLoadAndSave OpenWindow(string from, string to)
         {
-            var form = (MultiLoadAndSave)Program.CreateWindow(new[] { "MultiLoadAndSave" });
-            form.Show();
+            var form = Show((MultiLoadAndSave)Program.CreateWindow(new[] { "MultiLoadAndSave" }));
             Drop(form, "txtFrom_DragDrop", from);
             Drop(form, "txtTo_DragDrop", to);
             return form;
         }
 
-        private static void Save(MultiLoadAndSave form) => ((Button)Get(form, "btnSaveMultiImageFile")).PerformClick();
+        private static void Save(MultiLoadAndSave form) => Press(form, "btnSaveMultiImageFile");
 
         [Theory]
         // curve values at 100 / 110 / 140, worked out from the histogram (50 %, 25 %, 25 %):
@@ -111,11 +86,11 @@ namespace Caldafen.Tests
             SaveLowContrast(Path.Combine(from, "a.png"));
             SaveLowContrast(Path.Combine(from, "b.png"));
             var form = OpenWindow(from, to);
-            var config = (EnhanceConfig)Get(form, "config");
+            var config = Get<EnhanceConfig>(form, "config");
             config.IsAutoGamma = autoGamma;
             config.Gamma = gamma;
-            ((RadioButton)Get(form, method)).Checked = true;
-            var formats = (ComboBox)Get(form, "cmbImageFileFormat");
+            Get<RadioButton>(form, method).Checked = true;
+            var formats = Get<ComboBox>(form, "cmbImageFileFormat");
             formats.SelectedIndex = formats.Items.IndexOf(format);
 
             Save(form);
@@ -139,15 +114,15 @@ namespace Caldafen.Tests
             SaveLowContrast(Path.Combine(from, "c.png"));
             File.WriteAllText(Path.Combine(from, "b.png"), "not an image");
             var form = OpenWindow(from, from);
-            var saveButton = (Button)Get(form, "btnSaveMultiImageFile");
+            var saveButton = Get<Button>(form, "btnSaveMultiImageFile");
 
             Assert.Equal(new[] { "7:Same folder is selected. Select different folder." }, messages);
-            Assert.Equal("", ((TextBox)Get(form, "txtTo")).Text);
+            Assert.Equal("", Get<TextBox>(form, "txtTo").Text);
             Assert.False(saveButton.Enabled);
 
             File.WriteAllText(Path.Combine(to, "x.txt"), "");
             Drop(form, "txtTo_DragDrop", Path.Combine(to, "x.txt"));   // a dropped file stands for its folder
-            Assert.Equal(to, ((TextBox)Get(form, "txtTo")).Text);
+            Assert.Equal(to, Get<TextBox>(form, "txtTo").Text);
             Assert.True(saveButton.Enabled);
 
             Save(form);
@@ -170,11 +145,11 @@ namespace Caldafen.Tests
             string shownTotal = null;
             onProgress = p =>
             {
-                var count = (Label)Get(p, "lblCurrentCount");
+                var count = Get<Label>(p, "lblCurrentCount");
                 if (count.Text != "" && count.Text != "0")
                 {
-                    shownTotal = ((Label)Get(p, "lblTotalCount")).Text;
-                    ((Button)Get(p, "btnStop")).PerformClick();
+                    shownTotal = Get<Label>(p, "lblTotalCount").Text;
+                    Press(p, "btnStop");
                 }
             };
 

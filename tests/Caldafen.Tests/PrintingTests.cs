@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Caldafen.Application;
@@ -12,6 +11,7 @@ using Caldafen.Image;
 using Caldafen.ImageProcess;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -25,37 +25,17 @@ namespace Caldafen.Tests
 
         #region Helpers
         /// <summary>
-        /// Runs the action while a timer answers each modal window it opens with answer.
+        /// Clicks the window's menu item while each modal window it opens is answered with answer.
         /// </summary>
-        private static void AnswerDialogs(Action action, Action<Form> answer)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (f.Modal && f.Visible)
-                    {
-                        answer(f);
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Stop();
-                timer.Dispose();
-            }
-        }
+        private static void AnswerDialogs(Form window, string item, Action<Form> answer) =>
+            Answer(() => Get<ToolStripItem>(window, item).PerformClick(), onDialog: answer);
 
         private static void Accept(Form dialog)
         {
-            if (dialog is PrintPreviewDialog)
+            if (dialog is PrintPreviewDialog preview)
             {
+                // closed once the preview has made its pages
+                Assert.True(PumpUntil(() => Get<object>(preview.PrintPreviewControl, "page_infos") != null));
                 dialog.Close();
             }
             else
@@ -64,21 +44,11 @@ namespace Caldafen.Tests
             }
         }
 
-        private static void Click(Form window, string item)
-        {
-            var field = window.GetType().GetField(item, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            ((ToolStripItem)field.GetValue(window)).PerformClick();
-        }
-
         /// <summary>
         /// Counts the pages the window's print document prints, and the margins of the last one.
         /// </summary>
-        private static PrintDocument Document(HelpfulForm window)
-        {
-            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            return (PrintDocument)(typeof(HelpfulForm).GetField("printBitmap", flags).GetValue(window)
-                ?? typeof(HelpfulForm).GetField("printDataGridView", flags).GetValue(window));
-        }
+        private static PrintDocument Document(HelpfulForm window) =>
+            Get<PrintDocument>(window, "printBitmap") ?? Get<PrintDocument>(window, "printDataGridView");
 
         private static string WaitForNewPdf(string[] before)
         {
@@ -125,12 +95,11 @@ namespace Caldafen.Tests
         {
             using (var window = new ImageProcessView(Gradient(64, 48)))
             {
-                window.Show();
-                System.Windows.Forms.Application.DoEvents();
+                Show(window);
                 int pages = 0;
                 Document(window).PrintPage += (s, e) => ++pages;
                 string[] before = Pdfs();
-                AnswerDialogs(() => Click(window, "itmPrint"), Accept);
+                AnswerDialogs(window, "itmPrint", Accept);
                 Assert.Equal(1, pages);
                 string pdf = WaitForNewPdf(before);
                 Assert.NotNull(pdf);
@@ -143,25 +112,24 @@ namespace Caldafen.Tests
         {
             using (var window = new ImageProcessView(Gradient(64, 48)))
             {
-                window.Show();
+                Show(window);
                 int pages = 0;
                 Document(window).PrintPage += (s, e) => ++pages;
-                AnswerDialogs(() => Click(window, "itmPrintPreview"), Accept);
+                AnswerDialogs(window, "itmPrintPreview", Accept);
                 Assert.Equal(1, pages);
             }
             using (var table = LongTable(150))
             {
-                table.Show();
-                System.Windows.Forms.Application.DoEvents();
+                Show(table);
                 int pages = 0;
                 bool more = true;
                 Document(table).PrintPage += (s, e) => { ++pages; more = e.HasMorePages; };
-                AnswerDialogs(() => Click(table, "itmPrintPreview"), Accept);
+                AnswerDialogs(table, "itmPrintPreview", Accept);
                 Assert.True(pages > 1, "pages: " + pages);
                 Assert.False(more);
                 pages = 0;
                 string[] before = Pdfs();
-                AnswerDialogs(() => Click(table, "itmPrint"), Accept);
+                AnswerDialogs(table, "itmPrint", Accept);
                 Assert.True(pages > 1, "pages: " + pages);
                 Assert.NotNull(WaitForNewPdf(before));
             }
@@ -186,24 +154,25 @@ namespace Caldafen.Tests
             };
             using (var window = new ImageProcessView(Gradient(64, 48)))
             {
-                window.Show();
-                AnswerDialogs(() => Click(window, "itmPageSetup"), setLeftTo20mm);
+                Show(window);
+                AnswerDialogs(window, "itmPageSetup", setLeftTo20mm);
                 int left = ((PageSetupConfig)General.LoadConfig(config, typeof(PageSetupConfig))).Margins.Left;
                 Assert.InRange(left, 78, 79);
                 Rectangle bounds = Rectangle.Empty;
                 Document(window).PrintPage += (s, e) => bounds = e.MarginBounds;
-                AnswerDialogs(() => Click(window, "itmPrintPreview"), Accept);
+                AnswerDialogs(window, "itmPrintPreview", Accept);
                 Assert.Equal(left, bounds.Left);
-                AnswerDialogs(() => Click(window, "itmPageSetup"), readLeft);
+                AnswerDialogs(window, "itmPageSetup", readLeft);
                 Assert.Equal("20", shown);
             }
             using (var nextStart = (HelpfulForm)Program.CreateWindow(new[] { "AreaStatisticsView", WriteImage() }))
             {
-                nextStart.Show();
+                Show(nextStart);
                 shown = null;
-                AnswerDialogs(() => Click(nextStart, "itmPageSetup"), readLeft);
+                AnswerDialogs(nextStart, "itmPageSetup", readLeft);
                 Assert.Equal("20", shown);
             }
+            File.Delete(config);
         }
 
         private static string WriteImage()

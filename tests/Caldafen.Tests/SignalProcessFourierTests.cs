@@ -126,12 +126,7 @@ namespace Caldafen.Tests
             }, form);
             thread.Activate();
             thread.Start();
-            var start = DateTime.Now;
-            while (!done && DateTime.Now - start < TimeSpan.FromSeconds(120))
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(1);
-            }
+            TestWindows.PumpUntil(() => done, 120000);
             System.Windows.Forms.Application.DoEvents();
             thread.TerminateThread();
             form.Dispose();

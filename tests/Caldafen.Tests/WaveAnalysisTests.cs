@@ -9,6 +9,7 @@ using Caldafen.Image;
 using Caldafen.SignalProcess;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -19,7 +20,6 @@ namespace Caldafen.Tests
     /// </summary>
     public class WaveAnalysisTests : IDisposable
     {
-        private const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "h5-wa-" + Guid.NewGuid().ToString("N"));
         private readonly string configPath = Path.Combine(Path.GetDirectoryName(typeof(WaveAnalysis).Assembly.Location), "WaveAnalysisConfig.xml");
         private readonly double[][] waves = new double[4][];
@@ -46,20 +46,10 @@ namespace Caldafen.Tests
             Directory.Delete(folder, true);
         }
 
-        private static WaveAnalysis Open(string csv)
-        {
-            var window = (WaveAnalysis)Caldafen.Application.Program.CreateWindow(new[] { "WaveAnalysis", csv });
-            window.Show();
-            System.Windows.Forms.Application.DoEvents();
-            return window;
-        }
+        private static WaveAnalysis Open(string csv) => Show((WaveAnalysis)Caldafen.Application.Program.CreateWindow(new[] { "WaveAnalysis", csv }));
 
         #region Helpers
-        private T Get<T>(string name) => (T)typeof(WaveAnalysis).GetField(name, any).GetValue(form);
-
-        private static object Prop(object o, string name) => o.GetType().GetProperty(name, any).GetValue(o);
-
-        private static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, any).Invoke(o, args);
+        private T Get<T>(string name) => TestWindows.Get<T>(form, name);
 
         private object Meas => Get<object>("measInfo");
 
@@ -67,9 +57,9 @@ namespace Caldafen.Tests
 
         private WaveAnalysisConfig Config => Get<WaveAnalysisConfig>("config");
 
-        private void Click(string handler) => Call(form, handler, form, EventArgs.Empty);
+        private void Click(string handler) => Handle(form, handler);
 
-        private void Mouse(string handler, int x, int y) => Call(form, handler, form, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        private void Mouse(string handler, int x, int y) => Handle(form, handler, At(x, y));
 
         private Bitmap MeasBitmap()
         {
@@ -93,75 +83,6 @@ namespace Caldafen.Tests
             }
             return false;
         }
-
-        private static Button FindButton(Control parent, string text)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                if (c is Button b && b.Text.Replace("&", "") == text)
-                {
-                    return b;
-                }
-                Button inner = FindButton(c, text);
-                if (inner != null)
-                {
-                    return inner;
-                }
-            }
-            return null;
-        }
-
-        /// <summary>
-        /// Runs the action while a timer answers the modal windows it opens: a message box gets its text collected
-        /// and the button <paramref name="answer"/> pressed; a file dialog gets <paramref name="path"/> and is accepted;
-        /// any other dialog is handed to <paramref name="onDialog"/> once.
-        /// </summary>
-        private static List<string> Answer(Action action, string path = null, Action<Form> onDialog = null, string answer = "OK")
-        {
-            var messages = new List<string>();
-            var handled = new HashSet<Form>();
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (!f.Modal || !f.Visible || handled.Contains(f))
-                    {
-                        continue;
-                    }
-                    handled.Add(f);
-                    FieldInfo text = f.GetType().GetField("msgbox_text", any);
-                    if (text != null)
-                    {
-                        messages.Add((string)text.GetValue(f));
-                        (FindButton(f, answer) ?? FindButton(f, "OK")).PerformClick();
-                    }
-                    else if (f.GetType().GetField("owner", any)?.GetValue(f) is FileDialog fileDialog)
-                    {
-                        // Mono checks the folder on show, here a Desktop that does not exist
-                        fileDialog.CheckPathExists = false;
-                        f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                        ((Button)f.AcceptButton).PerformClick();
-                    }
-                    else
-                    {
-                        onDialog(f);
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            return messages;
-        }
-
-        private static T Ctl<T>(Form dialog, string name) => (T)dialog.GetType().GetField(name, any).GetValue(dialog);
         #endregion
 
         [Fact]
@@ -205,11 +126,11 @@ namespace Caldafen.Tests
             double[] preview = null;
             Answer(() => Click("btnSmoothSystemSetup_Click"), onDialog: dialog =>
             {
-                Ctl<CheckBox>(dialog, "chkApplySmoothing").Checked = true;
-                Ctl<NumericUpDown>(dialog, "numIntensity").Value = 20;
-                Ctl<Button>(dialog, "btnApply").PerformClick();
+                TestWindows.Get<CheckBox>(dialog, "chkApplySmoothing").Checked = true;
+                TestWindows.Get<NumericUpDown>(dialog, "numIntensity").Value = 20;
+                Press(dialog, "btnApply");
                 preview = (double[])Get<double[][]>("systemWaves")[0].Clone();
-                Ctl<Button>(dialog, "btnCancel").PerformClick();
+                Press(dialog, "btnCancel");
             });
             Assert.NotEqual(before, preview);
             Assert.Equal(before, Get<double[][]>("systemWaves")[0]);
@@ -219,11 +140,11 @@ namespace Caldafen.Tests
             decimal found = 0;
             Answer(() => Click("btnSmoothSystemSetup_Click"), onDialog: dialog =>
             {
-                Ctl<CheckBox>(dialog, "chkApplySmoothing").Checked = true;
-                Ctl<CheckBox>(dialog, "chkAutoIntensity").Checked = true;
-                Ctl<Button>(dialog, "btnApply").PerformClick();
-                found = Ctl<NumericUpDown>(dialog, "numIntensity").Value;
-                Ctl<Button>(dialog, "btnOk").PerformClick();
+                TestWindows.Get<CheckBox>(dialog, "chkApplySmoothing").Checked = true;
+                TestWindows.Get<CheckBox>(dialog, "chkAutoIntensity").Checked = true;
+                Press(dialog, "btnApply");
+                found = TestWindows.Get<NumericUpDown>(dialog, "numIntensity").Value;
+                Press(dialog, "btnOk");
             });
             Assert.NotEqual(7m, found);
             Assert.InRange((double)found, 1.0, 30.0);
@@ -241,7 +162,7 @@ namespace Caldafen.Tests
 
             var menu = Get<ContextMenuStrip>("mnuAoiVisible");
             // Mono sets the source control on a right click, not on Show
-            MethodInfo setSource = typeof(ContextMenuStrip).GetMethod("SetSourceControl", any);
+            MethodInfo setSource = typeof(ContextMenuStrip).GetMethod("SetSourceControl", Any);
             setSource.Invoke(menu, new object[] { Get<RadioButton>("rdoAoi2") });
             menu.Show(Get<RadioButton>("rdoAoi2"), Point.Empty);
             Assert.True(Get<ToolStripMenuItem>("itmAoiHide").Visible);
@@ -329,19 +250,19 @@ namespace Caldafen.Tests
             List<string> messages = Answer(() => Click("btnSamplingSetup_Click"), onDialog: dialog =>
             {
                 // rate 50 Hz: period 20 ms; lock-in rate 4 Hz: 250 ms, rounded to 13 samples
-                Ctl<ComboBox>(dialog, "cmbSamplingValueType").SelectedIndex = 1;
-                Assert.True(Ctl<NumericUpDown>(dialog, "numSamplingRate").Visible);
-                Ctl<NumericUpDown>(dialog, "numSamplingRate").Value = 50;
-                Assert.Equal(20m, Ctl<NumericUpDown>(dialog, "numSamplingPeriod").Value);
-                Ctl<ComboBox>(dialog, "cmbLockInValueType").SelectedIndex = 1;
-                Ctl<NumericUpDown>(dialog, "numLockInRate").Value = 4;
-                Assert.Equal(0.26m, Ctl<NumericUpDown>(dialog, "numLockInPeriod").Value);
+                TestWindows.Get<ComboBox>(dialog, "cmbSamplingValueType").SelectedIndex = 1;
+                Assert.True(TestWindows.Get<NumericUpDown>(dialog, "numSamplingRate").Visible);
+                TestWindows.Get<NumericUpDown>(dialog, "numSamplingRate").Value = 50;
+                Assert.Equal(20m, TestWindows.Get<NumericUpDown>(dialog, "numSamplingPeriod").Value);
+                TestWindows.Get<ComboBox>(dialog, "cmbLockInValueType").SelectedIndex = 1;
+                TestWindows.Get<NumericUpDown>(dialog, "numLockInRate").Value = 4;
+                Assert.Equal(0.26m, TestWindows.Get<NumericUpDown>(dialog, "numLockInPeriod").Value);
                 // the lock-in period box is rounded to the sampling period too
-                Ctl<NumericUpDown>(dialog, "numLockInPeriod").Value = 0.15m;
-                Assert.Equal(0.16m, Ctl<NumericUpDown>(dialog, "numLockInPeriod").Value);
-                Assert.Equal(6.25m, Ctl<NumericUpDown>(dialog, "numLockInRate").Value);
-                Ctl<Button>(dialog, "btnOk").PerformClick();
-            }, answer: "Yes");
+                TestWindows.Get<NumericUpDown>(dialog, "numLockInPeriod").Value = 0.15m;
+                Assert.Equal(0.16m, TestWindows.Get<NumericUpDown>(dialog, "numLockInPeriod").Value);
+                Assert.Equal(6.25m, TestWindows.Get<NumericUpDown>(dialog, "numLockInRate").Value);
+                Press(dialog, "btnOk");
+            }, messageResult: DialogResult.Yes).Messages;
             Assert.Single(messages);
             seen = (SamplingConfig1_0_0)Call(Meas, "GetMeasSamplingConfig");
             Assert.Equal(0.02, seen.SamplingPeriod, 9);
@@ -353,9 +274,9 @@ namespace Caldafen.Tests
             // answered No, nothing changes
             Answer(() => Click("btnSamplingSetup_Click"), onDialog: dialog =>
             {
-                Ctl<NumericUpDown>(dialog, "numSamplingPeriod").Value = 10;
-                Ctl<Button>(dialog, "btnOk").PerformClick();
-            }, answer: "No");
+                TestWindows.Get<NumericUpDown>(dialog, "numSamplingPeriod").Value = 10;
+                Press(dialog, "btnOk");
+            }, messageResult: DialogResult.No);
             Assert.Equal(0.02, ((SamplingConfig1_0_0)Call(Meas, "GetMeasSamplingConfig")).SamplingPeriod, 9);
         }
 
@@ -451,7 +372,7 @@ namespace Caldafen.Tests
         {
             // CH2 from a CSV of 21 samples 10 ms apart: one lock-in period of it is kept
             string triangle = WaveCsv("triangle.csv", Enumerable.Range(0, 21).Select(n => n * 0.01), t => Math.Abs(t - 0.05));
-            Assert.Empty(Answer(() => Click("chkCh2_Click"), triangle));
+            Assert.Empty(Answer(() => Click("chkCh2_Click"), triangle).Messages);
             Assert.True(Get<CheckBox>("chkCh2").Checked);
             double[] loaded = ((double[][])Prop(Drive, "Waves"))[1];
             Assert.Equal(Enumerable.Range(0, 11).Select(n => Math.Abs(n * 0.01 - 0.05)), loaded);
@@ -480,7 +401,7 @@ namespace Caldafen.Tests
             };
             foreach (var file in refused)
             {
-                List<string> messages = Answer(() => Click("chkCh3_Click"), file.Value);
+                List<string> messages = Answer(() => Click("chkCh3_Click"), file.Value).Messages;
                 Assert.StartsWith(file.Key, Assert.Single(messages));
                 Assert.False(Get<CheckBox>("chkCh3").Checked);
             }
@@ -522,17 +443,17 @@ namespace Caldafen.Tests
         {
             Answer(() => Click("itmBackColor_Click"), onDialog: dialog =>
             {
-                ((ColorDialog)dialog.GetType().GetField("owner", any).GetValue(dialog)).Color = Color.Navy;
+                TestWindows.Get<ColorDialog>(dialog, "owner").Color = Color.Navy;
                 FindButton(dialog, "OK").PerformClick();
             });
             Assert.Equal(Color.Navy.ToArgb(), MeasBitmap().GetPixel(2, 2).ToArgb());
             Answer(() => Click("itmGraphOpacity_Click"), onDialog: dialog =>
             {
-                Ctl<NumericUpDown>(dialog, "numOpacity").Value = 40;
-                Ctl<Button>(dialog, "btnOk").PerformClick();
+                TestWindows.Get<NumericUpDown>(dialog, "numOpacity").Value = 40;
+                Press(dialog, "btnOk");
             });
             Assert.Equal(40, Config.GraphOpacity);
-            Answer(() => Click("itmAoiColorSetup_Click"), onDialog: dialog => Ctl<Button>(dialog, "btnOk").PerformClick());
+            Answer(() => Click("itmAoiColorSetup_Click"), onDialog: dialog => Press(dialog, "btnOk"));
             Assert.Equal(AoiColorSetup.AoiColorList[0], Get<RadioButton>("rdoAoi1").BackColor);
 
             Get<ComboBox>("cmbLinkAoi4").SelectedIndex = 0;

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using Caldafen.SignalProcess;
 using DaldeRex;
 using Xunit;
+using static Caldafen.Tests.TestWindows;
 
 namespace Caldafen.Tests
 {
@@ -59,7 +59,7 @@ namespace Caldafen.Tests
                 Assert.Equal(0.4679, diagram.RefPos.Y, 3);
 
                 diagram.Lambda = 550;
-                var lambdaPos = (PointD)typeof(XyChromaDiagram).GetField("lambdaPos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(diagram);
+                var lambdaPos = Get<PointD>(diagram, "lambdaPos");
                 // 10° locus at 550 nm: 0.529826, 0.991761, 0.003988
                 Assert.Equal(0.3473, lambdaPos.X, 3);
                 Assert.Equal(0.6501, lambdaPos.Y, 3);
