@@ -20,46 +20,25 @@ namespace Caldafen.Tests
         private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private static readonly Encoding shiftJis = Encoding.GetEncoding(932);
         private readonly string root = Path.Combine(Path.GetTempPath(), "h9-dc-" + Guid.NewGuid().ToString("N"));
-        private readonly List<string> shown = new List<string>();
-        private readonly Timer watcher = new Timer { Interval = 50 };
+        private readonly TestWindows.Dialogs dialogs = new TestWindows.Dialogs { MessageResult = DialogResult.No };
         private readonly Deconvolution form;
-        private string fileToChoose;
-        private DialogResult answer = DialogResult.No;
 
         public DeconvolutionTests()
         {
             Directory.CreateDirectory(root);
-            // Modal boxes and dialogs: record what they show and answer them.
-            watcher.Tick += (s, e) =>
+            dialogs.OnDialog = f =>
             {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    var text = f.GetType().GetField("msgbox_text", any);
-                    if (text != null || f is AboutVersion)
-                    {
-                        shown.Add(text != null ? (string)text.GetValue(f) : "AboutVersion");
-                        f.DialogResult = answer;
-                    }
-                    else if (f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm" && fileToChoose != null)
-                    {
-                        // The folder the dialog shows may be gone (Mono keeps the last one): the typed path is what counts.
-                        var dialog = (FileDialog)f.GetType().GetField("owner", any).GetValue(f);
-                        dialog.CheckPathExists = false;
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", any).GetValue(dialog)).Text = fileToChoose;
-                        fileToChoose = null;
-                        var open = (Button)typeof(FileDialog).GetField("openSaveButton", any).GetValue(dialog);
-                        f.BeginInvoke((Action)open.PerformClick);
-                    }
-                }
+                Assert.IsType<AboutVersion>(f);
+                dialogs.Messages.Add("AboutVersion");
+                f.DialogResult = DialogResult.OK;
             };
-            watcher.Start();
             form = (Deconvolution)Program.CreateWindow(new[] { "Deconvolution" });
             form.Show();
         }
 
         public void Dispose()
         {
-            watcher.Dispose();
+            dialogs.Dispose();
             form.Dispose();
             Directory.Delete(root, true);
         }
@@ -70,9 +49,9 @@ namespace Caldafen.Tests
 
         private void Click(string button, string file)
         {
-            fileToChoose = file;
+            dialogs.Files.Enqueue(file);
             Get<Button>(button).PerformClick();
-            Assert.Null(fileToChoose);
+            Assert.Empty(dialogs.Files);
         }
 
         private void Drop(params string[] files) =>
@@ -161,18 +140,18 @@ namespace Caldafen.Tests
 
             // No keeps the source wave alone; Yes takes the conv. wave and drops the source wave.
             Click("btnLoadConvWave", conv);
-            Assert.Equal("The waveform's length is different from the other. Continue?", shown.Last());
+            Assert.Equal("The waveform's length is different from the other. Continue?", dialogs.Messages.Last());
             Assert.Null(Get<double[]>("convWave"));
             Assert.Equal(20, Get<double[]>("sourceWave").Length);
-            answer = DialogResult.Yes;
+            dialogs.MessageResult = DialogResult.Yes;
             Click("btnLoadConvWave", conv);
             Assert.Null(Get<double[]>("sourceWave"));
             Assert.Equal(32, Get<double[]>("convWave").Length);
 
             // Equal lengths: no question, Deconv. is ready.
-            int asked = shown.Count;
+            int asked = dialogs.Messages.Count;
             Click("btnLoadSourceWave", Column("f32.csv", 32, i => i + 1));
-            Assert.Equal(asked, shown.Count);
+            Assert.Equal(asked, dialogs.Messages.Count);
             Assert.True(Get<Button>("btnDeconv").Enabled);
         }
 
@@ -186,19 +165,19 @@ namespace Caldafen.Tests
             // Two files of different lengths: asked as the Load buttons ask; No keeps the waves on hand.
             string f20 = Column("f20.csv", 20, i => i + 1);
             Drop(f20, Column("m24.csv", 24, i => i + 1));
-            Assert.Equal("The waveform's length is different from the other. Continue?", shown.Last());
+            Assert.Equal("The waveform's length is different from the other. Continue?", dialogs.Messages.Last());
             Assert.Equal(16, Get<double[]>("sourceWave").Length);
             Assert.Equal(16, Get<double[]>("convWave").Length);
-            answer = DialogResult.Yes;
+            dialogs.MessageResult = DialogResult.Yes;
             Drop(f20, Column("m24.csv", 24, i => i + 1));
             Assert.Equal(20, Get<double[]>("sourceWave").Length);
             Assert.Null(Get<double[]>("convWave"));
             Assert.False(Get<Button>("btnDeconv").Enabled);
 
             // Two files of the same length: source and conv. waves.
-            int asked = shown.Count;
+            int asked = dialogs.Messages.Count;
             Drop(f20, Column("m20.csv", 20, i => 2 * i + 1));
-            Assert.Equal(asked, shown.Count);
+            Assert.Equal(asked, dialogs.Messages.Count);
             Assert.Equal(39.0, Get<double[]>("convWave")[19]);
             Assert.True(Get<Button>("btnDeconv").Enabled);
         }
@@ -208,11 +187,11 @@ namespace Caldafen.Tests
         {
             string shortFile = Column("short.csv", 15, i => i + 1);
             Click("btnLoadSourceWave", shortFile);
-            Assert.Equal("0:Failed to load CSV file[" + shortFile + "]:1:Too short waveform's length", shown.Last());
+            Assert.Equal("0:Failed to load CSV file[" + shortFile + "]:1:Too short waveform's length", dialogs.Messages.Last());
             Click("btnLoadConvWave", Column("zero.csv", 16, i => 0));
-            Assert.EndsWith(":2:Waveform not found(all zero)", shown.Last());
+            Assert.EndsWith(":2:Waveform not found(all zero)", dialogs.Messages.Last());
             Click("btnLoadWaves", Csv("zero2.csv", Enumerable.Range(0, 16).Select(i => "1,0")));
-            Assert.EndsWith(":2:Waveform not found(all zero)", shown.Last());
+            Assert.EndsWith(":2:Waveform not found(all zero)", dialogs.Messages.Last());
             Assert.Null(Get<double[]>("sourceWave"));
             Assert.Null(Get<double[]>("convWave"));
 
@@ -252,9 +231,9 @@ namespace Caldafen.Tests
         public void HelpAboutAndExit()
         {
             Call("itmViewHelp_Click", form, EventArgs.Empty);
-            Assert.StartsWith("1017:Failed to open the help file:", shown.Last());
+            Assert.StartsWith("1017:Failed to open the help file:", dialogs.Messages.Last());
             Call("itmAboutVersion_Click", form, EventArgs.Empty);
-            Assert.Equal("AboutVersion", shown.Last());
+            Assert.Equal("AboutVersion", dialogs.Messages.Last());
             Get<Button>("btnExit").PerformClick();
             Assert.True(form.IsDisposed);
         }

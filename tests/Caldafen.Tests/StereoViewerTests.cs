@@ -20,53 +20,36 @@ namespace Caldafen.Tests
     {
         private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string root = Path.Combine(Path.GetTempPath(), "h9-sv-" + Guid.NewGuid().ToString("N"));
-        private readonly List<string> shown = new List<string>();
-        private readonly Timer watcher = new Timer { Interval = 50 };
+        private readonly TestWindows.Dialogs dialogs = new TestWindows.Dialogs { MessageResult = DialogResult.No };
         private readonly StereoViewer form;
-        private string fileToChoose;
-        private DialogResult answer = DialogResult.No;
         private Action<Form> fullScreen;
 
         public StereoViewerTests()
         {
             Directory.CreateDirectory(root);
-            // Modal boxes, dialogs and the full-screen window: record what they show and answer them.
-            watcher.Tick += (s, e) =>
+            // AboutVersion is recorded; the full-screen window gets the script the test set.
+            dialogs.OnDialog = f =>
             {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
+                if (f is AboutVersion)
                 {
-                    var text = f.GetType().GetField("msgbox_text", any);
-                    if (text != null || f is AboutVersion)
-                    {
-                        shown.Add(text != null ? (string)text.GetValue(f) : "AboutVersion");
-                        f.DialogResult = answer;
-                    }
-                    else if (f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm" && fileToChoose != null)
-                    {
-                        // The folder the dialog shows may be gone (Mono keeps the last one): the typed path is what counts.
-                        var dialog = (FileDialog)f.GetType().GetField("owner", any).GetValue(f);
-                        dialog.CheckPathExists = false;
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", any).GetValue(dialog)).Text = fileToChoose;
-                        fileToChoose = null;
-                        var open = (Button)typeof(FileDialog).GetField("openSaveButton", any).GetValue(dialog);
-                        f.BeginInvoke((Action)open.PerformClick);
-                    }
-                    else if (f.GetType() == typeof(Form) && f.Visible && fullScreen != null)
-                    {
-                        Action<Form> script = fullScreen;
-                        fullScreen = null;
-                        f.BeginInvoke((Action)(() => script(f)));
-                    }
+                    dialogs.Messages.Add("AboutVersion");
+                    f.DialogResult = DialogResult.OK;
+                }
+                else
+                {
+                    Assert.IsType<Form>(f);
+                    Action<Form> script = fullScreen;
+                    fullScreen = null;
+                    script(f);
                 }
             };
-            watcher.Start();
             form = (StereoViewer)Program.CreateWindow(new[] { "StereoViewer" });
             form.Show();
         }
 
         public void Dispose()
         {
-            watcher.Dispose();
+            dialogs.Dispose();
             form.Dispose();
             Directory.Delete(root, true);
         }
@@ -77,9 +60,9 @@ namespace Caldafen.Tests
 
         private void Click(string button, string file)
         {
-            fileToChoose = file;
+            dialogs.Files.Enqueue(file);
             Get<Button>(button).PerformClick();
-            Assert.Null(fileToChoose);
+            Assert.Empty(dialogs.Files);
         }
 
         private void Drop(string picture, string file) =>
@@ -137,9 +120,9 @@ namespace Caldafen.Tests
             // Another size: No keeps the pair; Yes takes the new image and clears the other side.
             string small = Jpeg("green.jpg", new Size(32, 24), Color.Lime, Color.Lime);
             Drop("picLeft", small);
-            Assert.Equal("The image size is different between the left and the right. Continue to load?", shown.Last());
+            Assert.Equal("The image size is different between the left and the right. Continue to load?", dialogs.Messages.Last());
             Assert.Equal(64, Get<PictureBox>("picLeft").Image.Width);
-            answer = DialogResult.Yes;
+            dialogs.MessageResult = DialogResult.Yes;
             Click("btnLoadLeftImageFile", small);
             Assert.Equal(32, Get<PictureBox>("picLeft").Image.Width);
             Assert.Null(Get<PictureBox>("picRight").Image);
@@ -147,7 +130,7 @@ namespace Caldafen.Tests
 
             // A JPEG without Exif is refused with the window's message.
             Click("btnLoadRightImageFile", Jpeg("plain.jpg", new Size(32, 24), Color.Blue, Color.Blue, exif: false));
-            Assert.Equal("0:Exif information not found for JPEG file", shown.Last());
+            Assert.Equal("0:Exif information not found for JPEG file", dialogs.Messages.Last());
             Assert.Null(Get<PictureBox>("picRight").Image);
         }
 
@@ -176,7 +159,7 @@ namespace Caldafen.Tests
 
             // Exchange L<->R, through the File menu and by a drop: the first image goes to the left pane.
             Get<CheckBox>("chkExchangeLr").Checked = true;
-            fileToChoose = b;
+            dialogs.Files.Enqueue(b);
             Call("itmLoadILeftmageFile_Click", form, EventArgs.Empty);
             Assert.True(Near(Color.Yellow, Upper(Get<PictureBox>("picLeft").Image)));
             Assert.True(Near(Color.Lime, Upper(Get<PictureBox>("picRight").Image)));
@@ -187,7 +170,7 @@ namespace Caldafen.Tests
             Get<CheckBox>("chkExchangeLr").Checked = false;
             string jpeg = Jpeg("single.mpo", new Size(64, 48), Color.Red, Color.Red);
             Drop("picLeft", jpeg);
-            Assert.Equal("1:MPF information not found", shown.Last());
+            Assert.Equal("1:MPF information not found", dialogs.Messages.Last());
             Assert.Null(Get<PictureBox>("picLeft").Image);
         }
 
@@ -235,9 +218,9 @@ namespace Caldafen.Tests
         public void HelpAboutAndExit()
         {
             Call("itmViewHelp_Click", form, EventArgs.Empty);
-            Assert.StartsWith("1017:Failed to open the help file:", shown.Last());
+            Assert.StartsWith("1017:Failed to open the help file:", dialogs.Messages.Last());
             Call("itmAboutVersion_Click", form, EventArgs.Empty);
-            Assert.Equal("AboutVersion", shown.Last());
+            Assert.Equal("AboutVersion", dialogs.Messages.Last());
             Call("itmExit_Click", form, EventArgs.Empty);
             Assert.True(form.IsDisposed);
         }

@@ -17,26 +17,17 @@ namespace Caldafen.Tests
     public class UltrasonicMicroscopeTests : IDisposable
     {
         private const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-        private readonly List<string> shown = new List<string>();
-        private readonly Timer watcher = new Timer { Interval = 50 };
+        private readonly TestWindows.Dialogs dialogs = new TestWindows.Dialogs();
         private readonly UltrasonicMicroscope form;
 
         public UltrasonicMicroscopeTests()
         {
-            // Modal boxes: record what they show and close them.
-            watcher.Tick += (s, e) =>
+            dialogs.OnDialog = f =>
             {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    var text = f.GetType().GetField("msgbox_text", any);
-                    if (text != null || f is AboutVersion)
-                    {
-                        shown.Add(text != null ? (string)text.GetValue(f) : "AboutVersion");
-                        f.Close();
-                    }
-                }
+                Assert.IsType<AboutVersion>(f);
+                dialogs.Messages.Add("AboutVersion");
+                f.Close();
             };
-            watcher.Start();
             form = (UltrasonicMicroscope)Program.CreateWindow(new[] { "UltrasonicMicroscope" });
             form.Show();
             Get<ComboBox>("cmbWidthReso").SelectedIndex = 0;        // 256 pixels
@@ -49,7 +40,7 @@ namespace Caldafen.Tests
             {
                 form.Close();
             }
-            watcher.Dispose();
+            dialogs.Dispose();
             form.Dispose();
         }
 
@@ -110,7 +101,7 @@ namespace Caldafen.Tests
             // No critical angle when medium 2 is slower: the job is refused with its message and the window is ready again.
             Set("numLambda2", 10);
             double[] refused = ExecZ(1000);
-            Assert.Contains("0:Critical angle is out of range.", shown);
+            Assert.Contains("0:Critical angle is out of range.", dialogs.Messages);
             Assert.True(double.IsNaN(refused[0]));
         }
 
@@ -225,9 +216,9 @@ namespace Caldafen.Tests
             Call("itmCopyImageToClipboard_Click", form, EventArgs.Empty);
 
             Call("itmViewHelp_Click", form, EventArgs.Empty);
-            Assert.StartsWith("1017:Failed to open the help file:", shown.Last());
+            Assert.StartsWith("1017:Failed to open the help file:", dialogs.Messages.Last());
             Call("itmAboutVersion_Click", form, EventArgs.Empty);
-            Assert.Equal("AboutVersion", shown.Last());
+            Assert.Equal("AboutVersion", dialogs.Messages.Last());
             Call("itmExit_Click", form, EventArgs.Empty);
             Assert.True(form.IsDisposed || !form.Visible);
         }
