@@ -8,7 +8,6 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using DaldeRex;
-using Xunit.Sdk;
 using Timer = System.Windows.Forms.Timer;
 
 namespace Caldafen.Tests
@@ -111,23 +110,6 @@ namespace Caldafen.Tests
                 action();
             }
             return dialogs;
-        }
-
-        /// <summary>
-        /// Before and after each test (applied to the assembly), runs the finalizers while no window draws: Mono's windows leave fonts
-        /// and graphics to the finalizer thread, and libgdiplus (with pango) can corrupt its heap when that thread frees them while
-        /// the test's thread draws text.
-        /// </summary>
-        [AttributeUsage(AttributeTargets.Assembly)]
-        public sealed class SettleFinalizersAttribute : BeforeAfterTestAttribute
-        {
-            public override void Before(MethodInfo methodUnderTest) => After(methodUnderTest);
-
-            public override void After(MethodInfo methodUnderTest)
-            {
-                GC.Collect();
-                GC.WaitForPendingFinalizers();
-            }
         }
 
         /// <summary>
