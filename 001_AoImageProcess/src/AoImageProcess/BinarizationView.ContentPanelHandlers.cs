@@ -18,8 +18,10 @@ public partial class BinarizationView
 		Graphics graphics = e.Graphics;
 		Point p = new Point( 0, 0 );
 		System.Drawing.Size dstSize = cntMain.ContentPanel.Size;
-		Bitmap bitmap = MakeBitmap( dstSize );
-		graphics.DrawImageUnscaled( bitmap, p );
+		using( Bitmap bitmap = MakeBitmap( dstSize ) )
+		{
+			graphics.DrawImageUnscaled( bitmap, p );
+		}
 	}
 
 	private void cntMain_ContentPanel_MouseDown( [System.Runtime.InteropServices.In] object sender, [System.Runtime.InteropServices. In] MouseEventArgs e )
