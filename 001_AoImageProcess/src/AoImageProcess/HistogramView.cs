@@ -259,6 +259,7 @@ namespace Caldafen.ImageProcess
 			bmp = MakeBitmap(cntMain.ContentPanel.Size);
 			location = new Point(0, 0);
 			g.DrawImageUnscaled(bmp, location);
+			bmp.Dispose();
 		}
 
 		/// <summary>
