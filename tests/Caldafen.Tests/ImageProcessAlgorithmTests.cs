@@ -233,6 +233,14 @@ namespace Caldafen.Tests
             Assert.All(snakes.ClosedCurve, p => Assert.InRange(Math.Sqrt((p.X - 19.5) * (p.X - 19.5) + (p.Y - 29.5) * (p.Y - 29.5)), 10.0, 13.5));
             snakes.Search(2, 0.1, 0.1, 1.0);
             Assert.All(snakes.ClosedCurve, p => Assert.InRange(Math.Sqrt((p.X - 19.5) * (p.X - 19.5) + (p.Y - 29.5) * (p.Y - 29.5)), 9.0, 14.0));
+
+            // a flat image has no edge on any diameter: the first move ends and leaves the curve where it was
+            var flat = new Snakes(Make(40, 60, (x, y) => 50.0), 16);
+            flat.MakeInitialClosedCurve();
+            var initial = flat.ClosedCurve.ToArray();
+            flat.MakeEdgeImage();
+            Assert.True(System.Threading.Tasks.Task.Run(() => flat.FirstMove()).Wait(10000));
+            Assert.Equal(initial, flat.ClosedCurve);
         }
 
         [Fact]

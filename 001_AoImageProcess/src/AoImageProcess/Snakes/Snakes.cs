@@ -180,7 +180,7 @@ namespace Caldafen.ImageProcess
                     isOk = isOk && disableList[i];
                 }
 
-                if (isOk)
+                if (isOk || Array.IndexOf(disableList, true) < 0)
                 {
                     break;
                 }
