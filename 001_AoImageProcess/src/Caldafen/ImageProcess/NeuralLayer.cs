@@ -192,7 +192,7 @@ namespace Caldafen.ImageProcess
 			eChannelList_ = new float[channelCount][];
 			int num = (int)wSize * (int)wSize;
 			int num2 = pixelSize.Width * pixelSize.Height;
-			double num4 = Math.Sqrt(2.0 / (preChannelCount * channelCount * channelCount));
+			double num4 = Math.Sqrt(2.0 / (preChannelCount * num));
 			for (int i = 0; i < channelCount; i++)
 			{
 				float[] array = new float[num];
