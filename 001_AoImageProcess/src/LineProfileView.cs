@@ -143,9 +143,11 @@ namespace Caldafen.ImageProcess
         {
             Graphics graphics = e.Graphics;
             Size size = this.cntMain.ContentPanel.Size;
-            Bitmap graphImage = this.MakeBitmap(size);
-            Point point = new Point(0, 0);
-            graphics.DrawImageUnscaled(graphImage, point);
+            using (Bitmap graphImage = this.MakeBitmap(size))
+            {
+                Point point = new Point(0, 0);
+                graphics.DrawImageUnscaled(graphImage, point);
+            }
         }
 
         private void btnLoi1_Click([In] object sender, [In] EventArgs e)
