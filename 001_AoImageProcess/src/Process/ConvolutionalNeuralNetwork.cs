@@ -335,7 +335,7 @@ namespace Caldafen.ImageProcess
                             double weight = wList[wIndex];
                             for (int channel = 0; channel < channelCount; channel++)
                             {
-                                double value = uChannelList[channel][neighborIndex];
+                                double value = zChannelList[channel][neighborIndex];
                                 sum = value * weight * value + sum;
                             }
                             wIndex++;
@@ -382,9 +382,14 @@ namespace Caldafen.ImageProcess
             }
             if (normalizationType == NeuralNormalizationType.divisive)
             {
+                float[][] centeredChannelList = new float[uChannelList.Length][];
+                for (int channel = 0; channel < uChannelList.Length; channel++)
+                {
+                    centeredChannelList[channel] = (float[])uChannelList[channel].Clone();
+                }
                 if (Common.General.CheckSingleTask(parallelTaskCount, height))
                 {
-                    NormalizeDivisivelyHandler(pixelSize, wList, zChannelList, uChannelList, 0, height - 1);
+                    NormalizeDivisivelyHandler(pixelSize, wList, centeredChannelList, uChannelList, 0, height - 1);
                 }
                 else
                 {
@@ -393,7 +398,7 @@ namespace Caldafen.ImageProcess
                     {
                         int taskStart = 0;
                         int taskEnd = Common.General.CalcParallelTaskIndex(parallelTaskCount, height, task, out taskStart);
-                        results[task] = OnNormalizeDivisively.BeginInvoke(pixelSize, wList, zChannelList, uChannelList, taskStart, taskEnd, null, null);
+                        results[task] = OnNormalizeDivisively.BeginInvoke(pixelSize, wList, centeredChannelList, uChannelList, taskStart, taskEnd, null, null);
                     }
                     for (int task = 0; task < parallelTaskCount; task++)
                     {
@@ -818,6 +823,7 @@ namespace Caldafen.ImageProcess
                 }
                 if (preLayer.LayerType != NeuralLayerType.input)
                 {
+                    lock (eChannelListD)
                     for (int y = 0; y < height; y++)
                     {
                         int preY = yMap.ThickFToX(y);
@@ -871,7 +877,7 @@ namespace Caldafen.ImageProcess
                     double delta = eListD[index];
                     if (preLayer.LayerType == NeuralLayerType.convolution)
                     {
-                        double u = uList[index];
+                        double u = (double)uList[index] + (double)bList[index];
                         delta = (double)OnDIntermediateActivation.Invoke(u) * delta;
                         double change = (double)dbList[index] * (double)mu_ - (double)innerEta_ * delta;
                         dbList[index] = (float)change;
@@ -900,7 +906,7 @@ namespace Caldafen.ImageProcess
                 for (int index = 0; index < pixelCount; index++)
                 {
                     double delta = eListD[index];
-                    double u = uList[index];
+                    double u = (double)uList[index] + (double)bList[0];
                     delta = (double)OnDIntermediateActivation.Invoke(u) * delta;
                     eList[index] = (float)delta;
                     sum = delta + sum;
@@ -996,7 +1002,7 @@ namespace Caldafen.ImageProcess
                     double delta = layerEList[index];
                     if (preLayer.LayerType == NeuralLayerType.convolution)
                     {
-                        delta = (double)OnDIntermediateActivation.Invoke(u) * delta;
+                        delta = (double)OnDIntermediateActivation.Invoke(u + (double)bList[index]) * delta;
                         double change = (double)dbList[index] * (double)mu_ - (double)innerEta_ * delta;
                         dbList[index] = (float)change;
                         bList[index] = (float)((double)bList[index] + change);
