@@ -11,8 +11,8 @@ namespace DaldeRex
         private Range f_;
 
         private const double half = 0.5;
-        private double xLower;    // 座標xの変換領域下限値-0.5
-        private double fLower;    // 指標fの変換領域下限値-0.5
+        private double xLower;    // 座標xの変換領域下限値-0.5（逆向きは+0.5）
+        private double fLower;    // 指標fの変換領域下限値-0.5（逆向きは+0.5）
         private double xDifference; // 座標xの変換領域幅+1
         private double fDifference; // 指標fの変換領域幅+1
 
@@ -73,8 +73,8 @@ namespace DaldeRex
                 else xDifference = x_.Difference - 1;
                 if (f_.Difference > 0) fDifference = f_.Difference + 1;
                 else fDifference = f_.Difference - 1;
-                xLower = x_.Lower - half;
-                fLower = f_.Lower - half;
+                xLower = (x_.Difference > 0) ? x_.Lower - half : x_.Lower + half;
+                fLower = (f_.Difference > 0) ? f_.Lower - half : f_.Lower + half;
             }
         }
 
