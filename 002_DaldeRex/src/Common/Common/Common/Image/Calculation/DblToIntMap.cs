@@ -26,7 +26,7 @@ namespace DaldeRex
         double xLower;
         /// <summary>
         /// 上・右見開きで見るFの下限値
-        /// fLower = f_.Lower - 0.5;
+        /// fLower = f_.Lower - 0.5;（Fの範囲が逆向きの場合は f_.Lower + 0.5;）
         /// </summary>
         double fLower;
         /// <summary>
@@ -158,7 +158,7 @@ namespace DaldeRex
                     fDifference = f_.Difference - 1;
                 }
                 xLower = x_.Lower;
-                fLower = f_.Lower-half;
+                fLower = f_.Difference > 0 ? f_.Lower - half : f_.Lower + half;
             }
         }
 
