@@ -338,7 +338,10 @@ public partial class ImageDisplay : UserControl
 
                 if(ViewPoints2Loi(out loi,out viewloi))
                 {
-                    loiList_[currentLoi_]=loi;
+                    if(loiList_!=null)
+                    {
+                        loiList_[currentLoi_]=loi;
+                    }
 
                     raise_OnLoiChanged(currentLoi_,loi);
                 }
@@ -351,7 +354,10 @@ public partial class ImageDisplay : UserControl
 
                 if(ViewPoints2Aoi(out aoi,out viewaoi))
                 {
-                    aoiList_[currentAoi_]=aoi;
+                    if(aoiList_!=null)
+                    {
+                        aoiList_[currentAoi_]=aoi;
+                    }
                     
                     raise_OnAoiChanged(currentAoi_,aoi);
                 }
