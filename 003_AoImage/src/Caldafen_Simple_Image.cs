@@ -279,10 +279,11 @@ public partial class SimpleImage : IAoBinaryStream
 		set
 		{
 			int totalPixelCount = value.Width * value.Height;
-			if(totalPixelCount != (pixelSize_.Width * pixelSize_.Height) ||
+			var oldPixelCount = pixelSize_.Width * pixelSize_.Height;
+			pixelSize_ = value;
+			if(totalPixelCount != oldPixelCount ||
 				data_ == null)
 			{
-				pixelSize_ = value;
 				var newData = new double[totalPixelCount];
 				data_ = newData;
 				for(int i = 0; i < newData.Length; ++i)

@@ -48,6 +48,13 @@ namespace Caldafen.Tests
                 Assert.Equal(ramp, image.Data);
                 Assert.True(image.Assert());
             }
+
+            // a new size of the same area keeps the data and takes the new shape
+            SimpleImage turned = new SimpleImage(ramp, size);
+            turned.PixelSize = new Size(size.Height, size.Width);
+            Assert.Equal(new Size(size.Height, size.Width), turned.PixelSize);
+            Assert.Equal(ramp, turned.Data);
+            Assert.True(turned.Assert());
         }
 
         [Fact]
