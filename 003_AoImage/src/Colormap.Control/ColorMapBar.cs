@@ -777,6 +777,8 @@ namespace Caldafen.Image
                 temp0 = new Point(0, temp);
                 g.DrawLine(p, temp0, temp1);
             }
+
+            g.Dispose();
         }
 
         #region 画像処理と数値演算
