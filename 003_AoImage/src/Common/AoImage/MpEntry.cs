@@ -25,8 +25,8 @@ public struct MpEntry
 			public const uint vga = 0x1_0001u;
 			public const uint fullHd = 0x1_0002u;
 			public const uint panorama = 0x2_0001u;
-			public const uint stereoView = 0x2_0001u;
-			public const uint multiAngle = 0x2_0002u;
+			public const uint stereoView = 0x2_0002u;
+			public const uint multiAngle = 0x2_0003u;
 			public const uint undefined = 0u;
 		}
 	}
