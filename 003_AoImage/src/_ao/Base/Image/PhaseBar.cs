@@ -455,6 +455,8 @@ namespace Caldafen.Image
           Point point4 = new Point(start, end);
           Point point3 = new Point(start, 0);
           graph.DrawLine(pen4, point3, point4);
+          if (pen4 != pen)
+            pen4.Dispose();
           start++;
         } while (start - leftMargin < widthP);
       }
