@@ -659,6 +659,7 @@ namespace Caldafen.SignalProcess
             yk = new double[m];
             for (n = 0; n < m; n++)
             {
+                Array.Copy(x, xt, m);
                 double x0n = x[n];
                 double dxn = dx[n];
                 double dx05=dxn*0.5;
@@ -685,6 +686,7 @@ namespace Caldafen.SignalProcess
                 }
                 for (n = 0, j = m; n < m; n++)
                 {
+                    Array.Copy(x, xt, m);
                     double xn = x[n];
                     double dxn = dx[n];
                     double dxnh= dxn * 0.5d;
