@@ -949,6 +949,10 @@ namespace Caldafen.SignalProcess
                         }
                     }
                 }
+                if (x == 0)
+                {
+                    break;
+                }
                 s = b[(matrixSize + 1) * q];
                 t = b[(matrixSize + 1) * p];
                 w = b[q * matrixSize + p];
