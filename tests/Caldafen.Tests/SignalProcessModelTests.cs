@@ -22,9 +22,9 @@ namespace Caldafen.Tests
                 x = kalman.Update(5 + (k % 2 == 0 ? 1 : -1));
             Assert.Equal(5, x[0], 1);
             Assert.Equal(x[0], kalman.Xk[0][149]);
-            // the first estimate is the gain-weighted measurement: P = 100 + 1e-4, K = P/(P + 1)
+            // the first estimate is the gain-weighted measurement: P = 100 + σv² b bᵀ = 100 (b = 0), K = P/(P + 1)
             kalman.Reset();
-            var p = 100 + 1e-4;
+            var p = 100.0;
             Assert.Equal(4 * p / (p + 1), kalman.Update(4)[0], 9);
         }
 

@@ -94,9 +94,9 @@ namespace Caldafen.SignalProcess
             this.p = apa_T;
             // b × bT
             double[] bbT = Algorithm.Multiply(this.b_, new Size(1, n_), this.b_, new Size(n_, 1));
-            // A_ × pk_ × aT + b × bT + σv^2
+            // A_ × pk_ × aT + σv^2 × b × bT
             for (int i = 0, count = bbT.Length; i < count; i++)
-                this.p[i] = bbT[i] + (this.sigmaV_ * this.sigmaV_) + this.p[i];
+                this.p[i] = bbT[i] * (this.sigmaV_ * this.sigmaV_) + this.p[i];
         }
         /// <summary>
         /// カルマンゲインの計算
@@ -243,7 +243,11 @@ namespace Caldafen.SignalProcess
         public double[] A
         {
             get { return this.a_; }
-            set { this.a_ = value; }
+            set
+            {
+                this.a_ = value;
+                this.aT = Algorithm.Transpose(this.a_, new Size(n_, n_));
+            }
         }
         public double U0 { get { return this.u0_; } }
         public double[] Bu
