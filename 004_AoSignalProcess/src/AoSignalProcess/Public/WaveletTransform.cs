@@ -242,7 +242,7 @@ namespace Caldafen.SignalProcess
         /// 静的コンストラクタ
         /// </summary>
         static WaveletTransform () {
-            haar = new double[2] { 1, 0 };
+            haar = new double[2] { Math.Sqrt (0.5), Math.Sqrt (0.5) };
             daubechies2 = new double[4] {
                 0.48296291314453,
                 0.83651630373781,
