@@ -127,6 +127,7 @@ namespace Caldafen.SignalProcess
             yy = new double[a.Length];
             xx = new double[a.Length];
             Array.Copy( a , yy , a.Length );
+            Array.Copy( a , xx , a.Length );
             if ( dimension > 2 ) // 列数大于二时，才需要变换。
             {
                 for ( int k = 1 , p4 = dimension ; k < dimension - 1 ; k++ , p4 += dimension )
@@ -908,6 +909,7 @@ namespace Caldafen.SignalProcess
             double[] backup;
             int n;
             double k;
+            double sign = 1;
             // 备份a
             n = a.Length;
             backup = new double[n];
@@ -919,6 +921,24 @@ namespace Caldafen.SignalProcess
                 {
                     // 将对角线下方的元素消为零
                     int q = ( nDimension + 1 ) * p;
+                    if ( backup[q] == 0 )
+                    {
+                        for ( int r = ( p + 1 ) * nDimension; r < nDimension * nDimension; r += nDimension )
+                        {
+                            if ( backup[r + p] != 0 )
+                            {
+                                for ( m = 0; m < nDimension; m++ )
+                                {
+                                    double t = backup[r + m];
+                                    backup[r + m] = backup[p * nDimension + m];
+                                    backup[p * nDimension + m] = t;
+                                }
+                                sign = -sign;
+                                break;
+                            }
+                        }
+                        if ( backup[q] == 0 ) continue;
+                    }
                     for ( int k1 = ( p + 1 ) * nDimension , k3 = nDimension - p - 1; k3 > 0; k1 += nDimension , k3-- )
                     {
                         double c = backup[k1 + p] / backup[q];
@@ -933,7 +953,7 @@ namespace Caldafen.SignalProcess
                 m = nDimension + 1;
                 for ( int q = m , i = nDimension - 1; i > 0; i-- , q += m ) k = backup [ q ] * k;
             }
-            return ( k );
+            return ( k * sign );
         }
 
         /// <summary>
