@@ -1290,6 +1290,10 @@ namespace Caldafen.SignalProcess
             var complexImage = RealToComplex(image.Data);
             var imagePixelSize = image.PixelSize;
             Complex[] spectrum = Fft2D(complexImage, imagePixelSize);
+            if (spectrum == null)
+            {
+                return null;
+            }
             var imagePixelHeight = imagePixelSize.Height;
             if (General.CheckSingleTask(parallelTaskCount, imagePixelHeight))
             {
@@ -1551,6 +1555,10 @@ namespace Caldafen.SignalProcess
             var extendedImage = ExtendByMirrorQuadruple(image);
             var extendedImagePixelSize = extendedImage.PixelSize;
             Complex[] spectrum = Fft2D(RealToComplex(extendedImage.Data), extendedImagePixelSize);
+            if (spectrum == null)
+            {
+                return null;
+            }
             var extendedImagePixelHeight = extendedImage.PixelSize.Height;
             if (General.CheckSingleTask(parallelTaskCount, extendedImagePixelHeight))
             {
@@ -1583,6 +1591,10 @@ namespace Caldafen.SignalProcess
             var extendedImage = ExtendByMirrorQuadruple(image);
             var extendedImagePixelSize = extendedImage.PixelSize;
             Complex[] spectrum = Fft2D(RealToComplex(extendedImage.Data), extendedImagePixelSize);
+            if (spectrum == null)
+            {
+                return null;
+            }
             var extendedImagePixelHeight = extendedImage.PixelSize.Height;
             if (General.CheckSingleTask(parallelTaskCount, h))
             {
