@@ -658,7 +658,10 @@ namespace Caldafen.SignalProcess
 			GraphicsPath	path=new GraphicsPath();
 			path.AddPolygon(shape);
 			graphics.SetClip(path);
-			graphics.DrawImageUnscaled(MakeRgbBitmap(graphSize),new Point(left,top));
+			using ( Bitmap rgbBitmap=MakeRgbBitmap(graphSize) )
+			{
+				graphics.DrawImageUnscaled(rgbBitmap,new Point(left,top));
+			}
 			graphics.ResetClip();
 			graphics.DrawRectangle(new Pen(Color.White),left,top,graphWidth,graphHeight);
 			Brush	labelBrush=new SolidBrush(Color.White);
@@ -717,6 +720,7 @@ namespace Caldafen.SignalProcess
 					graphics.DrawLine(new Pen(Color.Black),refView,dominantView);
 				}
 			}
+			graphics.Dispose();
 			return bitmap;
 		}
 	}
