@@ -58,7 +58,7 @@ namespace Caldafen.SignalProcess
         #region Private fields
 
         static readonly int minimumSamplingPoints = SamplingConfig1_0_0.rangeOfSamplingPoints.Lower;
-        static int maximumSamplingPoints = SamplingConfig1_0_0.rangeOfSamplingPoints.Upper;
+        int maximumSamplingPoints = SamplingConfig1_0_0.rangeOfSamplingPoints.Upper;
 
         SamplingConfig1_0_0 config_;
 
@@ -121,8 +121,7 @@ namespace Caldafen.SignalProcess
                 onlyViewUpdate = true;
 
                 numSamplingPeriod.Value = (decimal)General.FromS(samplingPeriod, TimeUnit.ms);
-                numLockInPeriod.Value = (decimal)lockInPeriod;
-                numLockInRate.Value = (decimal)(1 / lockInPeriod);
+                SetLockInRange(samplingPeriod, lockInPeriod);
 
                 onlyViewUpdate = false;
             }
@@ -142,8 +141,7 @@ namespace Caldafen.SignalProcess
                 onlyViewUpdate = true;
 
                 numSamplingRate.Value = (decimal)(1 / samplingPeriod);
-                numLockInPeriod.Value = (decimal)lockInPeriod;
-                numLockInRate.Value = (decimal)(1 / lockInPeriod);
+                SetLockInRange(samplingPeriod, lockInPeriod);
 
                 onlyViewUpdate = false;
             }
@@ -315,6 +313,7 @@ namespace Caldafen.SignalProcess
             featureLockInPeriod.Limits = limitPoints;
             limitLockInRate = new RangeD(1 / temp.Upper, 1 / temp.Lower);
             featureLockInRate.Limits = limitLockInRate;
+            lockInPeriod = limitPoints.Limit(lockInPeriod);
 
             onlyViewUpdate = true;
             featureLockInPeriod.Set(numLockInPeriod, tipSamplingSetup);
@@ -335,9 +334,9 @@ namespace Caldafen.SignalProcess
             //Initialize.
             try
             {
-                Initialize(config);
-
                 maximumSamplingPoints = frameCount;
+
+                Initialize(config);
                 successful = true;
             }
             finally

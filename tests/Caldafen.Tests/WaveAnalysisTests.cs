@@ -254,6 +254,9 @@ namespace Caldafen.Tests
                 Assert.True(TestWindows.Get<NumericUpDown>(dialog, "numSamplingRate").Visible);
                 TestWindows.Get<NumericUpDown>(dialog, "numSamplingRate").Value = 50;
                 Assert.Equal(20m, TestWindows.Get<NumericUpDown>(dialog, "numSamplingPeriod").Value);
+                // the lock-in period's limits follow it: 4 samples up to the 1000 measured frames
+                Assert.Equal(0.08m, TestWindows.Get<NumericUpDown>(dialog, "numLockInPeriod").Minimum);
+                Assert.Equal(20m, TestWindows.Get<NumericUpDown>(dialog, "numLockInPeriod").Maximum);
                 TestWindows.Get<ComboBox>(dialog, "cmbLockInValueType").SelectedIndex = 1;
                 TestWindows.Get<NumericUpDown>(dialog, "numLockInRate").Value = 4;
                 Assert.Equal(0.26m, TestWindows.Get<NumericUpDown>(dialog, "numLockInPeriod").Value);
