@@ -299,6 +299,7 @@ namespace Caldafen.SignalProcess
             set
             {
                 eta_ = value;
+                outputEta_ = value;
                 if (!useRectifiedLinear_)
                 {
                     innerEta_ = value;
