@@ -165,7 +165,7 @@ namespace Caldafen.SignalProcess
                 }
                 else
                 {
-                    int upperIndex = (int)(position + 0.5);
+                    int upperIndex = (int)Math.Ceiling(position);
                     var lowerIndex = upperIndex - 1;
                     if (lowerIndex < 0)
                     {
@@ -212,7 +212,7 @@ namespace Caldafen.SignalProcess
                     }
                 }
                 joinedWave[joinedWave.Length - 1] = joinedWave[0];
-                result = joinedWave;
+                result = RemoveLastItem(joinedWave);
             }
             return result;
         }
