@@ -200,7 +200,19 @@ namespace Caldafen.Application
             ////**** When file save ***********************************************
 
             filePath = Path.Combine(savePath_, Path.GetFileNameWithoutExtension(filePath) + dot + imageFileFormat_.ToString());
-            Variety.SaveAsImageFile(filePath, imageFileFormat_, output);
+            try
+            {
+                Variety.SaveAsImageFile(filePath, imageFileFormat_, output);
+            }
+            finally
+            {
+                if (output != null)
+                {
+                    output.Dispose();
+                }
+
+                source.Dispose();
+            }
         }
 
         private void SaveHandler()
