@@ -616,6 +616,7 @@ namespace Caldafen.Application
         private void EnableExecView(in bool enabled)
         {
             btnLoadImageFile.Enabled = enabled;
+            picImage.AllowDrop = enabled;
             btnReset.Enabled = enabled;
             numLowerLimit.Enabled = enabled;
             numUpperLimit.Enabled = enabled;
