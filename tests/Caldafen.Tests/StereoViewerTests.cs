@@ -140,6 +140,9 @@ namespace Caldafen.Tests
             string a = SavePair("a", Color.Red, Color.Blue);
             string b = SavePair("b", Color.Lime, Color.Yellow);
             File.WriteAllText(Path.Combine(root, "c.txt"), "not an image");
+            // an MPO that can't be written says so
+            Click("btnSaveMpoFile", Path.Combine(root, "missing", "d.mpo"));
+            Assert.StartsWith("0:Failed to open the file", dialogs.Messages.Last());
 
             // Load MPO: the first image (the right one saved) to the right pane, the second to the left.
             Click("btnLoadMpoFile", a);

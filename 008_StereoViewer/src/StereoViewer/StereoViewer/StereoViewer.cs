@@ -864,8 +864,9 @@ namespace Caldafen.Application
 				aoTiff.OpenWriteMode(fileName);
 				aoTiff.WriteMpfFile();
 			}
-			catch (AoException)
+			catch (AoException ex)
 			{
+				MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 			}
 		}
 		
