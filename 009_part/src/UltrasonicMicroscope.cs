@@ -268,6 +268,7 @@ namespace Caldafen.Application
             beamImage = MakeBeam();
 
             g.DrawImage(beamImage, this.picBeam.ClientRectangle);
+            beamImage.Dispose();
         }
         private void picSonicField_MouseDown(object sender, MouseEventArgs e)
         {
