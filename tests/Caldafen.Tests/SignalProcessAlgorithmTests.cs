@@ -61,6 +61,15 @@ namespace Caldafen.Tests
             }
             Near(expected, Algorithm.QrAlgorithm(Algorithm.HouseholderTransformation(A)).OrderBy(v => v).ToArray(), 1e-6);
             Assert.Equal(18, Algorithm.Determinant(A), 9);
+
+            // a diagonal matrix is its own answer; a zero first pivot takes a row swap
+            Algorithm.JacobiMethod(new double[] { 2, 0, 0, 5 }, lambda, vectors);
+            Near(new double[] { 2, 5 }, lambda.Take(2).ToArray(), 1e-12);
+            Assert.Equal(-6, Algorithm.Determinant(new double[] { 0, 2, 3, 0 }), 12);
+            // a first column already reduced keeps its diagonal element: eigenvalues 2, 3 and 3 ± √2
+            var reduced = new double[] { 2, 0, 0, 0, 0, 3, 1, 0, 0, 1, 3, 1, 0, 0, 1, 3 };
+            Near(new[] { 3 - Math.Sqrt(2), 2, 3, 3 + Math.Sqrt(2) },
+                Algorithm.QrAlgorithm(Algorithm.AsymmetricHouseholderTransformation(reduced)).OrderBy(v => v).ToArray(), 1e-6);
         }
 
         [Fact]
@@ -70,6 +79,9 @@ namespace Caldafen.Tests
             JEventHandler quadratic = v => (v[0] - 1) * (v[0] - 1) + 2 * (v[1] + 2) * (v[1] + 2) + 3;
             Near(new double[] { 1, -2 }, Algorithm.NewtonMethod(new double[] { 5, 5 }, new[] { 1e-3, 1e-3 }, 5, quadratic), 1e-6);
             Near(new double[] { 1, -2 }, Algorithm.QuasiNewtonMethod(new double[] { 5, 5 }, new[] { 1e-4, 1e-4 }, 15, quadratic), 1e-6);
+            // f = (x-1)² + (x-y)²: each partial derivative depends on the other variable, minimum at (1,1)
+            JEventHandler coupled = v => (v[0] - 1) * (v[0] - 1) + (v[0] - v[1]) * (v[0] - v[1]);
+            Near(new double[] { 1, 1 }, Algorithm.QuasiNewtonMethod(new double[] { 5, -3 }, new[] { 1e-4, 1e-4 }, 15, coupled), 1e-6);
             // Rosenbrock: minimum at (1,1)
             JEventHandler rosenbrock = v => 100 * Math.Pow(v[1] - v[0] * v[0], 2) + Math.Pow(1 - v[0], 2);
             var simplex = new[] { new double[] { -1.2, 1 }, new double[] { -1.0, 1 }, new double[] { -1.2, 1.2 } };
