@@ -11,7 +11,7 @@ using static Caldafen.Tests.TestWindows;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// The smaller pieces of 003_AoImage: Histogram, TrackBarFeature, NumericUpDownFeature, NumericUpDownForToolStrip,
+    /// The smaller pieces of Caldafen.Image: Histogram, TrackBarFeature, NumericUpDownFeature, NumericUpDownForToolStrip,
     /// GraphDrawing, Variety, GraphOpacitySetup, AoiColorSetup and ImageDisplay3D.
     /// </summary>
     public class AoImageTests

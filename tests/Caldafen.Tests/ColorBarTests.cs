@@ -10,7 +10,7 @@ using static Caldafen.Tests.TestWindows;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// ColorMapBar, LutBar and PhaseBar (003_AoImage), driven through their own handlers.
+    /// ColorMapBar, LutBar and PhaseBar (Caldafen.Image), driven through their own handlers.
     /// </summary>
     public class ColorBarTests : IDisposable
     {

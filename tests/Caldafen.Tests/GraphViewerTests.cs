@@ -9,7 +9,7 @@ using static Caldafen.Tests.TestWindows;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// GraphViewer (004) on the Charting stand-in of stubs/Charting.
+    /// GraphViewer (Caldafen.SignalProcess) on the Charting stand-in of stubs/Charting.
     /// </summary>
     public class GraphViewerTests
     {

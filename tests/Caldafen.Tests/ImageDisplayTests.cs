@@ -9,7 +9,7 @@ using static Caldafen.Tests.TestWindows;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// ImageDisplay (003_AoImage): fitting, zoom and scroll, point intensity, AOI/LOI drags, cross-hairs.
+    /// ImageDisplay (Caldafen.Image): fitting, zoom and scroll, point intensity, AOI/LOI drags, cross-hairs.
     /// A 40x40 image whose pixel (x, y) holds 100*y + x is shown in a 200x100 control: it is fitted
     /// into a 100x100 window at x = 50, 2.5 view pixels to a source pixel.
     /// </summary>

@@ -10,7 +10,7 @@ using Algorithm = Caldafen.ImageProcess.Algorithm;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// The image algorithms of Caldafen.ImageProcess and the library classes of 001 (Binarization, HoughTransform,
+    /// The image algorithms of Caldafen.ImageProcess and its library classes (Binarization, HoughTransform,
     /// MeanShift, Morphology, Snakes, OpticalFlow, ConvolutionalNeuralNetwork), on images made here.
     /// </summary>
     public class ImageProcessAlgorithmTests

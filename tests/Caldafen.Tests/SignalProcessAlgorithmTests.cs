@@ -8,7 +8,7 @@ using Xunit;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// Algorithm (004): solvers, optimisers, fitting, resampling, smoothing, peaks, matching, PCA.
+    /// Algorithm (Caldafen.SignalProcess): solvers, optimisers, fitting, resampling, smoothing, peaks, matching, PCA.
     /// Expected values are worked out by hand in the comments.
     /// </summary>
     public class SignalProcessAlgorithmTests

@@ -13,7 +13,7 @@ using Xunit;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// FourierTransform (004): 1-D and 2-D transforms, progress through an AoThread, filters, mirror extension.
+    /// FourierTransform (Caldafen.SignalProcess): 1-D and 2-D transforms, progress through an AoThread, filters, mirror extension.
     /// </summary>
     public class SignalProcessFourierTests
     {

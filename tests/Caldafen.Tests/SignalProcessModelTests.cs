@@ -7,7 +7,7 @@ using Xunit;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// KalmanFilter, KernelMethod, NeuralNetwork, PidControl, GaussianRandom, WaveletTransform (004).
+    /// KalmanFilter, KernelMethod, NeuralNetwork, PidControl, GaussianRandom, WaveletTransform (Caldafen.SignalProcess).
     /// </summary>
     public class SignalProcessModelTests
     {

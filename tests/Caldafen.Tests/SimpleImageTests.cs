@@ -10,7 +10,7 @@ using Xunit;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// SimpleImage (double) and its 8/16/32-bit and complex kin (003_AoImage).
+    /// SimpleImage (double) and its 8/16/32-bit and complex kin (Caldafen.Image).
     /// </summary>
     public class SimpleImageTests
     {

@@ -14,7 +14,7 @@ using static Caldafen.Tests.TestWindows;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// WaveAnalysis (004) driven through its own handlers, started as Program starts it from a CSV of 4 AOI columns:
+    /// WaveAnalysis (Caldafen.SignalProcess) driven through its own handlers, started as Program starts it from a CSV of 4 AOI columns:
     /// 1000 samples 10 ms apart (the default sampling), 100 lock-in periods of 100 ms;
     /// AOI i is 100 + 10 i + (5 + i) cos(2π t / 100 ms - 0.3 (i + 1)) with a noise of ±0.5.
     /// </summary>

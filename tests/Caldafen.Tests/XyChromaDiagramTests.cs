@@ -9,7 +9,7 @@ using static Caldafen.Tests.TestWindows;
 namespace Caldafen.Tests
 {
     /// <summary>
-    /// XyChromaDiagram (004): chromaticity and dominant wavelength of a spectrum, and the diagram bitmap.
+    /// XyChromaDiagram (Caldafen.SignalProcess): chromaticity and dominant wavelength of a spectrum, and the diagram bitmap.
     /// Spectra are sampled at 300..850 nm, 1 nm apart; a narrow band is a Gaussian of 2 nm.
     /// </summary>
     public class XyChromaDiagramTests
