@@ -77,7 +77,7 @@ namespace Caldafen.SignalProcess
             };
         }
 
-        private abstract partial class SpetrumXyzData
+        private abstract partial class SpectrumXyzData
         {
             public const int xIndex = 1;
             public const int yIndex = 2;

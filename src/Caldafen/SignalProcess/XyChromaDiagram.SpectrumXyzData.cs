@@ -4,12 +4,12 @@ namespace Caldafen.SignalProcess
 {
 	public partial class XyChromaDiagram
 	{
-		private abstract partial class SpetrumXyzData
+		private abstract partial class SpectrumXyzData
 		{
 			/// <summary>
 			/// 스펙트럼 궤적(행마다 파장 λ[nm], X, Y, Z)은 CIE 1964 10° 등색함수 표의 lambdaRange(380~780nm) 행
 			/// </summary>
-			static SpetrumXyzData()
+			static SpectrumXyzData()
 			{
 				double[]	table=ColorMatchingFunction.cie10Deg1964;
 				int	first=Array.IndexOf(table,lambdaRange.Lower);

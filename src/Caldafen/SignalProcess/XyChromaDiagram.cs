@@ -172,7 +172,7 @@ namespace Caldafen.SignalProcess
 
 		private static PointD CalcLambdaPos(double lambda)
 		{
-			double[]	locus=SpetrumXyzData.cie10Deg1964;
+			double[]	locus=SpectrumXyzData.cie10Deg1964;
 			int	count=locus.Length/4;
 			int	nearest=0;
 			double	best=double.MaxValue;
@@ -286,7 +286,7 @@ namespace Caldafen.SignalProcess
 			double	y=sumY/total;
 			PointD	center=CalcXyCenter();
 			double	angle=Math.Atan2(y-center.Y,x-center.X);
-			double[]	locus=SpetrumXyzData.cie10Deg1964;
+			double[]	locus=SpectrumXyzData.cie10Deg1964;
 			double[]	angles=new double[locus.Length];
 			int	count=locus.Length/4;
 			for ( int i=0;i<count;i++ )
@@ -421,9 +421,9 @@ namespace Caldafen.SignalProcess
 		private Point[] MakeHorseShoeShape(Point offset, Size graphSize)
 		{
 			const int	divisions=500;
-			double[]	locus=SpetrumXyzData.cie10Deg1964;
+			double[]	locus=SpectrumXyzData.cie10Deg1964;
 			int	count=locus.Length/4;
-			RangeD	lambdaRange=SpetrumXyzData.lambdaRange;
+			RangeD	lambdaRange=SpectrumXyzData.lambdaRange;
 			int	first=0;
 			int	last=0;
 			for ( int i=0;i<count;i++ )
