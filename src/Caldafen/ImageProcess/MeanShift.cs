@@ -618,11 +618,11 @@ namespace Caldafen.ImageProcess
                 results = new IAsyncResult[parallelCount];
                 for (i = 0; i < parallelCount; ++i)
                 {
-                    endIndex = 0;
-                    startIndex = General.CalcParallelTaskIndex(
-                        parallelCount, size, i, out endIndex);
+                    startIndex = 0;
+                    endIndex = General.CalcParallelTaskIndex(
+                        parallelCount, size, i, out startIndex);
                     results[i] = OnMakeMeanMap.BeginInvoke(
-                        endIndex, startIndex, null, null);
+                        startIndex, endIndex, null, null);
                 }
 
                 if (thread != null)
@@ -671,12 +671,12 @@ namespace Caldafen.ImageProcess
                 results = new IAsyncResult[parallelCount];
                 for (i = 0; i < parallelCount; ++i)
                 {
-                    endIndex = 0;
-                    startIndex = General.CalcParallelTaskIndex(
-                        parallelCount, size, i, out endIndex);
+                    startIndex = 0;
+                    endIndex = General.CalcParallelTaskIndex(
+                        parallelCount, size, i, out startIndex);
                     results[i] = OnSegmentation.BeginInvoke(
                         data, posThreshold,
-                        endIndex, startIndex, null, null);
+                        startIndex, endIndex, null, null);
                 }
 
                 for (i2 = 0; i2 < parallelCount; ++i2)

@@ -376,11 +376,11 @@ namespace Caldafen.ImageProcess
                 results = new IAsyncResult[parallelCount];
                 for (i = 0; i < parallelCount; ++i)
                 {
-                    endIndex = 0;
-                    startIndex = General.CalcParallelTaskIndex(
-                        parallelCount, size, i, out endIndex);
+                    startIndex = 0;
+                    endIndex = General.CalcParallelTaskIndex(
+                        parallelCount, size, i, out startIndex);
                     results[i] = OnDilation.BeginInvoke(
-                        binImage, processed, endIndex, startIndex, null, null);
+                        binImage, processed, startIndex, endIndex, null, null);
                 }
 
                 for (i2 = 0; i2 < parallelCount; ++i2)
@@ -421,11 +421,11 @@ namespace Caldafen.ImageProcess
                 results = new IAsyncResult[parallelCount];
                 for (i = 0; i < parallelCount; ++i)
                 {
-                    endIndex = 0;
-                    startIndex = General.CalcParallelTaskIndex(
-                        parallelCount, size, i, out endIndex);
+                    startIndex = 0;
+                    endIndex = General.CalcParallelTaskIndex(
+                        parallelCount, size, i, out startIndex);
                     results[i] = OnErosion.BeginInvoke(
-                        binImage, processed, endIndex, startIndex, null, null);
+                        binImage, processed, startIndex, endIndex, null, null);
                 }
 
                 for (i2 = 0; i2 < parallelCount; ++i2)
@@ -475,12 +475,12 @@ namespace Caldafen.ImageProcess
                         results = new IAsyncResult[parallelCount];
                         for (i2 = 0; i2 < parallelCount; ++i2)
                         {
-                            endIndex = 0;
-                            startIndex = General.CalcParallelTaskIndex(
-                                parallelCount, h, i2, out endIndex);
+                            startIndex = 0;
+                            endIndex = General.CalcParallelTaskIndex(
+                                parallelCount, h, i2, out startIndex);
                             results[i2] = OnThinning.BeginInvoke(
                                 i, binImage, processedImage,
-                                endIndex, startIndex, null, null);
+                                startIndex, endIndex, null, null);
                         }
 
                         for (int j = 0; j < parallelCount; ++j)
