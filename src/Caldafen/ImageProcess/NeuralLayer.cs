@@ -190,25 +190,25 @@ namespace Caldafen.ImageProcess
 			bChannelList_ = new float[channelCount][];
 			dbChannelList_ = new float[channelCount][];
 			eChannelList_ = new float[channelCount][];
-			int num = (int)wSize * (int)wSize;
-			int num2 = pixelSize.Width * pixelSize.Height;
-			double num4 = Math.Sqrt(2.0 / (preChannelCount * num));
+			int wArea = (int)wSize * (int)wSize;
+			int pixelCount = pixelSize.Width * pixelSize.Height;
+			double wDeviation = Math.Sqrt(2.0 / (preChannelCount * wArea));
 			for (int i = 0; i < channelCount; i++)
 			{
-				float[] array = new float[num];
-				wChannelList_[i] = array;
-				for (int j = 0; j < array.Length; j++)
+				float[] wList = new float[wArea];
+				wChannelList_[i] = wList;
+				for (int j = 0; j < wList.Length; j++)
 				{
-					float num3 = (float)randomizer.NextValue(0.0, num4);
-					array[j] = num3;
+					float weight = (float)randomizer.NextValue(0.0, wDeviation);
+					wList[j] = weight;
 				}
-				dwChannelList_[i] = new float[num];
-				System.Array.Clear(dwChannelList_[i], 0, num);
-				uChannelList_[i] = new float[num2];
-				zChannelList_[i] = new float[num2];
-				bChannelList_[i] = new float[num2];
-				dbChannelList_[i] = new float[num2];
-				eChannelList_[i] = new float[num2];
+				dwChannelList_[i] = new float[wArea];
+				System.Array.Clear(dwChannelList_[i], 0, wArea);
+				uChannelList_[i] = new float[pixelCount];
+				zChannelList_[i] = new float[pixelCount];
+				bChannelList_[i] = new float[pixelCount];
+				dbChannelList_[i] = new float[pixelCount];
+				eChannelList_[i] = new float[pixelCount];
 			}
 			wIndexAtMaxChannelList_ = null;
 			poolingType_ = NeuralPoolingType.max;
@@ -261,42 +261,40 @@ namespace Caldafen.ImageProcess
 			pixelSize_ = pixelSize;
 			wSize_ = (int)wSize;
 			normalizationType_ = normalizationType;
-			double num;
+			double wSum;
 			uChannelList_ = (zChannelList_ = new float[channelCount][]);
 			eChannelList_ = new float[channelCount][];
-			int num2 = pixelSize.Width * pixelSize.Height;
+			int pixelCount = pixelSize.Width * pixelSize.Height;
 			for (int i = 0; i < channelCount; i++)
 			{
-				uChannelList_[i] = new float[num2];
-				eChannelList_[i] = new float[num2];
+				uChannelList_[i] = new float[pixelCount];
+				eChannelList_[i] = new float[pixelCount];
 			}
 			wChannelList_ = new float[1][];
-			int num3 = (int)wSize * (int)wSize;
-			float[] array = new float[num3];
-			wChannelList_[0] = array;
-			int num4 = (int)wSize / 2;
-			double num5 = (double)(num4 + 1) * 0.3;
-			double num6 = num5 * 2.0 * num5;
-			num = 0.0;
+			int wArea = (int)wSize * (int)wSize;
+			float[] wList = new float[wArea];
+			wChannelList_[0] = wList;
+			int halfSize = (int)wSize / 2;
+			double sigma = (double)(halfSize + 1) * 0.3;
+			double twoSigmaSquare = sigma * 2.0 * sigma;
+			wSum = 0.0;
 			int rowOffset = 0;
 			for (int i = 0; i < (int)wSize; i++)
 			{
-				float num7 = num4 - i;
-				double num8 = num7;
-				float num9 = (float)(num8 * num8);
+				float dy = halfSize - i;
+				float dySquare = (float)((double)dy * dy);
 				for (int j = 0; j < (int)wSize; j++)
 				{
-					float num10 = num4 - j;
-					double num11 = num10;
-					float num12 = (float)Math.Exp(-(float)((double)(float)(num11 * num11) + (double)num9) / num6);
-					num += num12;
-					array[rowOffset + j] = num12;
+					float dx = halfSize - j;
+					float weight = (float)Math.Exp(-(float)((double)(float)((double)dx * dx) + (double)dySquare) / twoSigmaSquare);
+					wSum += weight;
+					wList[rowOffset + j] = weight;
 				}
 				rowOffset += (int)wSize;
 			}
-			for (int k = 0; k < num3; k++)
+			for (int k = 0; k < wArea; k++)
 			{
-				array[k] = (float)((double)array[k] / num);
+				wList[k] = (float)((double)wList[k] / wSum);
 			}
 			poolingType_ = NeuralPoolingType.max;
 			wIndexAtMaxChannelList_ = null;
@@ -315,12 +313,12 @@ namespace Caldafen.ImageProcess
 			wIndexAtMaxChannelList_ = new int[channelCount][];
 			uChannelList_ = (zChannelList_ = new float[channelCount][]);
 			eChannelList_ = new float[channelCount][];
-			int num = pixelSize.Width * pixelSize.Height;
+			int pixelCount = pixelSize.Width * pixelSize.Height;
 			for (int i = 0; i < channelCount; i++)
 			{
-				wIndexAtMaxChannelList_[i] = new int[num];
-				uChannelList_[i] = new float[num];
-				eChannelList_[i] = new float[num];
+				wIndexAtMaxChannelList_[i] = new int[pixelCount];
+				uChannelList_[i] = new float[pixelCount];
+				eChannelList_[i] = new float[pixelCount];
 			}
 			wChannelList_ = null;
 			normalizationType_ = NeuralNormalizationType.divisive;
@@ -331,30 +329,30 @@ namespace Caldafen.ImageProcess
 
 		public NeuralLayer([In][Out] float[][] wChannelList, [In] Size pixelSize)
 		{
-			int num = wChannelList.Length;
-			int num2 = (int)Math.Sqrt(wChannelList[0].Length);
-			int num3 = num2 * num2;
+			int channelCount = wChannelList.Length;
+			int wSize = (int)Math.Sqrt(wChannelList[0].Length);
+			int wArea = wSize * wSize;
 			layerType_ = NeuralLayerType.convolution;
-			channelCount_ = num;
+			channelCount_ = channelCount;
 			pixelSize_ = pixelSize;
-			wSize_ = num2;
+			wSize_ = wSize;
 			wChannelList_ = wChannelList;
-			uChannelList_ = new float[num][];
-			zChannelList_ = new float[num][];
-			dwChannelList_ = new float[num][];
-			bChannelList_ = new float[num][];
-			dbChannelList_ = new float[num][];
-			eChannelList_ = new float[num][];
-			int num4 = pixelSize.Width * pixelSize.Height;
-			for (int i = 0; i < num; i++)
+			uChannelList_ = new float[channelCount][];
+			zChannelList_ = new float[channelCount][];
+			dwChannelList_ = new float[channelCount][];
+			bChannelList_ = new float[channelCount][];
+			dbChannelList_ = new float[channelCount][];
+			eChannelList_ = new float[channelCount][];
+			int pixelCount = pixelSize.Width * pixelSize.Height;
+			for (int i = 0; i < channelCount; i++)
 			{
-				dwChannelList_[i] = new float[num3];
-				System.Array.Clear(dwChannelList_[i], 0, num3);
-				uChannelList_[i] = new float[num4];
-				zChannelList_[i] = new float[num4];
-				bChannelList_[i] = new float[num4];
-				dbChannelList_[i] = new float[num4];
-				eChannelList_[i] = new float[num4];
+				dwChannelList_[i] = new float[wArea];
+				System.Array.Clear(dwChannelList_[i], 0, wArea);
+				uChannelList_[i] = new float[pixelCount];
+				zChannelList_[i] = new float[pixelCount];
+				bChannelList_[i] = new float[pixelCount];
+				dbChannelList_[i] = new float[pixelCount];
+				eChannelList_[i] = new float[pixelCount];
 			}
 			wIndexAtMaxChannelList_ = null;
 			poolingType_ = NeuralPoolingType.max;
