@@ -93,7 +93,7 @@ namespace Caldafen.Application
 		{
 			AssemblyName assemblyName;
 			ResourceManager resourceManager = null;
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.leftBmp = null;
@@ -110,11 +110,11 @@ namespace Caldafen.Application
 				assemblyName = Assembly.GetExecutingAssembly().GetName();
 				resourceManager = new ResourceManager(assemblyName.Name + resourceFileName, Assembly.GetExecutingAssembly());
 				base.Icon = (Icon) resourceManager.GetObject(iconResourceName);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -131,12 +131,12 @@ namespace Caldafen.Application
 		
 		public unsafe void DisplayOnScreen()
 		{
-			int num = -1;
+			int rasterOrigin = -1;
 			Module1.glDrawBuffer(0x402u);
-			Module1.glRasterPos2i(num, num);
+			Module1.glRasterPos2i(rasterOrigin, rasterOrigin);
 			Module1.glDrawPixels(this.screenSize.Width, this.screenSize.Height, 0x1907u, 0x1401u, (void*)this.leftScan0);
 			Module1.glDrawBuffer(0x403u);
-			Module1.glRasterPos2i(num, num);
+			Module1.glRasterPos2i(rasterOrigin, rasterOrigin);
 			Module1.glDrawPixels(this.screenSize.Width, this.screenSize.Height, 0x1907u, 0x1401u, (void*)this.rightScan0);
 			Module1.glutSwapBuffers();
 			GC.KeepAlive(this);
@@ -153,8 +153,8 @@ namespace Caldafen.Application
 		
 		public unsafe void SpecialKeyDown(int keyCode)
 		{
-			int num = keyCode;
-			switch (num) {
+			int specialKey = keyCode;
+			switch (specialKey) {
 			case 100:
 				if (this.mpoFileNameList == null)
 				{
@@ -445,49 +445,49 @@ namespace Caldafen.Application
 		
 		private void splitContainer1_Panel1_Layout(object sender, LayoutEventArgs e)
 		{
-			int num = this.splMain.Panel1.Width - this.splMain.Panel1.Margin.Left - this.splMain.Panel2.Margin.Right - 20;
-			int num2 = num / 2;
-			this.picLeft.Width = num2;
-			this.picRight.Width = num2;
-			int num3 = this.splMain.Panel1.Width - num2 - 20;
+			int availableWidth = this.splMain.Panel1.Width - this.splMain.Panel1.Margin.Left - this.splMain.Panel2.Margin.Right - 20;
+			int pictureWidth = availableWidth / 2;
+			this.picLeft.Width = pictureWidth;
+			this.picRight.Width = pictureWidth;
+			int rightPictureX = this.splMain.Panel1.Width - pictureWidth - 20;
 			Point location = this.picRight.Location;
-			Point point = new Point(num3, location.Y);
-			this.picRight.Location = point;
+			Point newLocation = new Point(rightPictureX, location.Y);
+			this.picRight.Location = newLocation;
 		}
 		
 		private void splitContainer1_Panel2_Layout(object sender, LayoutEventArgs e)
 		{
 			int width = this.splMain.Panel2.Width - this.splMain.Panel2.Margin.Left - this.splMain.Panel2.Margin.Right;
-			int num = width / 2;
-			int num2 = width / 3;
-			int num3 = this.btnLoadLeftImageFile.Width / 2;
-			int num4 = this.splMain.Panel2.Margin.Left + num2 - num3;
+			int halfWidth = width / 2;
+			int thirdWidth = width / 3;
+			int halfButtonWidth = this.btnLoadLeftImageFile.Width / 2;
+			int buttonX = this.splMain.Panel2.Margin.Left + thirdWidth - halfButtonWidth;
 			Point location = this.btnLoadLeftImageFile.Location;
-			Point point = new Point(num4, location.Y);
-			this.btnLoadLeftImageFile.Location = point;
-			num4 += num2;
+			Point newLocation = new Point(buttonX, location.Y);
+			this.btnLoadLeftImageFile.Location = newLocation;
+			buttonX += thirdWidth;
 			location = this.btnLoadRightImageFile.Location;
-			Point point2 = new Point(num4, location.Y);
-			this.btnLoadRightImageFile.Location = point2;
-			num4 = this.splMain.Panel2.Margin.Left + num - num3;
+			Point rightButtonLocation = new Point(buttonX, location.Y);
+			this.btnLoadRightImageFile.Location = rightButtonLocation;
+			buttonX = this.splMain.Panel2.Margin.Left + halfWidth - halfButtonWidth;
 			location = this.chkExchangeLr.Location;
-			Point point3 = new Point(num4, location.Y);
-			point = point3;
-			this.chkExchangeLr.Location = point;
+			Point exchangeLocation = new Point(buttonX, location.Y);
+			newLocation = exchangeLocation;
+			this.chkExchangeLr.Location = newLocation;
 			location = this.btnLoadMpoFile.Location;
-			Point point4 = new Point(num4, location.Y);
-			point = point4;
-			this.btnLoadMpoFile.Location = point;
+			Point loadMpoLocation = new Point(buttonX, location.Y);
+			newLocation = loadMpoLocation;
+			this.btnLoadMpoFile.Location = newLocation;
 			location = this.btnSaveMpoFile.Location;
-			point.Y = location.Y;
-			this.btnSaveMpoFile.Location = point;
+			newLocation.Y = location.Y;
+			this.btnSaveMpoFile.Location = newLocation;
 			location = this.btnFullScreen.Location;
-			point.Y = location.Y;
-			this.btnFullScreen.Location = point;
+			newLocation.Y = location.Y;
+			this.btnFullScreen.Location = newLocation;
 			int left = width - 100 - this.btnExit.Width;
-			point = this.btnExit.Location;
-			point.X = left;
-			this.btnExit.Location = point;
+			newLocation = this.btnExit.Location;
+			newLocation.X = left;
+			this.btnExit.Location = newLocation;
 		}
 		
 		private void picLeft_DragEnter(object sender, DragEventArgs e)
@@ -503,24 +503,24 @@ namespace Caldafen.Application
 		private void picLeft_DragDrop(object sender, DragEventArgs e)
 		{
 			string fileName = null;
-			string str = null;
-			string[] array = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
-			if (array == null)
+			string extension = null;
+			string[] droppedFiles = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
+			if (droppedFiles == null)
 			{
 				return;
 			}
-			fileName = array[0];
+			fileName = droppedFiles[0];
 			if ((File.GetAttributes(fileName) & FileAttributes.Directory) == FileAttributes.Directory)
 			{
 				return;
 			}
-			str = Path.GetExtension(fileName);
-			if (string.Compare(".jpg", str, true) == 0)
+			extension = Path.GetExtension(fileName);
+			if (string.Compare(".jpg", extension, true) == 0)
 			{
 				this.LoadLeftBitmap(fileName);
 				return;
 			}
-			if (string.Compare(".mpo", str, true) == 0)
+			if (string.Compare(".mpo", extension, true) == 0)
 			{
 				this.LoadBitmaps(fileName, true);
 			}
@@ -539,24 +539,24 @@ namespace Caldafen.Application
 		private void picRight_DragDrop(object sender, DragEventArgs e)
 		{
 			string fileName = null;
-			string str = null;
-			string[] array = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
-			if (array == null)
+			string extension = null;
+			string[] droppedFiles = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
+			if (droppedFiles == null)
 			{
 				return;
 			}
-			fileName = array[0];
+			fileName = droppedFiles[0];
 			if ((File.GetAttributes(fileName) & FileAttributes.Directory) == FileAttributes.Directory)
 			{
 				return;
 			}
-			str = Path.GetExtension(fileName);
-			if (string.Compare(".jpg", str, true) == 0)
+			extension = Path.GetExtension(fileName);
+			if (string.Compare(".jpg", extension, true) == 0)
 			{
 				this.LoadRightBitmap(fileName);
 				return;
 			}
-			if (string.Compare(".mpo", str, true) == 0)
+			if (string.Compare(".mpo", extension, true) == 0)
 			{
 				this.LoadBitmaps(fileName, true);
 			}
@@ -597,23 +597,23 @@ namespace Caldafen.Application
 		private bool IsExif(string fileName)
 		{
 			AoTiff aoTiff = null;
-			bool flag2 = false;
+			bool hasExif = false;
 			try
 			{
 				aoTiff = new AoTiff();
 				aoTiff.OpenReadMode(fileName);
-				flag2 = aoTiff.SearchApp1();
+				hasExif = aoTiff.SearchApp1();
 			}
 			catch (AoException ex)
 			{
 				MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 				return false;
 			}
-			if (!flag2)
+			if (!hasExif)
 			{
 				MessageBox.Show("0:Exif information not found for JPEG file", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 			}
-			return flag2;
+			return hasExif;
 		}
 
 		private bool LoadLeftBitmap(string fileName)
@@ -634,9 +634,9 @@ namespace Caldafen.Application
 						}
 						if (this.rightBmp != null)
 						{
-							Size size = this.rightBmp.Size;
-							Size size2 = bitmap.Size;
-							if (!size2.Equals(size))
+							Size rightSize = this.rightBmp.Size;
+							Size bitmapSize = bitmap.Size;
+							if (!bitmapSize.Equals(rightSize))
 							{
 								if (MessageBox.Show("The image size is different between the left and the right. Continue to load?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly) == DialogResult.No)
 								{
@@ -683,9 +683,9 @@ namespace Caldafen.Application
 						}
 						if (this.leftBmp != null)
 						{
-							Size size = this.leftBmp.Size;
-							Size size2 = bitmap.Size;
-							if (!size2.Equals(size))
+							Size leftSize = this.leftBmp.Size;
+							Size bitmapSize = bitmap.Size;
+							if (!bitmapSize.Equals(leftSize))
 							{
 								if (MessageBox.Show("The image size is different between the left and the right. Continue to load?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly) == DialogResult.No)
 								{
@@ -719,7 +719,7 @@ namespace Caldafen.Application
 			string fileNamePath;
 			Bitmap bitmap;
 			AoTiff aoTiff = null;
-			string path = null;
+			string errorMessage = null;
 			this.rightBmp = null;
 			this.leftBmp = null;
 			this.picRight.Image = null;
@@ -748,9 +748,9 @@ namespace Caldafen.Application
 				bitmap = aoTiff.GetSecondImage();
 				if (this.chkExchangeLr.Checked)
 				{
-					Size size = this.leftBmp.Size;
-					Size size2 = bitmap.Size;
-					if (!size2.Equals(size))
+					Size leftSize = this.leftBmp.Size;
+					Size secondSize = bitmap.Size;
+					if (!secondSize.Equals(leftSize))
 					{
 						throw new AoException("1:Different image size between the left and the right");
 					}
@@ -759,9 +759,9 @@ namespace Caldafen.Application
 				}
 				else
 				{
-					Size size = this.rightBmp.Size;
-					Size size2 = bitmap.Size;
-					if (!size2.Equals(size))
+					Size rightSize = this.rightBmp.Size;
+					Size secondSize = bitmap.Size;
+					if (!secondSize.Equals(rightSize))
 					{
 						throw new AoException("1:Different image size between the left and the right");
 					}
@@ -784,26 +784,26 @@ namespace Caldafen.Application
 			}
 			catch (UnauthorizedAccessException ex)
 			{
-				path = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (ArgumentNullException)
 			{
 			}
 			catch (ArgumentException ex)
 			{
-				path = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (PathTooLongException ex)
 			{
-				path = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (DirectoryNotFoundException ex)
 			{
-				path = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (IOException ex)
 			{
-				path = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (AoException ex)
 			{
@@ -816,10 +816,10 @@ namespace Caldafen.Application
 			{
 				this.EnableButtons();
 			}
-			if (path != null)
+			if (errorMessage != null)
 			{
-				path = "2:Failed to enumerate MPO files:" + path;
-				MessageBox.Show(path, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+				errorMessage = "2:Failed to enumerate MPO files:" + errorMessage;
+				MessageBox.Show(errorMessage, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 			}
 			return true;
 		}
@@ -857,8 +857,8 @@ namespace Caldafen.Application
 			try
 			{
 				aoTiff = new AoTiff();
-				Size size = this.rightBmp.Size;
-				aoTiff.AllocMpfMemory(size);
+				Size imageSize = this.rightBmp.Size;
+				aoTiff.AllocMpfMemory(imageSize);
 				aoTiff.WriteFirstImage(this.rightBmp);
 				aoTiff.WriteSecondImage(this.leftBmp);
 				aoTiff.OpenWriteMode(fileName);
@@ -957,38 +957,38 @@ namespace Caldafen.Application
 		private void itmViewHelp_Click(object sender, EventArgs e)
 		{
 			string executingPath = null;
-			string fileName = null;
-			string str = null;
+			string errorMessage = null;
+			string manualPath = null;
 			executingPath = General.GetExecutingPath();
-			fileName = null;
+			errorMessage = null;
 			try
 			{
 				if (string.Compare(CultureInfo.CurrentCulture.Name, "ja-JP", false) == 0)
 				{
-					str = Path.Combine(executingPath, "Stereo_Viewer_Manual.pdf");
+					manualPath = Path.Combine(executingPath, "Stereo_Viewer_Manual.pdf");
 				}
 				else
 				{
-					str = Path.Combine(executingPath, "Stereo_Viewer_Manual_en.pdf");
+					manualPath = Path.Combine(executingPath, "Stereo_Viewer_Manual_en.pdf");
 				}
-				Process.Start(str);
+				Process.Start(manualPath);
 			}
 			catch (Win32Exception ex)
 			{
-				fileName = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (ObjectDisposedException ex)
 			{
-				fileName = ex.Message;
+				errorMessage = ex.Message;
 			}
 			catch (FileNotFoundException ex)
 			{
-				fileName = ex.Message;
+				errorMessage = ex.Message;
 			}
-			if (fileName != null)
+			if (errorMessage != null)
 			{
-				fileName = "1017:Failed to open the help file:" + fileName;
-				MessageBox.Show(fileName, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+				errorMessage = "1017:Failed to open the help file:" + errorMessage;
+				MessageBox.Show(errorMessage, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 			}
 		}
 		
@@ -1007,27 +1007,27 @@ namespace Caldafen.Application
 		
 		private void EnableButtons()
 		{
-			bool flag;
+			bool imagesLoaded;
 			if (this.picLeft.Image != null && this.picRight.Image != null)
 			{
-				flag = true;
+				imagesLoaded = true;
 			}
 			else
 			{
-				flag = false;
+				imagesLoaded = false;
 			}
-			this.btnSaveMpoFile.Enabled = flag;
-			this.btnFullScreen.Enabled = flag;
+			this.btnSaveMpoFile.Enabled = imagesLoaded;
+			this.btnFullScreen.Enabled = imagesLoaded;
 		}
 		
 		private void ReleaseComponents()
 		{
 			if (this.components != null)
 			{
-				IContainer iContainer = this.components;
-				if (iContainer != null)
+				IContainer container = this.components;
+				if (container != null)
 				{
-					iContainer.Dispose();
+					container.Dispose();
 				}
 			}
 		}
