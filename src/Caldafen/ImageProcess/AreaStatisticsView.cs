@@ -28,10 +28,10 @@ namespace Caldafen.ImageProcess
 			public static readonly ToolStripConfig tolFileConfig;
 			static PrivateDefault()
 			{
-				Point location = new Point(0, 0);
-				mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.top, location);
-				Point location2 = new Point(5, 50);
-				tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.top, location2);
+				Point mnuMainMenuLocation = new Point(0, 0);
+				mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.top, mnuMainMenuLocation);
+				Point tolFileLocation = new Point(5, 50);
+				tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.top, tolFileLocation);
 			}
 			public PrivateDefault()
 			{
@@ -99,10 +99,10 @@ namespace Caldafen.ImageProcess
 			{
 			}
 			base.Size = config.WindowSize;
-			ToolStripConfig[] array = new ToolStripConfig[2];
-			array[0] = new ToolStripConfig(PrivateDefault.mnuMainMenuConfig, mnuMainMenu);
-			array[1] = new ToolStripConfig(PrivateDefault.tolFileConfig, tolFile);
-			base.ToolStripConfigList = array;
+			ToolStripConfig[] toolStripConfigList = new ToolStripConfig[2];
+			toolStripConfigList[0] = new ToolStripConfig(PrivateDefault.mnuMainMenuConfig, mnuMainMenu);
+			toolStripConfigList[1] = new ToolStripConfig(PrivateDefault.tolFileConfig, tolFile);
+			base.ToolStripConfigList = toolStripConfigList;
 			ToolStripConfig.ReplaceConfigList(base.ToolStripConfigList, config.ToolStripConfigList);
 		}
 		private void HandleDestroyedHandler([In] object sender, [In] EventArgs e)
@@ -162,22 +162,22 @@ namespace Caldafen.ImageProcess
 		{
 			Size pixelSize = image.PixelSize;
 			int width = pixelSize.Width;
-			object[][] array = new object[aoiList.Length][];
+			object[][] statisticsInfo = new object[aoiList.Length][];
 			int columnCount = General.GetEnumMemberCount(typeof(ColumnItem));
-			for (int k = 0; k < array.Length; k++)
+			for (int k = 0; k < statisticsInfo.Length; k++)
 			{
-				array[k] = new object[columnCount];
+				statisticsInfo[k] = new object[columnCount];
 			}
 			double[] data = image.Data;
 			for (int i = 0; i < aoiList.Length; i++)
 			{
-				array[i][0] = i + 1;
+				statisticsInfo[i][0] = i + 1;
 				Rectangle nomalizeAoi = aoiList[i];
-				Rectangle rectangle = General.Normalize(nomalizeAoi);
-				int left = rectangle.Left;
-				int right = rectangle.Right;
-				int top = rectangle.Top;
-				int bottom = rectangle.Bottom;
+				Rectangle normalizedAoi = General.Normalize(nomalizeAoi);
+				int left = normalizedAoi.Left;
+				int right = normalizedAoi.Right;
+				int top = normalizedAoi.Top;
+				int bottom = normalizedAoi.Bottom;
 				double sum = 0.0;
 				int pixels = 0;
 				int rowStart = top * width;
@@ -216,11 +216,11 @@ namespace Caldafen.ImageProcess
 				}
 				double pixelCount = pixels;
 				double average = sum / pixelCount;
-				array[i][1] = sum.ToString("g5");
-				array[i][3] = average.ToString("g5");
-				array[i][2] = pixels;
-				array[i][6] = minValue.ToString("g5");
-				array[i][7] = maxValue.ToString("g5");
+				statisticsInfo[i][1] = sum.ToString("g5");
+				statisticsInfo[i][3] = average.ToString("g5");
+				statisticsInfo[i][2] = pixels;
+				statisticsInfo[i][6] = minValue.ToString("g5");
+				statisticsInfo[i][7] = maxValue.ToString("g5");
 				double squareSum = 0.0;
 				if (top <= bottom)
 				{
@@ -245,21 +245,21 @@ namespace Caldafen.ImageProcess
 					while (rowCount != 0);
 				}
 				double variance = squareSum / pixelCount;
-				array[i][4] = variance.ToString("g5");
+				statisticsInfo[i][4] = variance.ToString("g5");
 				double sigma = Math.Sqrt(variance);
-				array[i][5] = sigma.ToString("g5");
+				statisticsInfo[i][5] = sigma.ToString("g5");
 			}
-			return array;
+			return statisticsInfo;
 		}
 		private object[][] GetStatisticsInfo([In][MarshalAs(UnmanagedType.U1)] bool isAmp, [In] SimpleImage ampImage, [In] SimpleImage phaseImage, [In] Rectangle[] aoiList)
 		{
 			Size pixelSize = ampImage.PixelSize;
 			int width = pixelSize.Width;
-			object[][] array = new object[aoiList.Length][];
+			object[][] statisticsInfo = new object[aoiList.Length][];
 			int columnCount = General.GetEnumMemberCount(typeof(ColumnItem));
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < statisticsInfo.Length; i++)
 			{
-				array[i] = new object[columnCount];
+				statisticsInfo[i] = new object[columnCount];
 			}
 			double[] ampData = ampImage.Data;
 			double[] phaseData = phaseImage.Data;
@@ -269,13 +269,13 @@ namespace Caldafen.ImageProcess
 			FourierTransform.PolarToComplex(ampData, phaseData, real, imaginary);
 			for (int j = 0; j < aoiList.Length; j++)
 			{
-				array[j][0] = j + 1;
+				statisticsInfo[j][0] = j + 1;
 				Rectangle nomalizeAoi = aoiList[j];
-				Rectangle rectangle = General.Normalize(nomalizeAoi);
-				int left = rectangle.Left;
-				int right = rectangle.Right;
-				int top = rectangle.Top;
-				int bottom = rectangle.Bottom;
+				Rectangle normalizedAoi = General.Normalize(nomalizeAoi);
+				int left = normalizedAoi.Left;
+				int right = normalizedAoi.Right;
+				int top = normalizedAoi.Top;
+				int bottom = normalizedAoi.Bottom;
 				double realSum = 0.0;
 				double imaginarySum = 0.0;
 				double sum = 0.0;
@@ -339,18 +339,18 @@ namespace Caldafen.ImageProcess
 				double phaseAverage = Math.Atan2(imaginarySum / pixelCount, realSum / pixelCount);
 				if (isAmp)
 				{
-					array[j][1] = sum.ToString("g5");
-					array[j][3] = ampAverage.ToString("g5");
+					statisticsInfo[j][1] = sum.ToString("g5");
+					statisticsInfo[j][3] = ampAverage.ToString("g5");
 				}
 				else
 				{
 					double phaseSum = Math.Atan2(imaginarySum, realSum);
-					array[j][1] = phaseSum.ToString("g5");
-					array[j][3] = phaseAverage.ToString("g5");
+					statisticsInfo[j][1] = phaseSum.ToString("g5");
+					statisticsInfo[j][3] = phaseAverage.ToString("g5");
 				}
-				array[j][2] = pixels;
-				array[j][6] = minValue.ToString("g5");
-				array[j][7] = maxValue.ToString("g5");
+				statisticsInfo[j][2] = pixels;
+				statisticsInfo[j][6] = minValue.ToString("g5");
+				statisticsInfo[j][7] = maxValue.ToString("g5");
 				double squareSum = 0.0;
 				if (top <= bottom)
 				{
@@ -396,11 +396,11 @@ namespace Caldafen.ImageProcess
 					while (rowCount != 0);
 				}
 				double variance = squareSum / pixelCount;
-				array[j][4] = variance.ToString("g5");
+				statisticsInfo[j][4] = variance.ToString("g5");
 				double sigma = Math.Sqrt(variance);
-				array[j][5] = sigma.ToString("g5");
+				statisticsInfo[j][5] = sigma.ToString("g5");
 			}
-			return array;
+			return statisticsInfo;
 		}
 		private void PrintDataGridViewHandler([Out] PrintDataGridViewEventArgs e)
 		{
@@ -408,7 +408,7 @@ namespace Caldafen.ImageProcess
 		}
 		public AreaStatisticsView([In] SimpleImage image, [In] Rectangle[] aoiList, [In] SelectedAoiChangedEventHandler OnSelectedAoiChangedHandler)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				OnSelectedAoiChanged_ = OnSelectedAoiChangedHandler;
@@ -422,11 +422,11 @@ namespace Caldafen.ImageProcess
 				HandleCreated += new EventHandler(HandleCreatedHandler);
 				HandleDestroyed += new EventHandler(HandleDestroyedHandler);
 				OnPrintDataGridView += PrintDataGridViewHandler;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(disposing: true);
 				}
@@ -434,7 +434,7 @@ namespace Caldafen.ImageProcess
 		}
 		public AreaStatisticsView([In][MarshalAs(UnmanagedType.U1)] bool isAmp, [In] SimpleImage ampImage, [In] SimpleImage phaseImage, [In] Rectangle[] aoiList, [In] SelectedAoiChangedEventHandler OnSelectedAoiChangedHandler)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				OnSelectedAoiChanged_ = OnSelectedAoiChangedHandler;
@@ -448,11 +448,11 @@ namespace Caldafen.ImageProcess
 				HandleCreated += new EventHandler(HandleCreatedHandler);
 				HandleDestroyed += new EventHandler(HandleDestroyedHandler);
 				OnPrintDataGridView += PrintDataGridViewHandler;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(disposing: true);
 				}
@@ -471,11 +471,11 @@ namespace Caldafen.ImageProcess
 			for (int i = 0; i < aoiList.Length; i++)
 			{
 				Rectangle nomalizeAoi = aoiList[i];
-				Rectangle rectangle = General.Normalize(nomalizeAoi);
-				int left = rectangle.Left;
-				int right = rectangle.Right;
-				int top = rectangle.Top;
-				int bottom = rectangle.Bottom;
+				Rectangle normalizedAoi = General.Normalize(nomalizeAoi);
+				int left = normalizedAoi.Left;
+				int right = normalizedAoi.Right;
+				int top = normalizedAoi.Top;
+				int bottom = normalizedAoi.Bottom;
 				double realSum = 0.0;
 				double imaginarySum = 0.0;
 				double ampSum = 0.0;
@@ -536,14 +536,14 @@ namespace Caldafen.ImageProcess
 		private void InitializeComponent()
 		{
 			this.components = new Container();
-			DataGridViewCellStyle dataGridViewCellStyle = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle2 = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle3 = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle4 = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle5 = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle6 = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle7 = new DataGridViewCellStyle();
-			DataGridViewCellStyle dataGridViewCellStyle8 = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmAoiNoCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmSumCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmPixelsCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmAverageCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmPVarianceCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmSigmaCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmMinValueCellStyle = new DataGridViewCellStyle();
+			DataGridViewCellStyle clmMaxValueCellStyle = new DataGridViewCellStyle();
 			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(AreaStatisticsView));
 			this.cntMain = new ToolStripContainer();
 			this.dgvStatistics = new DataGridView();
@@ -579,14 +579,14 @@ namespace Caldafen.ImageProcess
 			this.tolFile.SuspendLayout();
 			base.SuspendLayout();
 			this.cntMain.ContentPanel.Controls.Add(this.dgvStatistics);
-			Size size = new Size(534, 311);
-			this.cntMain.ContentPanel.Size = size;
+			Size contentPanelSize = new Size(534, 311);
+			this.cntMain.ContentPanel.Size = contentPanelSize;
 			this.cntMain.Dock = DockStyle.Fill;
-			Point location = new Point(0, 0);
-			this.cntMain.Location = location;
+			Point cntMainLocation = new Point(0, 0);
+			this.cntMain.Location = cntMainLocation;
 			this.cntMain.Name = "cntMain";
-			Size size2 = new Size(534, 362);
-			this.cntMain.Size = size2;
+			Size cntMainSize = new Size(534, 362);
+			this.cntMain.Size = cntMainSize;
 			this.cntMain.TabIndex = 0;
 			this.cntMain.TopToolStripPanel.Controls.Add(this.mnuMainMenu);
 			this.cntMain.TopToolStripPanel.Controls.Add(this.tolFile);
@@ -597,156 +597,156 @@ namespace Caldafen.ImageProcess
 			this.dgvStatistics.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 			this.dgvStatistics.Columns.AddRange(this.clmAoiNo, this.clmSum, this.clmPixels, this.clmAverage, this.clmPVariance, this.clmSigma, this.clmMinValue, this.clmMaxValue);
 			this.dgvStatistics.Dock = DockStyle.Fill;
-			Point location2 = new Point(0, 0);
-			this.dgvStatistics.Location = location2;
+			Point dgvStatisticsLocation = new Point(0, 0);
+			this.dgvStatistics.Location = dgvStatisticsLocation;
 			this.dgvStatistics.Name = "dgvStatistics";
 			this.dgvStatistics.ReadOnly = true;
 			this.dgvStatistics.RowHeadersVisible = false;
 			this.dgvStatistics.RowTemplate.Height = 21;
 			this.dgvStatistics.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-			Size size3 = new Size(534, 311);
-			this.dgvStatistics.Size = size3;
+			Size dgvStatisticsSize = new Size(534, 311);
+			this.dgvStatistics.Size = dgvStatisticsSize;
 			this.dgvStatistics.TabIndex = 0;
 			this.dgvStatistics.SelectionChanged += dgvStatistics_SelectionChanged;
-			dataGridViewCellStyle.WrapMode = DataGridViewTriState.False;
-			this.clmAoiNo.DefaultCellStyle = dataGridViewCellStyle;
+			clmAoiNoCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmAoiNo.DefaultCellStyle = clmAoiNoCellStyle;
 			this.clmAoiNo.HeaderText = "No.";
 			this.clmAoiNo.Name = "clmAoiNo";
 			this.clmAoiNo.ReadOnly = true;
 			this.clmAoiNo.Width = 30;
 			this.clmSum.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewCellStyle2.WrapMode = DataGridViewTriState.False;
-			this.clmSum.DefaultCellStyle = dataGridViewCellStyle2;
+			clmSumCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmSum.DefaultCellStyle = clmSumCellStyle;
 			this.clmSum.HeaderText = "Sum";
 			this.clmSum.Name = "clmSum";
 			this.clmSum.ReadOnly = true;
-			dataGridViewCellStyle3.WrapMode = DataGridViewTriState.False;
-			this.clmPixels.DefaultCellStyle = dataGridViewCellStyle3;
+			clmPixelsCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmPixels.DefaultCellStyle = clmPixelsCellStyle;
 			this.clmPixels.HeaderText = "Pixels";
 			this.clmPixels.Name = "clmPixels";
 			this.clmPixels.ReadOnly = true;
 			this.clmPixels.Width = 50;
 			this.clmAverage.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewCellStyle4.WrapMode = DataGridViewTriState.False;
-			this.clmAverage.DefaultCellStyle = dataGridViewCellStyle4;
+			clmAverageCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmAverage.DefaultCellStyle = clmAverageCellStyle;
 			this.clmAverage.HeaderText = "Average";
 			this.clmAverage.Name = "clmAverage";
 			this.clmAverage.ReadOnly = true;
 			this.clmPVariance.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewCellStyle5.WrapMode = DataGridViewTriState.False;
-			this.clmPVariance.DefaultCellStyle = dataGridViewCellStyle5;
+			clmPVarianceCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmPVariance.DefaultCellStyle = clmPVarianceCellStyle;
 			this.clmPVariance.HeaderText = "P. Variance";
 			this.clmPVariance.Name = "clmPVariance";
 			this.clmPVariance.ReadOnly = true;
 			this.clmSigma.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewCellStyle6.WrapMode = DataGridViewTriState.False;
-			this.clmSigma.DefaultCellStyle = dataGridViewCellStyle6;
+			clmSigmaCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmSigma.DefaultCellStyle = clmSigmaCellStyle;
 			this.clmSigma.HeaderText = "σ";
 			this.clmSigma.Name = "clmSigma";
 			this.clmSigma.ReadOnly = true;
 			this.clmMinValue.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewCellStyle7.WrapMode = DataGridViewTriState.False;
-			this.clmMinValue.DefaultCellStyle = dataGridViewCellStyle7;
+			clmMinValueCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmMinValue.DefaultCellStyle = clmMinValueCellStyle;
 			this.clmMinValue.HeaderText = "Min Vaule";
 			this.clmMinValue.Name = "clmMinValue";
 			this.clmMinValue.ReadOnly = true;
 			this.clmMaxValue.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewCellStyle8.WrapMode = DataGridViewTriState.False;
-			this.clmMaxValue.DefaultCellStyle = dataGridViewCellStyle8;
+			clmMaxValueCellStyle.WrapMode = DataGridViewTriState.False;
+			this.clmMaxValue.DefaultCellStyle = clmMaxValueCellStyle;
 			this.clmMaxValue.HeaderText = "Max Value";
 			this.clmMaxValue.Name = "clmMaxValue";
 			this.clmMaxValue.ReadOnly = true;
 			this.mnuMainMenu.Dock = DockStyle.None;
 			this.mnuMainMenu.Items.AddRange(new ToolStripItem[1] { this.itmFile });
-			Point location3 = new Point(0, 0);
-			this.mnuMainMenu.Location = location3;
+			Point mnuMainMenuLocation = new Point(0, 0);
+			this.mnuMainMenu.Location = mnuMainMenuLocation;
 			this.mnuMainMenu.Name = "mnuMainMenu";
-			Size size4 = new Size(534, 26);
-			this.mnuMainMenu.Size = size4;
+			Size mnuMainMenuSize = new Size(534, 26);
+			this.mnuMainMenu.Size = mnuMainMenuSize;
 			this.mnuMainMenu.TabIndex = 0;
 			this.itmFile.DropDownItems.AddRange(new ToolStripItem[7] { this.itmSaveAsCsvFile, this.sepSaveAsCsvFile, this.itmPageSetup, this.itmPrintPreview, this.itmPrint, this.sepPrint, this.itmExit });
 			this.itmFile.Name = "itmFile";
-			Size size5 = new Size(40, 22);
-			this.itmFile.Size = size5;
+			Size itmFileSize = new Size(40, 22);
+			this.itmFile.Size = itmFileSize;
 			this.itmFile.Text = "&File";
 			this.itmSaveAsCsvFile.Name = "itmSaveAsCsvFile";
 			this.itmSaveAsCsvFile.ShortcutKeys = Keys.S | Keys.Control;
-			Size size6 = new Size(234, 22);
-			this.itmSaveAsCsvFile.Size = size6;
+			Size itmSaveAsCsvFileSize = new Size(234, 22);
+			this.itmSaveAsCsvFile.Size = itmSaveAsCsvFileSize;
 			this.itmSaveAsCsvFile.Text = "&Save As CSV File...";
 			this.itmSaveAsCsvFile.Click += itmSaveAsCsvFile_Click;
 			this.sepSaveAsCsvFile.Name = "sepSaveAsCsvFile";
-			Size size7 = new Size(231, 6);
-			this.sepSaveAsCsvFile.Size = size7;
+			Size sepSaveAsCsvFileSize = new Size(231, 6);
+			this.sepSaveAsCsvFile.Size = sepSaveAsCsvFileSize;
 			this.itmPageSetup.Name = "itmPageSetup";
-			Size size8 = new Size(234, 22);
-			this.itmPageSetup.Size = size8;
+			Size itmPageSetupSize = new Size(234, 22);
+			this.itmPageSetup.Size = itmPageSetupSize;
 			this.itmPageSetup.Text = "Page Set&up...";
 			this.itmPageSetup.Click += itmPageSetup_Click;
 			this.itmPrintPreview.Name = "itmPrintPreview";
-			Size size9 = new Size(234, 22);
-			this.itmPrintPreview.Size = size9;
+			Size itmPrintPreviewSize = new Size(234, 22);
+			this.itmPrintPreview.Size = itmPrintPreviewSize;
 			this.itmPrintPreview.Text = "Print Pre&view...";
 			this.itmPrintPreview.Click += itmPrintPreview_Click;
 			this.itmPrint.Name = "itmPrint";
 			this.itmPrint.ShortcutKeys = Keys.P | Keys.Control;
-			Size size10 = new Size(234, 22);
-			this.itmPrint.Size = size10;
+			Size itmPrintSize = new Size(234, 22);
+			this.itmPrint.Size = itmPrintSize;
 			this.itmPrint.Text = "&Print...";
 			this.itmPrint.Click += itmPrint_Click;
 			this.sepPrint.Name = "sepPrint";
-			Size size11 = new Size(231, 6);
-			this.sepPrint.Size = size11;
+			Size sepPrintSize = new Size(231, 6);
+			this.sepPrint.Size = sepPrintSize;
 			this.itmExit.Name = "itmExit";
-			Size size12 = new Size(234, 22);
-			this.itmExit.Size = size12;
+			Size itmExitSize = new Size(234, 22);
+			this.itmExit.Size = itmExitSize;
 			this.itmExit.Text = "E&xit";
 			this.itmExit.Click += itmExit_Click;
 			this.tolFile.Dock = DockStyle.None;
 			this.tolFile.Items.AddRange(new ToolStripItem[5] { this.btnSaveAsCsvFile, this.tspSaveAsCsvFile, this.btnPageSetup, this.btnPrintPreview, this.btnPrint });
-			Point location4 = new Point(3, 26);
-			this.tolFile.Location = location4;
+			Point tolFileLocation = new Point(3, 26);
+			this.tolFile.Location = tolFileLocation;
 			this.tolFile.Name = "tolFile";
-			Size size13 = new Size(110, 25);
-			this.tolFile.Size = size13;
+			Size tolFileSize = new Size(110, 25);
+			this.tolFile.Size = tolFileSize;
 			this.tolFile.TabIndex = 1;
 			this.btnSaveAsCsvFile.DisplayStyle = ToolStripItemDisplayStyle.Image;
 			this.btnSaveAsCsvFile.Image = (System.Drawing.Image)componentResourceManager.GetObject("btnSaveAsCsvFile.Image");
-			Color imageTransparentColor = Color.Magenta;
-			this.btnSaveAsCsvFile.ImageTransparentColor = imageTransparentColor;
+			Color btnSaveAsCsvFileTransparentColor = Color.Magenta;
+			this.btnSaveAsCsvFile.ImageTransparentColor = btnSaveAsCsvFileTransparentColor;
 			this.btnSaveAsCsvFile.Name = "btnSaveAsCsvFile";
-			Size size14 = new Size(23, 22);
-			this.btnSaveAsCsvFile.Size = size14;
+			Size btnSaveAsCsvFileSize = new Size(23, 22);
+			this.btnSaveAsCsvFile.Size = btnSaveAsCsvFileSize;
 			this.btnSaveAsCsvFile.ToolTipText = "Save As CSV File";
 			this.btnSaveAsCsvFile.Click += itmSaveAsCsvFile_Click;
 			this.tspSaveAsCsvFile.Name = "tspSaveAsCsvFile";
-			Size size15 = new Size(6, 25);
-			this.tspSaveAsCsvFile.Size = size15;
+			Size tspSaveAsCsvFileSize = new Size(6, 25);
+			this.tspSaveAsCsvFile.Size = tspSaveAsCsvFileSize;
 			this.btnPageSetup.DisplayStyle = ToolStripItemDisplayStyle.Image;
 			this.btnPageSetup.Image = (System.Drawing.Image)componentResourceManager.GetObject("btnPageSetup.Image");
-			Color imageTransparentColor2 = Color.Magenta;
-			this.btnPageSetup.ImageTransparentColor = imageTransparentColor2;
+			Color btnPageSetupTransparentColor = Color.Magenta;
+			this.btnPageSetup.ImageTransparentColor = btnPageSetupTransparentColor;
 			this.btnPageSetup.Name = "btnPageSetup";
-			Size size16 = new Size(23, 22);
-			this.btnPageSetup.Size = size16;
+			Size btnPageSetupSize = new Size(23, 22);
+			this.btnPageSetup.Size = btnPageSetupSize;
 			this.btnPageSetup.ToolTipText = "Page Setup";
 			this.btnPageSetup.Click += itmPageSetup_Click;
 			this.btnPrintPreview.DisplayStyle = ToolStripItemDisplayStyle.Image;
 			this.btnPrintPreview.Image = (System.Drawing.Image)componentResourceManager.GetObject("btnPrintPreview.Image");
-			Color imageTransparentColor3 = Color.Magenta;
-			this.btnPrintPreview.ImageTransparentColor = imageTransparentColor3;
+			Color btnPrintPreviewTransparentColor = Color.Magenta;
+			this.btnPrintPreview.ImageTransparentColor = btnPrintPreviewTransparentColor;
 			this.btnPrintPreview.Name = "btnPrintPreview";
-			Size size17 = new Size(23, 22);
-			this.btnPrintPreview.Size = size17;
+			Size btnPrintPreviewSize = new Size(23, 22);
+			this.btnPrintPreview.Size = btnPrintPreviewSize;
 			this.btnPrintPreview.ToolTipText = "Print Preview";
 			this.btnPrintPreview.Click += itmPrintPreview_Click;
 			this.btnPrint.DisplayStyle = ToolStripItemDisplayStyle.Image;
 			this.btnPrint.Image = (System.Drawing.Image)componentResourceManager.GetObject("btnPrint.Image");
-			Color imageTransparentColor4 = Color.Magenta;
-			this.btnPrint.ImageTransparentColor = imageTransparentColor4;
+			Color btnPrintTransparentColor = Color.Magenta;
+			this.btnPrint.ImageTransparentColor = btnPrintTransparentColor;
 			this.btnPrint.Name = "btnPrint";
-			Size size18 = new Size(23, 22);
-			this.btnPrint.Size = size18;
+			Size btnPrintSize = new Size(23, 22);
+			this.btnPrint.Size = btnPrintSize;
 			this.btnPrint.ToolTipText = "Print";
 			this.btnPrint.Click += itmPrint_Click;
 			base.AutoScaleMode = AutoScaleMode.None;
