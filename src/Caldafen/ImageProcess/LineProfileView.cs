@@ -214,33 +214,33 @@ namespace Caldafen.ImageProcess
             string[] columnNameList;
             if (this.isX[this.GetSelectedLoi()])
             {
-                string[] array = new string[2];
-                array[0] = "X";
-                array[1] = "Intensity";
-                columnNameList = array;
+                string[] xColumnNames = new string[2];
+                xColumnNames[0] = "X";
+                xColumnNames[1] = "Intensity";
+                columnNameList = xColumnNames;
             }
             else
             {
-                string[] array2 = new string[2];
-                array2[0] = "Y";
-                array2[1] = "Intensity";
-                columnNameList = array2;
+                string[] yColumnNames = new string[2];
+                yColumnNames[0] = "Y";
+                yColumnNames[1] = "Intensity";
+                columnNameList = yColumnNames;
             }
-            PointD[] array3 = this.profiles[this.GetSelectedLoi()];
-            int num = array3.Length;
-            int[] array4 = new int[num];
-            double[] array5 = new double[num];
-            int num2 = 0;
-            int num3 = array3.Length - 1;
-            for (int i = num2; i <= num3; i++)
+            PointD[] profile = this.profiles[this.GetSelectedLoi()];
+            int pointCount = profile.Length;
+            int[] positions = new int[pointCount];
+            double[] intensities = new double[pointCount];
+            int firstIndex = 0;
+            int lastIndex = profile.Length - 1;
+            for (int i = firstIndex; i <= lastIndex; i++)
             {
-                array4[i] = (int)array3[i].X;
-                array5[i] = array3[i].Y;
+                positions[i] = (int)profile[i].X;
+                intensities[i] = profile[i].Y;
             }
             object[] columnList = new object[]
             {
-                array4,
-                array5
+                positions,
+                intensities
             };
             General.SaveAsCsvFile(columnNameList, columnList);
         }
@@ -333,18 +333,18 @@ namespace Caldafen.ImageProcess
 
         public LineProfileView([In] SimpleImage image, [In] Rectangle[] loiList, [In] SelectedLoiChangedEventHandler OnSelectedLoiChangedHandler)
         {
-            bool flag = false;
+            bool succeeded = false;
             try
             {
                 Size pixelSize = image.PixelSize;
-                Range range = new Range(0, pixelSize.Width - 1);
-                Range xRange = range;
-                Size pixelSize2 = image.PixelSize;
-                Range range2 = new Range(0, pixelSize2.Height - 1);
-                Range yRange = range2;
-                int num = 0;
-                int num2 = loiList.Length - 1;
-                for (int i = num; i <= num2; i++)
+                Range columnRange = new Range(0, pixelSize.Width - 1);
+                Range xRange = columnRange;
+                Size imageSize = image.PixelSize;
+                Range rowRange = new Range(0, imageSize.Height - 1);
+                Range yRange = rowRange;
+                int firstLoi = 0;
+                int lastLoi = loiList.Length - 1;
+                for (int i = firstLoi; i <= lastLoi; i++)
                 {
                     Rectangle roi = loiList[i];
                     xRange.Contains(roi.Left);
@@ -357,12 +357,12 @@ namespace Caldafen.ImageProcess
                 this.config = null;
                 this.OnSelectedLoiChanged_ = OnSelectedLoiChangedHandler;
                 this.InitializeComponent();
-                ToolStripButton[] array = new ToolStripButton[4];
-                array[0] = this.btnLoi1;
-                array[1] = this.btnLoi2;
-                array[2] = this.btnLoi3;
-                array[3] = this.btnLoi4;
-                this.loiButtons = array;
+                ToolStripButton[] buttons = new ToolStripButton[4];
+                buttons[0] = this.btnLoi1;
+                buttons[1] = this.btnLoi2;
+                buttons[2] = this.btnLoi3;
+                buttons[3] = this.btnLoi4;
+                this.loiButtons = buttons;
                 this.HandleCreated += this.HandleCreatedHandler;
                 this.HandleDestroyed += this.HandleDestroyedHandler;
                 this.OnPrintBitmap += this.PrintBitmapHandler;
@@ -371,11 +371,11 @@ namespace Caldafen.ImageProcess
                 this.numCursor.InsertToToolStrip(this.lblCursor, this.tolCursor);
                 this.numCursor.NumericControl.ValueChanged += this.CursorValueChangedHandler;
                 this.SetCursorFeature();
-                flag = true;
+                succeeded = true;
             }
             finally
             {
-                if (!flag)
+                if (!succeeded)
                 {
                     base.Dispose(true);
                 }
@@ -384,12 +384,12 @@ namespace Caldafen.ImageProcess
 
         private int GetSelectedLoi()
         {
-            int num = 0;
-            ToolStripButton[] array = this.loiButtons;
-            int num2 = array.Length - 1;
-            for (int i = num; i <= num2; i++)
+            int firstIndex = 0;
+            ToolStripButton[] buttons = this.loiButtons;
+            int lastIndex = buttons.Length - 1;
+            for (int i = firstIndex; i <= lastIndex; i++)
             {
-                if (array[i].Checked)
+                if (buttons[i].Checked)
                 {
                     return i;
                 }
@@ -399,9 +399,9 @@ namespace Caldafen.ImageProcess
 
         private void SetCursorFeature()
         {
-            int num = this.GetSelectedLoi();
-            PointD[] array = this.profiles[num];
-            RangeD range = new RangeD(array[0].X, array[array.Length - 1].X);
+            int selectedLoi = this.GetSelectedLoi();
+            PointD[] profile = this.profiles[selectedLoi];
+            RangeD range = new RangeD(profile[0].X, profile[profile.Length - 1].X);
             RangeD rangeD = range;
             NumericUpDownFeature numericUpDownFeature = new NumericUpDownFeature(range, 1.0, 0);
             numericUpDownFeature.Set(this.numCursor.NumericControl, this.tipLineProfileView);
@@ -416,68 +416,68 @@ namespace Caldafen.ImageProcess
             this.isX = new bool[loiList.Length];
             this.profiles = new PointD[loiList.Length][];
             double[] data = image.Data;
-            int num = 0;
-            int num2 = loiList.Length - 1;
-            for (int i = num; i <= num2; i++)
+            int firstLoi = 0;
+            int lastLoi = loiList.Length - 1;
+            for (int i = firstLoi; i <= lastLoi; i++)
             {
                 Rectangle rectangle = loiList[i];
-                int width2 = rectangle.Width;
-                int height = rectangle.Height;
+                int loiWidth = rectangle.Width;
+                int loiHeight = rectangle.Height;
                 Point location = rectangle.Location;
-                Point location2 = new Point(rectangle.Right, rectangle.Bottom);
-                Point right = location2;
-                int x = location.X;
-                int y = location.Y;
-                int x2 = right.X;
-                int y2 = right.Y;
-                if (Math.Abs(width2) >= Math.Abs(height))
+                Point bottomRight = new Point(rectangle.Right, rectangle.Bottom);
+                Point right = bottomRight;
+                int startX = location.X;
+                int startY = location.Y;
+                int endX = right.X;
+                int endY = right.Y;
+                if (Math.Abs(loiWidth) >= Math.Abs(loiHeight))
                 {
                     this.isX[i] = true;
-                    if (x > x2)
+                    if (startX > endX)
                     {
-                        x = right.X;
-                        y = right.Y;
-                        x2 = location.X;
-                        y2 = location.Y;
+                        startX = right.X;
+                        startY = right.Y;
+                        endX = location.X;
+                        endY = location.Y;
                     }
-                    PointD[] array = new PointD[x2 - x + 1];
-                    Range range = new Range(y, y2);
-                    Range range2 = new Range(x, x2);
-                    IntToIntMap intToIntMap = new IntToIntMap(range2, range);
-                    int num9 = x;
-                    int num3 = x2;
-                    for (int j = num9; j <= num3; j++)
+                    PointD[] profile = new PointD[endX - startX + 1];
+                    Range yRange = new Range(startY, endY);
+                    Range xRange = new Range(startX, endX);
+                    IntToIntMap xToYMap = new IntToIntMap(xRange, yRange);
+                    int fromX = startX;
+                    int toX = endX;
+                    for (int j = fromX; j <= toX; j++)
                     {
-                        int num4 = intToIntMap.XToF(j);
-                        PointD pointD = new PointD((double)j, data[num4 * width + j]);
-                        array[0 - x + j] = pointD;
+                        int row = xToYMap.XToF(j);
+                        PointD profilePoint = new PointD((double)j, data[row * width + j]);
+                        profile[0 - startX + j] = profilePoint;
                     }
-                    this.profiles[i] = array;
+                    this.profiles[i] = profile;
                 }
                 else
                 {
                     this.isX[i] = false;
-                    if (y > y2)
+                    if (startY > endY)
                     {
-                        x = right.X;
-                        y = right.Y;
-                        x2 = location.X;
-                        y2 = location.Y;
+                        startX = right.X;
+                        startY = right.Y;
+                        endX = location.X;
+                        endY = location.Y;
                     }
-                    PointD[] array2 = new PointD[y2 - y + 1];
-                    Range xRange = new Range(x, x2);
-                    Range yRange = new Range(y, y2);
-                    IntToIntMap intToIntMap2 = new IntToIntMap(yRange, xRange);
-                    int num5 = y;
-                    int num6 = y2;
-                    for (int k = num5; k <= num6; k++)
+                    PointD[] profile = new PointD[endY - startY + 1];
+                    Range xRange = new Range(startX, endX);
+                    Range yRange = new Range(startY, endY);
+                    IntToIntMap yToXMap = new IntToIntMap(yRange, xRange);
+                    int fromY = startY;
+                    int toY = endY;
+                    for (int k = fromY; k <= toY; k++)
                     {
-                        int num7 = k * width;
-                        int num8 = intToIntMap2.XToF(k);
-                        PointD pointD2 = new PointD((double)k, data[num7 + num8]);
-                        array2[0 - y + k] = pointD2;
+                        int rowOffset = k * width;
+                        int column = yToXMap.XToF(k);
+                        PointD profilePoint = new PointD((double)k, data[rowOffset + column]);
+                        profile[0 - startY + k] = profilePoint;
                     }
-                    this.profiles[i] = array2;
+                    this.profiles[i] = profile;
                 }
             }
         }
@@ -487,143 +487,143 @@ namespace Caldafen.ImageProcess
             Bitmap bitmap = new Bitmap(pixelSize.Width, pixelSize.Height, PixelFormat.Format24bppRgb);
             Graphics graphics = Graphics.FromImage(bitmap);
             Font regular = Control.DefaultFont;
-            StringFormat stringFormat2 = new StringFormat();
-            stringFormat2.Alignment = StringAlignment.Far;
-            StringFormat stringFormat3 = new StringFormat();
-            stringFormat3.Alignment = StringAlignment.Near;
-            StringFormat stringFormat = new StringFormat();
-            stringFormat.Alignment = StringAlignment.Center;
+            StringFormat farFormat = new StringFormat();
+            farFormat.Alignment = StringAlignment.Far;
+            StringFormat nearFormat = new StringFormat();
+            nearFormat.Alignment = StringAlignment.Near;
+            StringFormat centerFormat = new StringFormat();
+            centerFormat.Alignment = StringAlignment.Center;
             Rectangle rectangle = GraphDrawing.CalcGraphArea(pixelSize);
             int selectedLoi = this.GetSelectedLoi();
-            PointD[] array = this.profiles[selectedLoi];
-            int num = array.Length;
-            double[] array2 = new double[num];
-            int num2 = 0;
-            int num3 = array.Length - 1;
-            for (int i = num2; i <= num3; i++)
+            PointD[] profile = this.profiles[selectedLoi];
+            int pointCount = profile.Length;
+            double[] intensities = new double[pointCount];
+            int firstIndex = 0;
+            int lastIndex = profile.Length - 1;
+            for (int i = firstIndex; i <= lastIndex; i++)
             {
-                array2[i] = array[i].Y;
+                intensities[i] = profile[i].Y;
             }
-            Range range = new Range(rectangle.Left, rectangle.Right);
-            Range range2 = new Range((int)array[0].X, (int)array[array.Length - 1].X);
-            IntToIntMap intToInt = new IntToIntMap(range2, range);
-            Range range3 = new Range(rectangle.Bottom, rectangle.Top);
-            DblToIntMap dblToInt = new DblToIntMap(General.GetMinAndMaxValues(array2), range3);
+            Range xPixelRange = new Range(rectangle.Left, rectangle.Right);
+            Range xDataRange = new Range((int)profile[0].X, (int)profile[profile.Length - 1].X);
+            IntToIntMap intToInt = new IntToIntMap(xDataRange, xPixelRange);
+            Range yPixelRange = new Range(rectangle.Bottom, rectangle.Top);
+            DblToIntMap dblToInt = new DblToIntMap(General.GetMinAndMaxValues(intensities), yPixelRange);
             Color color = Color.FromArgb(this.config.BackColor);
             graphics.Clear(color);
             SolidBrush solidBrush = new SolidBrush(Color.FromArgb(this.config.TickMarkLabelColor));
             Pen pen = new Pen(Color.FromArgb(this.config.GridColor));
             pen.DashStyle = DashStyle.Dot;
             double[] tickMarkList = GraphDrawing.MakeTickMarkList(intToInt.X);
-            int num4 = 0;
+            int xTickIndex = 0;
             if (0 < tickMarkList.Length)
             {
                 do
                 {
-                    int num5 = (int)tickMarkList[num4];
-                    int num6 = intToInt.XToF(num5);
-                    if (num4 > 0 && num4 < (tickMarkList.Length - 1))
+                    int tickValue = (int)tickMarkList[xTickIndex];
+                    int tickX = intToInt.XToF(tickValue);
+                    if (xTickIndex > 0 && xTickIndex < (tickMarkList.Length - 1))
                     {
-                        graphics.DrawLine(pen, num6, rectangle.Top, num6, rectangle.Bottom);
+                        graphics.DrawLine(pen, tickX, rectangle.Top, tickX, rectangle.Bottom);
                     }
-                    int value = num5;
-                    string s = value.ToString();
+                    int value = tickValue;
+                    string tickLabel = value.ToString();
                     float y = rectangle.Bottom + 1;
-                    graphics.DrawString(s, regular, solidBrush, (float)num6, y, stringFormat);
-                    num4++;
+                    graphics.DrawString(tickLabel, regular, solidBrush, (float)tickX, y, centerFormat);
+                    xTickIndex++;
                 }
-                while (num4 < tickMarkList.Length);
+                while (xTickIndex < tickMarkList.Length);
             }
-            float num7 = 0f;
-            double[] tickMarkList2 = GraphDrawing.MakeTickMarkList(dblToInt.X);
-            int num8 = 0;
-            if (0 < tickMarkList2.Length)
+            float lastLabelTop = 0f;
+            double[] yTickMarkList = GraphDrawing.MakeTickMarkList(dblToInt.X);
+            int yTickIndex = 0;
+            if (0 < yTickMarkList.Length)
             {
                 do
                 {
-                    double num9 = tickMarkList2[num8];
-                    int num10 = dblToInt.XToF(num9);
-                    if (num8 > 0 && num8 < (tickMarkList2.Length - 1))
+                    double tickValue = yTickMarkList[yTickIndex];
+                    int tickY = dblToInt.XToF(tickValue);
+                    if (yTickIndex > 0 && yTickIndex < (yTickMarkList.Length - 1))
                     {
-                        graphics.DrawLine(pen, rectangle.Left, num10, rectangle.Right, num10);
+                        graphics.DrawLine(pen, rectangle.Left, tickY, rectangle.Right, tickY);
                     }
                     double value;
-                    value = num9;
-                    string text = value.ToString();
-                    SizeF sizeF = graphics.MeasureString(text, regular);
-                    float num11 = (float)rectangle.Left - 1;
-                    float num12 = sizeF.Height * 0.5f;
-                    float num13 = (float)num10;
-                    float num14 = num13 - num12;
-                    if (num8 == 0)
+                    value = tickValue;
+                    string tickLabel = value.ToString();
+                    SizeF tickLabelSize = graphics.MeasureString(tickLabel, regular);
+                    float labelX = (float)rectangle.Left - 1;
+                    float halfLabelHeight = tickLabelSize.Height * 0.5f;
+                    float labelCenterY = (float)tickY;
+                    float labelTop = labelCenterY - halfLabelHeight;
+                    if (yTickIndex == 0)
                     {
-                        num7 = num14;
-                        graphics.DrawString(text, regular, solidBrush, num11, num14, stringFormat2);
+                        lastLabelTop = labelTop;
+                        graphics.DrawString(tickLabel, regular, solidBrush, labelX, labelTop, farFormat);
                     }
                     else
                     {
-                        float num15 = num13 + num12;
-                        if (num15 < num7)
+                        float labelBottom = labelCenterY + halfLabelHeight;
+                        if (labelBottom < lastLabelTop)
                         {
-                            graphics.DrawString(text, regular, solidBrush, num11, num14, stringFormat2);
-                            num7 = num14;
+                            graphics.DrawString(tickLabel, regular, solidBrush, labelX, labelTop, farFormat);
+                            lastLabelTop = labelTop;
                         }
                     }
-                    num8++;
+                    yTickIndex++;
                 }
-                while (num8 < tickMarkList2.Length);
+                while (yTickIndex < yTickMarkList.Length);
             }
             pen.DashStyle = DashStyle.Solid;
             graphics.DrawRectangle(pen, rectangle);
-            double value2 = General.ToRatio((double)this.config.GraphOpacity);
-            int alpha = General.Round(value2 * 255.0);
-            Color color2 = Color.FromArgb(this.config.GraphColor);
-            Pen pen2 = new Pen(Color.FromArgb(alpha, color2));
-            int x = intToInt.XToF((int)array[0].X);
-            int y2 = dblToInt.XToF(array[0].Y);
-            int num16 = 1;
-            if (1 < array.Length)
+            double opacityRatio = General.ToRatio((double)this.config.GraphOpacity);
+            int alpha = General.Round(opacityRatio * 255.0);
+            Color graphColor = Color.FromArgb(this.config.GraphColor);
+            Pen graphPen = new Pen(Color.FromArgb(alpha, graphColor));
+            int prevX = intToInt.XToF((int)profile[0].X);
+            int prevY = dblToInt.XToF(profile[0].Y);
+            int pointIndex = 1;
+            if (1 < profile.Length)
             {
                 do
                 {
-                    int num17 = intToInt.XToF((int)array[num16].X);
-                    int num18 = dblToInt.XToF(array[num16].Y);
-                    graphics.DrawLine(pen2, x, y2, num17, num18);
-                    x = num17;
-                    y2 = num18;
-                    num16++;
+                    int nextX = intToInt.XToF((int)profile[pointIndex].X);
+                    int nextY = dblToInt.XToF(profile[pointIndex].Y);
+                    graphics.DrawLine(graphPen, prevX, prevY, nextX, nextY);
+                    prevX = nextX;
+                    prevY = nextY;
+                    pointIndex++;
                 }
-                while (num16 < array.Length);
+                while (pointIndex < profile.Length);
             }
-            SolidBrush solidBrush2 = new SolidBrush(Color.FromArgb(this.config.AxesLabelColor));
-            string s2;
+            SolidBrush axesLabelBrush = new SolidBrush(Color.FromArgb(this.config.AxesLabelColor));
+            string axisLabel;
             if (this.isX[selectedLoi])
             {
-                s2 = "X";
+                axisLabel = "X";
             }
             else
             {
-                s2 = "Y";
+                axisLabel = "Y";
             }
-            graphics.MeasureString(s2, regular);
-            SizeF sizeF2 = graphics.MeasureString("Intensity", regular);
-            double num19 = rectangle.Bottom;
-            float y3 = sizeF2.Height + (float)num19;
-            graphics.DrawString(s2, regular, solidBrush2, (float)rectangle.Right, y3, stringFormat3);
-            float num20 = rectangle.Left;
-            double num21 = rectangle.Top;
-            float y4 = (float)(num21 - (double)sizeF2.Height * 1.5);
-            graphics.DrawString("Intensity", regular, solidBrush2, num20, y4, stringFormat2);
-            Pen pen3 = new Pen(Color.FromArgb(this.config.CursorColor));
-            int num22 = (int)numCursor.NumericControl.Value;
-            int num23 = intToInt.XToF(num22);
-            graphics.DrawLine(pen3, num23, rectangle.Top, num23, rectangle.Bottom);
-            SolidBrush solidBrush3 = new SolidBrush(Color.FromArgb(this.config.CursorColor));
-            int index = num22 - (int)array[0].X;
-            string text2 = $"Cursor: {num22:d}, {array[index].Y:g5}";
-            SizeF sizeF3 = graphics.MeasureString(text2, regular);
-            double num24 = rectangle.Top;
-            graphics.DrawString(text2, regular, solidBrush3, (float)rectangle.Right, (float)(num24 - (double)sizeF3.Height), stringFormat2);
+            graphics.MeasureString(axisLabel, regular);
+            SizeF intensityLabelSize = graphics.MeasureString("Intensity", regular);
+            double graphBottom = rectangle.Bottom;
+            float axisLabelY = intensityLabelSize.Height + (float)graphBottom;
+            graphics.DrawString(axisLabel, regular, axesLabelBrush, (float)rectangle.Right, axisLabelY, nearFormat);
+            float intensityLabelX = rectangle.Left;
+            double graphTop = rectangle.Top;
+            float intensityLabelY = (float)(graphTop - (double)intensityLabelSize.Height * 1.5);
+            graphics.DrawString("Intensity", regular, axesLabelBrush, intensityLabelX, intensityLabelY, farFormat);
+            Pen cursorPen = new Pen(Color.FromArgb(this.config.CursorColor));
+            int cursorPosition = (int)numCursor.NumericControl.Value;
+            int cursorX = intToInt.XToF(cursorPosition);
+            graphics.DrawLine(cursorPen, cursorX, rectangle.Top, cursorX, rectangle.Bottom);
+            SolidBrush cursorBrush = new SolidBrush(Color.FromArgb(this.config.CursorColor));
+            int index = cursorPosition - (int)profile[0].X;
+            string cursorText = $"Cursor: {cursorPosition:d}, {profile[index].Y:g5}";
+            SizeF cursorTextSize = graphics.MeasureString(cursorText, regular);
+            double cursorTextBottom = rectangle.Top;
+            graphics.DrawString(cursorText, regular, cursorBrush, (float)rectangle.Right, (float)(cursorTextBottom - (double)cursorTextSize.Height), farFormat);
             return bitmap;
         }
 
@@ -644,15 +644,15 @@ namespace Caldafen.ImageProcess
         {
             Rectangle rectangle = GraphDrawing.CalcGraphArea(this.cntMain.ContentPanel.Size);
             int selectedLoi = this.GetSelectedLoi();
-            PointD[] array = this.profiles[selectedLoi];
-            Range range = new Range(rectangle.Left, rectangle.Right);
-            Range range2 = new Range((int)array[0].X, (int)array[array.Length - 1].X);
-            IntToIntMap intToIntMap = new IntToIntMap(range2, range);
+            PointD[] profile = this.profiles[selectedLoi];
+            Range xPixelRange = new Range(rectangle.Left, rectangle.Right);
+            Range xDataRange = new Range((int)profile[0].X, (int)profile[profile.Length - 1].X);
+            IntToIntMap intToIntMap = new IntToIntMap(xDataRange, xPixelRange);
             Point location = e.Location;
-            int num = location.X;
-            int num2 = intToIntMap.FToXWithLimit(num);
+            int mouseX = location.X;
+            int cursorPosition = intToIntMap.FToXWithLimit(mouseX);
             this.onlyViewUpdate = true;
-            decimal value = (decimal)num2;
+            decimal value = (decimal)cursorPosition;
             this.numCursor.NumericControl.Value = value;
             this.onlyViewUpdate = false;
             this.cntMain.ContentPanel.Invalidate();
@@ -1100,9 +1100,9 @@ namespace Caldafen.ImageProcess
         }
         
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -1121,14 +1121,14 @@ namespace Caldafen.ImageProcess
         {
             static PrivateDefault()
             {
-                Point location = new Point(0, 0);
-                LineProfileView.PrivateDefault.mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.top, location);
-                Point location2 = new Point(5, 50);
-                LineProfileView.PrivateDefault.tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.top, location2);
-                Point location3 = new Point(150, 50);
-                LineProfileView.PrivateDefault.tolLoiSelectionConfig = new ToolStripConfig(ToolStripDockingPanel.top, location3);
-                Point location4 = new Point(350, 50);
-                LineProfileView.PrivateDefault.tolCursorConfig = new ToolStripConfig(ToolStripDockingPanel.top, location4);
+                Point mnuMainMenuLocation = new Point(0, 0);
+                LineProfileView.PrivateDefault.mnuMainMenuConfig = new ToolStripConfig(ToolStripDockingPanel.top, mnuMainMenuLocation);
+                Point tolFileLocation = new Point(5, 50);
+                LineProfileView.PrivateDefault.tolFileConfig = new ToolStripConfig(ToolStripDockingPanel.top, tolFileLocation);
+                Point tolLoiSelectionLocation = new Point(150, 50);
+                LineProfileView.PrivateDefault.tolLoiSelectionConfig = new ToolStripConfig(ToolStripDockingPanel.top, tolLoiSelectionLocation);
+                Point tolCursorLocation = new Point(350, 50);
+                LineProfileView.PrivateDefault.tolCursorConfig = new ToolStripConfig(ToolStripDockingPanel.top, tolCursorLocation);
             }
 
             private PrivateDefault() { }
