@@ -101,18 +101,17 @@ namespace Caldafen.Tests
         }
 
         [Fact]
-        public void HarrisRespondsToCornersNotEdges()
+        public void GaussianFilterAveragesWithGaussianWeights()
         {
-            var square = Make(40, 40, (x, y) => x >= 10 && x < 30 && y >= 10 && y < 30 ? 100.0 : 0.0);
+            var wave = Make(32, 32, (x, y) => 50 + 40 * Math.Sin(x * Math.PI / 4) * Math.Cos(y * Math.PI / 5));
+            var noisy = Algorithm.AddGaussianNoise(Make(48, 48, (x, y) => 100.0), 5.0);
 
-            var r = Algorithm.HarrisCornerDetector(square, WindowSize.x7x7, 2.0);
-
-            Assert.True(At(r, 10, 10) > 0);
-            Assert.True(At(r, 20, 10) < 0);
-            Assert.Equal(0.0, At(r, 20, 20));
-            int top = Array.IndexOf(r.Data, r.Data.Max());
-            Assert.True(new[] { 9.5, 29.5 }.Any(cx => new[] { 9.5, 29.5 }.Any(cy =>
-                Math.Abs(top % 40 - cx) <= 2 && Math.Abs(top / 40 - cy) <= 2)));    // the strongest response is at a corner
+            var blurred = Blur(wave);
+            var filtered = Algorithm.GaussianFilter(wave, WindowSize.x5x5, 1.0);
+            Assert.All(Enumerable.Range(0, blurred.Data.Length), i => Assert.Equal(blurred.Data[i], filtered.Data[i], 9));
+            var smoothed = Algorithm.GaussianFilter(noisy, WindowSize.x7x7, 2.0);
+            Assert.True(General.StdDeviation(smoothed.Data) < 0.3 * General.StdDeviation(noisy.Data));
+            Assert.InRange(General.Average(smoothed.Data), 99.5, 100.5);
         }
 
         [Fact]

@@ -200,7 +200,7 @@ namespace Caldafen.Tests
             Do(handler);
 
             Func<SimpleImage, SimpleImage> expected =
-                handler == "itmNoiseReduction2_Click" ? im => Algorithm.HarrisCornerDetector(im, WindowSize.x7x7, 2.0)
+                handler == "itmNoiseReduction2_Click" ? im => Algorithm.GaussianFilter(im, WindowSize.x7x7, 2.0)
                 : handler == "itmNoiseReduction3_Click" ? Algorithm.SmoothingFilter
                 : handler == "itmEdgeDetection_Click" ? Algorithm.LaplacianGaussFilter
                 : handler == "itmDifferential_Click" ? (Func<SimpleImage, SimpleImage>)Algorithm.LaplacianFilter

@@ -640,7 +640,7 @@ namespace Caldafen.ImageProcess
             Cursor.Current = Cursors.WaitCursor;
 
             Caldafen.Image.SimpleImage processedImage
-                = Algorithm.HarrisCornerDetector(
+                = Algorithm.GaussianFilter(
                     (Caldafen.Image.SimpleImage)this.imageHistory[
                         this.historyCurrent],
                     WindowSize.x7x7,
